@@ -1,7 +1,5 @@
 using System;
 using Logger;
-using System.Data.OleDb;
-using TORTEZA.SysMessaging;
 
 
 namespace TORTEZA.SysMessagingItems
