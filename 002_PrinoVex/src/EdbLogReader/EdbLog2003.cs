@@ -19,7 +19,6 @@ using PrinoVex.Recovery.Edb;
 using EdbEngine;
 using log4net.Config;
 using System.Configuration;
-using SysExceptionHolder;
 namespace EdbLogReader
 {
     public class EdbLog2003 : EdbLogReader, IReader2
@@ -165,7 +164,7 @@ namespace EdbLogReader
         /// <param name="p_objGetParams">object of GetParams Class for applying filters, etc</param>
         /// <param name="p_objFolderIds">FolderID object with effective FolderID defined</param>
         /// <returns>total number of mails processed. In DBX, if a folder is empty, then this method returns 0. If folderid is not found, in such cases 0 will be returned instead of exception. For failure cases, throw exception.</returns>
-        public uint GetFolderItems(GetParams p_objGetParams, FolderID p_objFolderIds)
+        public override uint GetFolderItems(GetParams p_objGetParams, FolderID p_objFolderIds)
         {
             List<LogRecordParams> lstRecordsParams = null;
             DataRow[] resultSet = null;
@@ -277,7 +276,7 @@ namespace EdbLogReader
         /// <param name="p_objGetParams"></param>
         /// <param name="p_objMailIds"></param>
         /// <returns></returns>
-        public Mail GetMail(GetParams p_objGetParams, MailID p_objMailId)
+        public override Mail GetMail(GetParams p_objGetParams, MailID p_objMailId)
         {
             DataRow[] resultSet = null;
             LogRecordParams objParam = null;
@@ -384,7 +383,7 @@ namespace EdbLogReader
         /// <summary>
         /// event to be attached for calendar event. User must attach this event to capture calendar processing
         /// </summary>
-        public event CalendarFound eventCalendarFound
+        public override event CalendarFound eventCalendarFound
         {
             add
             {
@@ -413,7 +412,7 @@ namespace EdbLogReader
         /// <summary>
         /// event to be attached for contact event. User must attach this event to capture contact processing
         /// </summary>
-        public event ContactFound eventContactFound
+        public override event ContactFound eventContactFound
         {
             add
             {
@@ -443,7 +442,7 @@ namespace EdbLogReader
         /// event to be attached for disttribution list event.
         /// User must attach this event to capture disttribution list processing
         /// </summary>
-        public event DistributionListFound eventDistListFound
+        public override event DistributionListFound eventDistListFound
         {
             add
             {
@@ -473,7 +472,7 @@ namespace EdbLogReader
         /// event to be attached for journal event.
         /// User must attach this event to capture journal processing
         /// </summary>
-        public event JournalFound eventJournalFound
+        public override event JournalFound eventJournalFound
         {
             add
             {
@@ -503,7 +502,7 @@ namespace EdbLogReader
         /// event to be attached for note event.
         /// User must attach this event to capture note processing
         /// </summary>
-        public event NoteFound eventNoteFound
+        public override event NoteFound eventNoteFound
         {
             add
             {
@@ -533,7 +532,7 @@ namespace EdbLogReader
         /// event to be attached for task event.
         /// User must attach this event to capture task processing
         /// </summary>
-        public event TaskFound eventTaskFound
+        public override event TaskFound eventTaskFound
         {
             add
             {
@@ -566,7 +565,7 @@ namespace EdbLogReader
         /// </summary>
         /// <param name="p_strDeSerialiseFilePath"></param>
         /// <returns></returns>
-        public bool DeSerialize(string p_strDeSerialiseFilePath)
+        public override bool DeSerialize(string p_strDeSerialiseFilePath)
         {
             Stream objFileStream = null;
             try
@@ -620,7 +619,7 @@ namespace EdbLogReader
         /// </summary>
         /// <param name="p_objMailBoxId"></param>
         /// <returns></returns>
-        public uint GetAllFolders(MailboxID p_objMailBoxId)
+        public override uint GetAllFolders(MailboxID p_objMailBoxId)
         {
             uint objFolderCnt = 0;
 
@@ -672,7 +671,7 @@ namespace EdbLogReader
         /// <summary>
         /// Get all MailBoxes
         /// </summary>
-        public uint GetAllMailBoxes()
+        public override uint GetAllMailBoxes()
         {
             uint iMailBoxCnt = 0;
             try
@@ -701,7 +700,7 @@ namespace EdbLogReader
         /// </summary>
         /// <param name="p_objAttachmentID"></param>
         /// <returns></returns>
-        public Attachment GetAttachment(AttachmentID p_objAttachmentID)
+        public override Attachment GetAttachment(AttachmentID p_objAttachmentID)
         {
             Attachment attachment = null;
             try
@@ -739,7 +738,7 @@ namespace EdbLogReader
         /// </summary>
         /// <param name="p_objFolderIds"></param>
         /// <returns></returns>
-        public uint GetFolderItems(FolderID p_objFolderIds)
+        public override uint GetFolderItems(FolderID p_objFolderIds)
         {
             try
             {
@@ -755,7 +754,7 @@ namespace EdbLogReader
         /// Gets reader GUID
         /// </summary>
         /// <returns></returns>
-        public Guid GetReaderGuid()
+        public override Guid GetReaderGuid()
         {
             return m_ReaderGuid;
         }
@@ -764,7 +763,7 @@ namespace EdbLogReader
         /// Get reader sub type version of file store   
         /// </summary>
         /// <returns></returns>
-        public string GetReaderSubType()
+        public override string GetReaderSubType()
         {
             return "2003";
         }
@@ -772,7 +771,7 @@ namespace EdbLogReader
         /// <summary>
         /// Narrow down Stop Event
         /// </summary>
-        public void Reset()
+        public override void Reset()
         {
             raiseStopEvent(false);
         }
@@ -799,7 +798,7 @@ namespace EdbLogReader
         /// </summary>
         /// <param name="p_objScanParams"></param>
         /// <returns></returns>
-        public bool Scan(ScanParams p_objScanParams)
+        public override bool Scan(ScanParams p_objScanParams)
         {
             bool bResult = true;
             int iTabId = 0;
@@ -938,7 +937,7 @@ namespace EdbLogReader
         /// </summary>
         /// <param name="p_strSerialiseFilePath"></param>
         /// <returns></returns>
-        public bool Serialize(string p_strSerialiseFilePath)
+        public override bool Serialize(string p_strSerialiseFilePath)
         {
             Stream objFileStream = null;
             try
@@ -995,7 +994,7 @@ namespace EdbLogReader
         /// Stop processing EDB
         /// </summary>
         /// <returns></returns>
-        public bool StopProcess()
+        public override bool StopProcess()
         {
             raiseStopEvent(true);
 
@@ -1005,7 +1004,7 @@ namespace EdbLogReader
         /// <summary>
         /// eventhandler for folder items completion
         /// </summary>
-        public event FolderItemsCompletion eFolderItemsCompletion
+        public override event FolderItemsCompletion eFolderItemsCompletion
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
@@ -1038,7 +1037,7 @@ namespace EdbLogReader
         /// <summary>
         /// eventhandler for Attachment found
         /// </summary>
-        public event AttachmentFound eGetAttachment
+        public override event AttachmentFound eGetAttachment
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
@@ -1071,7 +1070,7 @@ namespace EdbLogReader
         /// <summary>
         /// event for folder found
         /// </summary>
-        public event FolderFound eGetFolder
+        public override event FolderFound eGetFolder
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
@@ -1104,7 +1103,7 @@ namespace EdbLogReader
         /// <summary>
         /// event for mail found
         /// </summary>
-        public event MailFound eGetMail
+        public override event MailFound eGetMail
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
@@ -1137,7 +1136,7 @@ namespace EdbLogReader
         /// <summary>
         /// eventhandler for mailbox found 
         /// </summary>
-        public event MailboxFound eGetMailbox
+        public override event MailboxFound eGetMailbox
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
@@ -1170,7 +1169,7 @@ namespace EdbLogReader
         /// <summary>
         /// eventhandler for update percentage
         /// </summary>
-        public event UpdatePercentage eGetPercentage
+        public override event UpdatePercentage eGetPercentage
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
@@ -1206,7 +1205,7 @@ namespace EdbLogReader
         /// <summary>
         /// property to set reader guid
         /// </summary>
-        public Guid m_ReaderGuid
+        public override Guid m_ReaderGuid
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
@@ -1223,7 +1222,7 @@ namespace EdbLogReader
         /// <summary>
         /// property to property to set destination path
         /// </summary>
-        public string m_strDestFolderPath
+        public override string m_strDestFolderPath
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
@@ -1240,7 +1239,7 @@ namespace EdbLogReader
         /// <summary>
         /// property to set edb file
         /// </summary>
-        public string m_strSrcFilePath
+        public override string m_strSrcFilePath
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
             get

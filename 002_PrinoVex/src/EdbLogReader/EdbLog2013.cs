@@ -8,24 +8,16 @@ using System.Runtime.CompilerServices;
 using Oyster.Math;
 
 using TORTEZA;
-using TORTEZA.Debug;
 using TORTEZA.Reader;
 using TORTEZA.Reader.Reader2;
-using TORTEZA.DataConnector;
 using TORTEZA.MailExaminerCommon;
-using TORTEZA.IDataExpCommon;
 using PrinoVex.Recovery.Edb;
 using TORTEZA.SysMessagingItems;
 using TORTEZA.FileSystemItems;
 
 using EdbEngine;
 
-using StreamReader;
-using StreamItemsAbstract;
-using EWFReader;
 using VMDKStreamReader;
-using DDStreamReader;
-using ReadWriteStringUTF16Format;
 using log4net.Config;
 
 namespace EdbLogReader

@@ -20,7 +20,7 @@ namespace EdbLogReader
         /// <summary>
         /// Stays null until attachment records are added.
         /// </summary>
-        public List<EdbLogReader.LogRecordParams> AttachmentRecordParams;
+        public List<LogRecordParams> AttachmentRecordParams;
         public string AttachmentID;
         public string AttachmentTableName;
         [MethodImpl(MethodImplOptions.NoInlining)]

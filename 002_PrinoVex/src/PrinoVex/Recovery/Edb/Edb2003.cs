@@ -3,7 +3,6 @@ using EdbEngine;
 using TORTEZA.FileSystemItems;
 using TORTEZA.Reader;
 using TORTEZA.Reader.Reader2;
-using TORTEZA.SysExceptionHolder;
 using TORTEZA.SysMessagingItems;
 using TORTEZA.SysReader2Helper;
 using System;
@@ -18,7 +17,6 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Runtime.CompilerServices;
 using log4net;
 using TORTEZA.MessagingHelper;
-using TORTEZA.SysMessagingItems.PublicFolders;
 
 namespace PrinoVex.Recovery.Edb
 {

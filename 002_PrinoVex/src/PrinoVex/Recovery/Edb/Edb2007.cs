@@ -11,7 +11,6 @@ using TORTEZA.FileSystemItems;
 using TORTEZA.MailExaminerCommon;
 using TORTEZA.Reader.Reader2;
 using TORTEZA.SysReader2Helper;
-using SysExceptionHolder ;
 using EdbEngine;
 namespace PrinoVex.Recovery.Edb
 {

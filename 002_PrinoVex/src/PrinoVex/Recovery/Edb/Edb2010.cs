@@ -6,17 +6,15 @@ using TORTEZA.MailExaminerCommon;
 using TORTEZA.Reader;
 using log4net;
 using TORTEZA.SysMessagingItems;
-using TORTEZA.EWFReader;
 using System.IO;
-using TORTEZA.VMDKStreamReader;
 using TORTEZA.MessagingHelper;
 using TORTEZA.SysReader2Helper;
 using TORTEZA.FileSystemItems;
 using System.Configuration;
 using Oyster.Math;
 using TORTEZA.Exceptions;
-using TORTEZA.DataConnector;
-using PrinoVex.Archiving.Engine.DataAccessLayer;
+using static PrinoVex.Archiving.Engine.DataAccessLayer;
+using Reader2 = TORTEZA.Reader.Reader2;
 
 namespace PrinoVex.Recovery.Edb
 {

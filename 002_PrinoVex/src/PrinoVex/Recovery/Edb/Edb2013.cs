@@ -20,7 +20,6 @@ using System.Configuration;
 using EdbEngine;
 using PrinoVex.Recovery.Edb;
 
-using PrinoVex.Recovery.VMDKReader;
 namespace PrinoVex.Recovery.Edb
 {
 	[Serializable()]

@@ -6,15 +6,10 @@ using System.Text;
 using System.IO;
 using PrinoVex.Recovery.Edb;
 using System.Threading;
-using PrinoVex.Recovery.Edb.HelperClass;
 using System.Data;
 using System.Globalization;
 using TORTEZA.SysReader2Helper;
-using TORTEZA.SysMessagingHelper;
-using TORTEZA.Msg360;
-using TORTEZA.SysReader2;
 using TORTEZA.SysMessagingItems;
-using TORTEZA.SysFileSystemItems;
 namespace PrinoVex.Recovery.Edb
 {
     /// <summary>

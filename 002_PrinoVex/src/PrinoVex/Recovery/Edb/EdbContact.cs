@@ -14,11 +14,6 @@ using System.Runtime.InteropServices;
 
 
 using SysMessagingItems=TORTEZA.SysMessagingItems;
-using FileSystemItems=TORTEZA.FileSystemItems.FileSystemItems;
-using Reader2 = PrinoVex.Recovery.Edb.Reader2.Parser;
-using DDStreamReader = PrinoVex.Recovery.Edb.DDStreamReader.DD_IO;
-using Oyster.IntX;
-using EWFReader=TORTEZA.EWFReader;
 
 namespace PrinoVex.Recovery.Edb
 {

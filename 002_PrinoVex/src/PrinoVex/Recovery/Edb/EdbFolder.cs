@@ -4,7 +4,6 @@ using System.Data;
 using TORTEZA.SysMessagingItems;
 using TORTEZA.SysReader2Helper;
 using System.Collections.Generic;
-using TORTEZA.SysExceptionHolder;
 using TORTEZA.MessagingHelper;
 using System.Text;
 using System.Threading;

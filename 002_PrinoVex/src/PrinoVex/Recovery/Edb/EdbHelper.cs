@@ -353,7 +353,7 @@ namespace PrinoVex.Recovery.Edb
                 if (null != objFileItem.VMReaderStream)
                 {
                     VMReader.VMDKStreamReader objVMDK = (VMReader.VMDKStreamReader)objFileItem.VMReaderStream;
-                    objVMDK.Read(ref p_btBuffer, objFileItem.Offsets[0], intBytes);
+                    objVMDK.Read(out p_btBuffer, objFileItem.Offsets[0], intBytes);
                 }
                 else if (objFileItem.Offsets != null && objFileItem.Offsets.Count > 0)
                 {
@@ -948,8 +948,8 @@ namespace PrinoVex.Recovery.Edb
                             lngFgpOffSet = m_appVariables.m_lngOffsets[intIndex] + lngPageSize;
                         else
                             lngFgpOffSet = m_appVariables.m_lngOffsets[intIndex] + (lngPageSize - lngTotal);
-                        objVMDK.f_objVMDKStm.Read(ref p_btHeader, lngFgpOffSet, m_appVariables.m_intHeaderSize);
-                        objVMDK.f_objVMDKStm.Read(ref p_btBody, lngFgpOffSet + m_appVariables.m_intHeaderSize, m_appVariables.m_intPgBodySize);
+                        objVMDK.f_objVMDKStm.Read(out p_btHeader, lngFgpOffSet, m_appVariables.m_intHeaderSize);
+                        objVMDK.f_objVMDKStm.Read(out p_btBody, lngFgpOffSet + m_appVariables.m_intHeaderSize, m_appVariables.m_intPgBodySize);
                         break;
                     }
                     lngPageSize = lngPageSize - m_appVariables.m_lngSizes[intIndex];
@@ -1180,7 +1180,7 @@ namespace PrinoVex.Recovery.Edb
             {
                 objVMDK = new VMReader.VMDKStreamReader(m_appVariables.m_strEdbPath.Substring(0, m_appVariables.m_strEdbPath.LastIndexOf("\\")));
 
-                objVMDK.Read(ref p_byteArrBuffer, m_appVariables.m_lngOffsets[0], p_iSize);
+                objVMDK.Read(out p_byteArrBuffer, m_appVariables.m_lngOffsets[0], p_iSize);
 
                 if (null != p_byteArrBuffer)
                     bytesRead = p_byteArrBuffer.Length;

@@ -3,7 +3,6 @@ using System;
 using System.Data;
 using System.Collections;
 using System.Collections.Generic;
-using EDBReader;
 using System.Text;
 using System.IO;
 

@@ -48,7 +48,7 @@ namespace PrinoVex.Recovery.Edb
                 if (aryRecord != null)
                 {
                     
-                    EdbEngine.Process.ExtractRecipientsEmailItem(ref aryRecord, ref p_emailItem, p_objAppVar);
+                    HelperMethods.ExtractRecipientsEmailItem(ref aryRecord, ref p_emailItem, p_objAppVar);
                     
                     if (!string.IsNullOrEmpty(p_emailItem.To))
                     {
@@ -114,9 +114,9 @@ namespace PrinoVex.Recovery.Edb
                     // A leading "d1" in either case selects the 2013 record layout; anything else
                     // uses the older object layout.
                     if (p_strBinData.StartsWith("d1") || p_strBinData.StartsWith("D1"))
-                        EdbEngine.Process.ExtractRecepients2013(ref aryRecord, ref p_sTo, ref p_sCC, ref p_sBCC, p_objAppVar);
+                        HelperMethods.ExtractRecepients2013(ref aryRecord, ref p_sTo, ref p_sCC, ref p_sBCC, p_objAppVar);
                     else
-                        EdbEngine.Process.ExtractRecipientsObject(ref aryRecord, ref p_sTo, ref p_sCC, ref p_sBCC, p_objAppVar);
+                        HelperMethods.ExtractRecipientsObject(ref aryRecord, ref p_sTo, ref p_sCC, ref p_sBCC, p_objAppVar);
 
                     // In demo mode the trailing ';' is trimmed before AddStringsForDemoReader, so
                     // the demo markers follow a clean list such as "a@x;b@y" rather than

@@ -1,19 +1,8 @@
-using PrinoVex.Recovery.Edb.Contact;
-using PrinoVex.Recovery.Edb.Calendar;
-using PrinoVex.Recovery.Edb.Attachment;
-using PrinoVex.Recovery.Edb.EmailMessage;
-using PrinoVex.Recovery.Edb.Note;
-using PrinoVex.Recovery.Edb.Task;
-using PrinoVex.Recovery.Edb.Folder;
-using PrinoVex.Recovery.Edb.ExtendedMapping;
 using TORTEZA;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using PrinoVex.Recovery.Edb.Mailbox;
-using PrinoVex.Recovery.Edb.Journal;
 using TORTEZA.SysMessagingItems;
-using PrinoVex.EdbEngine.Recovery.Edb.BODY;
 
  
 namespace PrinoVex.Recovery.Edb

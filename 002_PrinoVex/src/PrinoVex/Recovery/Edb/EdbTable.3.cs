@@ -5,9 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using TORTEZA.SysMessagingItems;
-using TORTEZA.SysMessagingUtilities;
 
-using vmiCRBN;
 
 namespace PrinoVex.Recovery.Edb
 {

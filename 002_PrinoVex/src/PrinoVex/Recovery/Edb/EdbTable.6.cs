@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Collections;
 using EdbEngine;
-using PrinoVex.Recovery.EdbLogReader;
+using EdbLogReader;
 using System.Runtime.CompilerServices;
 
 namespace PrinoVex.Recovery.Edb

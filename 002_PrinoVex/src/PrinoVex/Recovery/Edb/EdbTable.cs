@@ -2,7 +2,6 @@ namespace PrinoVex.Recovery.Edb
 {
     using System;
     using System.Collections;
-    using MsgParser;
     using System.Collections.Generic;
     using System.IO;
     using System.Text;
@@ -10,7 +9,7 @@ namespace PrinoVex.Recovery.Edb
     using log4net.Config;
 
     [Serializable]
-    class EdbTable
+    partial class EdbTable
     {
         // Name of the table
         internal string m_strTableName;

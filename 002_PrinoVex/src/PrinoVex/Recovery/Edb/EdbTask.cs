@@ -5,7 +5,6 @@ using System.Text;
 using System.Collections;
 using System.Collections.Generic;
 
-using TORTEZA.SysFileSystemItems;
 using TORTEZA.SysMessagingItems;
 using TORTEZA.MessagingHelper;
 
@@ -1246,7 +1245,7 @@ namespace PrinoVex.Recovery.Edb
 				 string lzfRTFBody ;
 				 // The RTF is set only when the decoder reports success. A throw is swallowed and
 				 // the RTF stays unset.
-				 if ( m_appVariables.m_objHelper.lzfuDecoder(aL, out lzfRTFBody))
+				 if ( m_appVariables.m_objHelper.LzfuDecoderVersion2(aL, out lzfRTFBody))
 				 {
 				    m_oTaskItem.RTFBody = lzfRTFBody;
 				 }
@@ -1884,8 +1883,7 @@ namespace PrinoVex.Recovery.Edb
                                 else
                                     aL = m_appVariables.m_objHelper.HexStringToByteArray(aLValue[0].ToString());
                                 string lzfRTFBody;
-                                // This layout uses the second decoder, while SetMessageTableFields
-                                // uses lzfuDecoder. Failures leave the RTF body unset.
+                                // Failures leave the RTF body unset.
                                 if (m_appVariables.m_objHelper.LzfuDecoderVersion2(aL, out lzfRTFBody))
                                 {
                                     m_oTaskItem.RTFBody = lzfRTFBody;

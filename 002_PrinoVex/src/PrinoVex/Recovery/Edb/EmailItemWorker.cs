@@ -8,7 +8,6 @@ using TORTEZA.MessagingHelper;
 using EdbEngine;
 using TORTEZA.SysMessagingItems;
 using TORTEZA.MailExaminerCommon;
-using TORTEZA.Reader2;
 using TORTEZA.DDStreamReader;
 using Chilkat;
 
@@ -903,7 +902,7 @@ namespace PrinoVex.Recovery.Edb
                                     // L3fde sets the codepage used to decode the sender value.
                                     p_emailItem.InternetCodepage = int.Parse(arrVal[0].ToString());
                                 }
-                                if (N67b6.GetFromValueWithCodePage(objBtResult, out objFrom, p_emailItem.InternetCodepage))
+                                if (FromFieldReader.GetFromValueWithCodePage(objBtResult, out objFrom, p_emailItem.InternetCodepage))
                                 {
                                     string dirtyEmail = objFrom.strEmail;
                                     if (dirtyEmail.Contains("<"))
@@ -985,7 +984,7 @@ namespace PrinoVex.Recovery.Edb
                             if (objDataValue[0] != null)
                             {
 
-                                if (N67b6.GetFromValueWithCodePage(objBtResult, out objFrom, p_emailItem.InternetCodepage))
+                                if (FromFieldReader.GetFromValueWithCodePage(objBtResult, out objFrom, p_emailItem.InternetCodepage))
                                 {
                                     string dirtyEmail = objFrom.strEmail;
                                     if (dirtyEmail.Contains("<"))
@@ -1669,7 +1668,7 @@ namespace PrinoVex.Recovery.Edb
                                 {
                                     p_emailItem.InternetCodepage = int.Parse(arrVal[0].ToString());
                                 }
-                                if (N67b6.GetFromValueWithCodePage(objBtResult, out objFrom, p_emailItem.InternetCodepage))
+                                if (FromFieldReader.GetFromValueWithCodePage(objBtResult, out objFrom, p_emailItem.InternetCodepage))
                                 {
                                     string dirtyEmail = objFrom.strEmail;
                                     if (dirtyEmail.Contains("<"))

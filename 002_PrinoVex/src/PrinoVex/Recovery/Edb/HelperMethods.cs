@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using System.IO;
 using System.Runtime.CompilerServices;
-using PrinoVex.Recovery.Edb.EdbEngine;
+using EdbEngine;
 
 namespace PrinoVex.Recovery.Edb
 {
@@ -13,7 +13,7 @@ namespace PrinoVex.Recovery.Edb
         #region .........Exchange 2013/2016 Recipients ........................
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void ExtractRecepients2013(ref byte[] p_btData, ref string p_strTo, ref string p_strCC, ref string p_strBCC, PrinoVex.Recovery.Edb.EdbEngine.ApplicationVariables p_objAppVar)
+        public static void ExtractRecepients2013(ref byte[] p_btData, ref string p_strTo, ref string p_strCC, ref string p_strBCC, EdbEngine.ApplicationVariables p_objAppVar)
         {
             string strVal = "";
             short i16Val = 0;
@@ -203,7 +203,7 @@ namespace PrinoVex.Recovery.Edb
         #endregion
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool ExtractRecipientsEmailItem_old(ref byte[] p_btData, ref TORTEZA.SysMessagingItems.Mail p_emailItem, PrinoVex.Recovery.Edb.EdbEngine.ApplicationVariables p_objAppVar)
+        internal static bool ExtractRecipientsEmailItem_old(ref byte[] p_btData, ref TORTEZA.SysMessagingItems.Mail p_emailItem, EdbEngine.ApplicationVariables p_objAppVar)
         {
             bool bIsRecipientExtracted = false;
             Stream bufferStream = null;
@@ -397,7 +397,7 @@ namespace PrinoVex.Recovery.Edb
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool ExtractRecipientsObject(ref byte[] p_btData, ref string p_sTo, ref string p_sCC, ref string p_sBCC, PrinoVex.Recovery.Edb.EdbEngine.ApplicationVariables p_objAppVar)
+        internal static bool ExtractRecipientsObject(ref byte[] p_btData, ref string p_sTo, ref string p_sCC, ref string p_sBCC, EdbEngine.ApplicationVariables p_objAppVar)
         {
             bool bIsRecipientExtracted = false;
             Stream bufferStream = null;
@@ -568,7 +568,7 @@ namespace PrinoVex.Recovery.Edb
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static bool TraverseRecord(ref byte[] p_btRec, ref byte p_intFlag, out string p_strName, out string p_strEmail, PrinoVex.Recovery.Edb.EdbEngine.ApplicationVariables p_objAppVar)
+        private static bool TraverseRecord(ref byte[] p_btRec, ref byte p_intFlag, out string p_strName, out string p_strEmail, EdbEngine.ApplicationVariables p_objAppVar)
         {
             bool blnIsTraversed = false;
             p_strName = "";
@@ -792,7 +792,7 @@ namespace PrinoVex.Recovery.Edb
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static bool TraverseRecord(ref byte[] p_btRec, ref byte p_intFlag, byte p_EmailMarker, out string p_strName, out string p_strEmail, out string p_strType, PrinoVex.Recovery.Edb.EdbEngine.ApplicationVariables p_objAppVar)
+        private static bool TraverseRecord(ref byte[] p_btRec, ref byte p_intFlag, byte p_EmailMarker, out string p_strName, out string p_strEmail, out string p_strType, EdbEngine.ApplicationVariables p_objAppVar)
         {
             // A separate, locally built helper is used only for the IsUnicode test. The '@'
             // searches below still use the caller's helper.
@@ -1191,7 +1191,7 @@ namespace PrinoVex.Recovery.Edb
         #region .....Recipient Code for 2010,2007................
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool ExtractRecipientsEmailItem(ref byte[] p_btData, ref TORTEZA.SysMessagingItems.Mail p_emailItem, PrinoVex.Recovery.Edb.EdbEngine.ApplicationVariables p_objAppVar)
+        internal static bool ExtractRecipientsEmailItem(ref byte[] p_btData, ref TORTEZA.SysMessagingItems.Mail p_emailItem, EdbEngine.ApplicationVariables p_objAppVar)
         {
             bool bIsRecipientExtracted = false;
             Stream bufferStream = null;
