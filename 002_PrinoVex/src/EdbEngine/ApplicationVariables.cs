@@ -40,7 +40,8 @@ namespace EdbEngine
         public Dictionary<string, string> m_dictOrphanFolders = new Dictionary<string, string>();
         public int m_formatVersion;
         public bool m_generateEmlFile;
-        public bool m_generateICSFile;
+        // Nothing switches this off: .ics files are written whenever .eml files are.
+        public bool m_generateICSFile = true;
         public Hashtable m_HashFolderIdNdItemCount = new Hashtable();
         public Hashtable m_hshAlternateMap = new Hashtable();
         public Hashtable m_hshAttachmentMap = new Hashtable();

@@ -54,6 +54,7 @@ namespace EdbEngine
                 l_oInstanceParams.m_strSourcePath = p_strEdbPath;
                 l_oInstanceParams.m_DestFolderPath = p_strDestFolderPath;
                 l_oInstanceParams.m_strkey = p_strkey;
+                l_oInstanceParams.m_objCreateParams = new CreateParam { m_strSourcePath = p_strEdbPath, m_strDestinationPath = p_strDestFolderPath };
                 oEngine = GenerateInstance(l_oInstanceParams);
                 l_oInstanceParams = null;
             }

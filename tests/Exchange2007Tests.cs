@@ -1,0 +1,227 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using TORTEZA.MailExaminerCommon;
+using TORTEZA.SysMessagingItems;
+using Xunit;
+
+namespace EdbEngine.Tests
+{
+    /// <summary>
+    /// An engine on a freshly written sample database, with every event recorded.
+    /// </summary>
+    internal class EngineRun
+    {
+        internal const string Key = "{01B5D572-D8B6-4ae0-95A2-01AA812F54B4}";
+        internal readonly string Folder = Path.Combine(Path.GetTempPath(), "edb-" + Guid.NewGuid().ToString("N"));
+        internal string EdbPath { get { return Path.Combine(Folder, "priv1.edb"); } }
+        internal string DestPath { get { return Path.Combine(Folder, "out"); } }
+        internal IEDBEngine Engine;
+        internal readonly List<object> Events = new List<object>();
+        internal readonly List<int> Percentages = new List<int>();
+        internal readonly List<uint> Completions = new List<uint>();
+
+        internal EngineRun()
+        {
+            Directory.CreateDirectory(DestPath);
+            SampleMailbox.Write2007(EdbPath);
+        }
+
+        internal EngineRun Open(IEDBEngine p_objEngine)
+        {
+            Engine = p_objEngine;
+            Engine.eGetMailbox += Events.Add;
+            Engine.eGetFolder += Events.Add;
+            Engine.eGetMail += Events.Add;
+            Engine.eGetAttachment += Events.Add;
+            Engine.eventCalendarFound += Events.Add;
+            Engine.eventContactFound += Events.Add;
+            Engine.eventDistListFound += Events.Add;
+            Engine.eventTaskFound += Events.Add;
+            Engine.eventNoteFound += Events.Add;
+            Engine.eventJournalFound += Events.Add;
+            Engine.eGetPercentage += Percentages.Add;
+            Engine.eFolderItemsCompletion += c => Completions.Add(c.m_uiFolderItemsCnt);
+            return this;
+        }
+
+        internal EngineRun Scanned(ScanParams p_objParams = null)
+        {
+            Open((IEDBEngine)new EDBFactory().CreateInstance(EdbPath, DestPath, "2007", Key));
+            Assert.True(Engine.Scan(p_objParams ?? new ScanParams()));
+            Events.Clear();
+            return this;
+        }
+
+        internal FolderID FolderId(string p_strFolderId)
+        {
+            return new FolderID(Engine.GetReaderGuid().ToString(), SampleMailbox.MailboxId, p_strFolderId);
+        }
+
+        internal T Item<T>(string p_strFolderId, string p_strItemId) where T : GenericItemID, new()
+        {
+            T objId = new T();
+            objId.m_objFolderID = FolderId(p_strFolderId);
+            objId.m_strGenericID = p_strItemId;
+            return objId;
+        }
+
+        internal List<T> Of<T>()
+        {
+            return Events.OfType<T>().ToList();
+        }
+    }
+
+    public class Exchange2007Tests
+    {
+        [Fact]
+        public void OpensByTypeByHeaderAndByPathAlone()
+        {
+            EngineRun objRun = new EngineRun();
+            EDBFactory objFactory = new EDBFactory();
+            CreateParam objParams = new CreateParam { m_strSourcePath = objRun.EdbPath, m_strDestinationPath = objRun.DestPath };
+
+            Assert.Equal("2007", objFactory.CreateInstance(objRun.EdbPath, objRun.DestPath, "2007", EngineRun.Key).GetReaderSubType());
+            Assert.Equal("2007", objFactory.CreateInstance(objParams, EngineRun.Key).GetReaderSubType());
+            Assert.Equal("2007", objFactory.CreateInstance(objRun.EdbPath, objRun.DestPath, EngineRun.Key).GetReaderSubType());
+        }
+
+        [Fact]
+        public void BadInputGivesNoReaderOrNoScan()
+        {
+            EngineRun objRun = new EngineRun();
+            EDBFactory objFactory = new EDBFactory();
+
+            Assert.Null(objFactory.CreateInstance(objRun.EdbPath, objRun.DestPath, "2007", "wrong key"));
+            Assert.Null(objFactory.CreateInstance(objRun.EdbPath, objRun.DestPath, "2007", "LICENSE_KEY_PLACEHOLDER"));
+            Assert.Null(objFactory.CreateInstance(objRun.EdbPath, objRun.DestPath, "2005", EngineRun.Key));
+            Assert.Null(objFactory.CreateInstance(Path.Combine(objRun.Folder, "missing.edb"), objRun.DestPath, EngineRun.Key));
+            Assert.Null(objFactory.CreateInstance(objRun.EdbPath, "", "2007", EngineRun.Key));
+            TORTEZA.Reader.IReader objReader = objFactory.CreateInstance(objRun.EdbPath, objRun.DestPath, "2007", EngineRun.Key);
+            objReader.m_strDestFolderPath = "";
+            Assert.False(objReader.Scan(new ScanParams()));
+        }
+
+        [Fact]
+        public void ScanRaisesTheMailboxItsFolderTreeAndProgress()
+        {
+            EngineRun objRun = new EngineRun();
+            objRun.Open((IEDBEngine)new EDBFactory().CreateInstance(objRun.EdbPath, objRun.DestPath, "2007", EngineRun.Key));
+
+            Assert.True(objRun.Engine.Scan(new ScanParams()));
+
+            Assert.Equal("Alice", Assert.Single(objRun.Of<Mailbox>()).m_strMailboxName);
+            List<Folder> lstFolders = objRun.Of<Folder>();
+            Assert.Equal(new[] { "\\\\Alice\\Top", "\\\\Alice\\Top\\Inbox", "\\\\Alice\\Top\\Calendar", "\\\\Alice\\Top\\Contacts",
+                "\\\\Alice\\Top\\Tasks", "\\\\Alice\\Top\\Notes", "\\\\Alice\\Top\\Journal" }, lstFolders.Select(f => f.m_folderPath));
+            Assert.Equal(FolderType.Calendar, lstFolders.Single(f => f.m_strFolderName == "Calendar").m_FolderType);
+            Assert.Equal(new[] { 40, 60, 100 }, objRun.Percentages);
+        }
+
+        [Fact]
+        public void GetFolderItemsRaisesEachItemKindFromItsFolder()
+        {
+            EngineRun objRun = new EngineRun().Scanned();
+            foreach (string strFolder in new[] { SampleMailbox.InboxId, SampleMailbox.CalendarId, SampleMailbox.ContactsId, SampleMailbox.TasksId, SampleMailbox.NotesId, SampleMailbox.JournalId })
+                objRun.Engine.GetFolderItems(objRun.FolderId(strFolder));
+
+            Mail objMail = Assert.Single(objRun.Of<Mail>());
+            Assert.Equal("Quarterly report", objMail.Subject);
+            Assert.Equal("Figures attached.", objMail.Body);
+            Assert.Equal("alice@example.com", objMail.SenderEmailAddress);
+            Assert.Equal("bob@example.com", objMail.To);
+            Assert.Equal("carol@example.com", objMail.CC);
+            Assert.Equal(SampleMailbox.Sent, objMail.SentOn.ToUniversalTime());
+            Attachment objAttachment = Assert.Single(objRun.Of<Attachment>());
+            Assert.Equal("report.txt", objAttachment.FileName);
+            Assert.Equal("revenue 42", System.Text.Encoding.ASCII.GetString(objAttachment.AsArray));
+            AppointmentItem objAppointment = Assert.Single(objRun.Of<AppointmentItem>());
+            Assert.Equal(("Planning", "Room 1"), (objAppointment.Subject, objAppointment.Location));
+            Assert.Equal(SampleMailbox.Sent.AddHours(1), objAppointment.End.ToUniversalTime());
+            Assert.Equal(1, objAppointment.RecurrenceType);
+            Assert.StartsWith("Occurs every week from ", objAppointment.RecurrenceString);
+            ContactItem objContact = Assert.Single(objRun.Of<ContactItem>());
+            Assert.Equal(("Dan Brown", "dan@example.com"), (objContact.FullName, objContact.Email1Address));
+            Assert.Equal("Team", Assert.Single(objRun.Of<DistListItem>()).DLName);
+            TaskItem objTask = Assert.Single(objRun.Of<TaskItem>());
+            Assert.Equal(("Send report", "Alice"), (objTask.Subject, objTask.Owner));
+            Assert.Equal(SampleMailbox.Sent.AddDays(2), objTask.DueDate.ToUniversalTime());
+            Assert.Equal("Buy milk today", Assert.Single(objRun.Of<NoteItem>()).HTMLBody);
+            JournalItem objJournal = Assert.Single(objRun.Of<JournalItem>());
+            Assert.Equal(("Call with Bob", "Phone call"), (objJournal.Subject, objJournal.EntryID));
+            Assert.Equal(new uint[] { 1, 1, 2, 1, 1, 1 }, objRun.Completions);
+        }
+
+        [Fact]
+        public void FetchesEachItemKindAndAttachmentById()
+        {
+            EngineRun objRun = new EngineRun().Scanned();
+            IEDBEngine objEngine = objRun.Engine;
+            GetParams objParams = new GetParams();
+            MailID objMailId = objRun.Item<MailID>(SampleMailbox.InboxId, SampleMailbox.MailId);
+            AttachmentID objAttachmentId = new AttachmentID(objEngine.GetReaderGuid().ToString(), SampleMailbox.MailboxId, SampleMailbox.InboxId,
+                SampleMailbox.MailId, SampleMailbox.AttachmentId);
+
+            Assert.Equal("Quarterly report", objEngine.GetMail(objParams, objMailId).Subject);
+            Assert.Equal("Quarterly report", objEngine.GetMail(objMailId).Subject);
+            Assert.Equal("Planning", objEngine.GetCalendar(objParams, objRun.Item<AppointmentID>(SampleMailbox.CalendarId, SampleMailbox.AppointmentId)).Subject);
+            Assert.Equal("Dan Brown", objEngine.GetContact(objParams, objRun.Item<ContactID>(SampleMailbox.ContactsId, SampleMailbox.ContactId)).FullName);
+            Assert.Equal("Team", objEngine.GetDistributionList(objParams, objRun.Item<DistributionListID>(SampleMailbox.ContactsId, SampleMailbox.DistListId)).DLName);
+            Assert.Equal("Send report", objEngine.GetTask(objParams, objRun.Item<TaskID>(SampleMailbox.TasksId, SampleMailbox.TaskId)).Subject);
+            Assert.Equal("Buy milk", objEngine.GetNote(objParams, objRun.Item<NoteID>(SampleMailbox.NotesId, SampleMailbox.NoteId)).Subject);
+            Assert.Equal("Call with Bob", objEngine.GetJournal(objParams, objRun.Item<JournalID>(SampleMailbox.JournalId, SampleMailbox.JournalEntryId)).Subject);
+            Assert.Equal("report.txt", objEngine.GetAttachment(objAttachmentId).FileName);
+            Assert.Null(objEngine.GetMail(objParams, objRun.Item<MailID>(SampleMailbox.InboxId, "02000000000000FF")));
+            objRun.Events.Clear();
+
+            Assert.Equal(1u, objEngine.GetMailList(objParams, new[] { objMailId }));
+            Assert.Equal(1u, objEngine.GetCalendarList(objParams, new[] { objRun.Item<AppointmentID>(SampleMailbox.CalendarId, SampleMailbox.AppointmentId) }));
+            Assert.Equal(1u, objEngine.GetContactList(objParams, new[] { objRun.Item<ContactID>(SampleMailbox.ContactsId, SampleMailbox.ContactId) }));
+            Assert.Equal(1u, objEngine.GetDistributionItemsList(objParams, new[] { objRun.Item<DistributionListID>(SampleMailbox.ContactsId, SampleMailbox.DistListId) }));
+            Assert.Equal(1u, objEngine.GetTaskList(objParams, new[] { objRun.Item<TaskID>(SampleMailbox.TasksId, SampleMailbox.TaskId) }));
+            Assert.Equal(1u, objEngine.GetNoteList(objParams, new[] { objRun.Item<NoteID>(SampleMailbox.NotesId, SampleMailbox.NoteId) }));
+            Assert.Equal(1u, objEngine.GetJournalList(objParams, new[] { objRun.Item<JournalID>(SampleMailbox.JournalId, SampleMailbox.JournalEntryId) }));
+            Assert.Equal(1u, objEngine.GetAttachmentsFromAttachmentIds(new[] { objAttachmentId }));
+            Assert.Equal(new[] { "Quarterly report", "Planning", "Dan Brown", "Team", "Send report", "Buy milk", "Call with Bob" },
+                objRun.Events.OfType<GenericMessageItem>().Select(i => i is ContactItem ? ((ContactItem)i).FullName : i is DistListItem ? ((DistListItem)i).DLName : i.Subject));
+            Assert.Equal(2, objRun.Of<Attachment>().Count);
+        }
+
+        [Fact]
+        public void GenerateModeWritesEmlAndIcsFiles()
+        {
+            EngineRun objRun = new EngineRun().Scanned();
+            GetParams objParams = new GetParams { EnumMode = Mode.Generate };
+
+            objRun.Engine.GetFolderItems(objParams, objRun.FolderId(SampleMailbox.InboxId));
+            objRun.Engine.GetFolderItems(objParams, objRun.FolderId(SampleMailbox.CalendarId));
+
+            string strEml = File.ReadAllText(Assert.Single(Directory.GetFiles(objRun.DestPath, "*.eml", SearchOption.AllDirectories)));
+            Assert.Contains("Subject: Quarterly report", strEml);
+            Assert.Contains("To: bob@example.com", strEml);
+            Assert.Contains("filename=report.txt", strEml);
+            string strIcs = File.ReadAllText(Assert.Single(Directory.GetFiles(objRun.DestPath, "*.ics")));
+            Assert.Contains("SUMMARY:Planning", strIcs);
+            Assert.Contains("DTSTART:" + SampleMailbox.Sent.ToLocalTime().ToString("yyyyMMdd'T'HHmmss"), strIcs);
+        }
+
+        [Fact]
+        public void ItemFiltersOfGetParamsAndScanParamsChooseTheKinds()
+        {
+            List<MailItemType> lstMailOnly = new List<MailItemType> { MailItemType.Mail };
+            GetParams objMailOnly = new GetParams { ObjectFilter = new ObjectFilterOptions { bIsEmailFilter = true, ObjChkItemType = lstMailOnly } };
+            EngineRun objRun = new EngineRun().Scanned();
+
+            objRun.Engine.GetFolderItems(objMailOnly, objRun.FolderId(SampleMailbox.ContactsId));
+            objRun.Engine.GetFolderItems(objMailOnly, objRun.FolderId(SampleMailbox.InboxId));
+            Assert.Null(objRun.Engine.GetTask(objMailOnly, objRun.Item<TaskID>(SampleMailbox.TasksId, SampleMailbox.TaskId)));
+            Assert.Equal(new[] { typeof(Attachment), typeof(Mail) }, objRun.Events.Select(e => e.GetType()));
+
+            EngineRun objContactsOnly = new EngineRun().Scanned(new ScanParams { m_ObjScanObjectList = new List<MailItemType> { MailItemType.Contact } });
+            objContactsOnly.Engine.GetFolderItems(objContactsOnly.FolderId(SampleMailbox.InboxId));
+            objContactsOnly.Engine.GetFolderItems(objContactsOnly.FolderId(SampleMailbox.ContactsId));
+            Assert.Equal(new[] { typeof(ContactItem) }, objContactsOnly.Events.Select(e => e.GetType()));
+        }
+    }
+}

@@ -1,0 +1,102 @@
+using System;
+using System.IO;
+using System.Text;
+
+namespace EdbEngine.Tests
+{
+    /// <summary>
+    /// One mailbox "Alice" whose folder "Top" holds a folder per item kind: a mail with a sender,
+    /// To and CC and one attachment, a weekly appointment, a contact and a distribution list, a
+    /// task, a note and a journal entry.
+    /// </summary>
+    internal static class SampleMailbox
+    {
+        internal const string MailboxId = "0100000000000001";
+        internal const string TopId = "0100000000000010", InboxId = "0100000000000011", CalendarId = "0100000000000012",
+            ContactsId = "0100000000000013", TasksId = "0100000000000014", NotesId = "0100000000000015", JournalId = "0100000000000016";
+        internal const string MailId = "0200000000000001", AppointmentId = "0200000000000002", ContactId = "0200000000000003",
+            DistListId = "0200000000000004", TaskId = "0200000000000005", NoteId = "0200000000000006", JournalEntryId = "0200000000000007";
+        internal const string AttachmentId = "0300000000000001";
+        internal static readonly DateTime Sent = new DateTime(2024, 5, 6, 7, 8, 9, DateTimeKind.Utc);
+
+        internal static MailboxSpec Build()
+        {
+            ItemSpec objMail = new ItemSpec { Id = MailId, MessageClass = "IPM.Note", Subject = "Quarterly report" };
+            objMail.Columns["S1000"] = "Figures attached.";
+            objMail.Columns["T836e"] = Sent.ToFileTimeUtc();
+            objMail.Columns["N67b4"] = MailboxDatabase.Recipients(Tuple.Create(1, "Bob Smith", "bob@example.com"), Tuple.Create(2, "Carol", "carol@example.com"));
+            objMail.Columns["N67b6"] = MailboxDatabase.Sender("Alice", "alice@example.com");
+            objMail.Attachments.Add(new AttachmentSpec { Id = AttachmentId, FileName = "report.txt", Data = Encoding.ASCII.GetBytes("revenue 42") });
+
+            ItemSpec objAppointment = new ItemSpec { Id = AppointmentId, MessageClass = "IPM.Appointment", Subject = "Planning" };
+            objAppointment.Columns["T10c3"] = Sent.ToFileTimeUtc();
+            objAppointment.Columns["T10c4"] = Sent.AddHours(1).ToFileTimeUtc();
+            objAppointment.Columns["S8009"] = "Room 1";
+            objAppointment.Columns["N81ae"] = WeeklyPattern(Sent.Date, Sent.Date.AddDays(63));
+
+            ItemSpec objContact = new ItemSpec { Id = ContactId, MessageClass = "IPM.Contact", Subject = "Dan Brown" };
+            objContact.Columns["S3001"] = "Dan Brown";
+            objContact.Columns["S3a06"] = "Dan";
+            objContact.Columns["S3a11"] = "Brown";
+            objContact.Columns["S8013"] = "dan@example.com";
+
+            ItemSpec objDistList = new ItemSpec { Id = DistListId, MessageClass = "IPM.DistList", Subject = "Team" };
+            objDistList.Columns["S3001"] = "Team";
+
+            ItemSpec objTask = new ItemSpec { Id = TaskId, MessageClass = "IPM.Task", Subject = "Send report" };
+            objTask.Columns["T8144"] = Sent.ToFileTimeUtc();
+            objTask.Columns["T8145"] = Sent.AddDays(2).ToFileTimeUtc();
+            objTask.Columns["S8122"] = "Alice";
+
+            ItemSpec objNote = new ItemSpec { Id = NoteId, MessageClass = "IPM.StickyNote", Subject = "Buy milk" };
+            objNote.Columns["N1013"] = Encoding.ASCII.GetBytes("Buy milk today");
+
+            ItemSpec objJournal = new ItemSpec { Id = JournalEntryId, MessageClass = "IPM.Activity", Subject = "Call with Bob" };
+            objJournal.Columns["S801a"] = "Phone call";
+            objJournal.Columns["T81be"] = Sent.ToFileTimeUtc();
+
+            FolderSpec objTop = new FolderSpec { Id = TopId, Name = "Top", ContainerClass = "" };
+            objTop.Folders.Add(new FolderSpec { Id = InboxId, Name = "Inbox", Items = { objMail } });
+            objTop.Folders.Add(new FolderSpec { Id = CalendarId, Name = "Calendar", ContainerClass = "IPF.Appointment", Items = { objAppointment } });
+            objTop.Folders.Add(new FolderSpec { Id = ContactsId, Name = "Contacts", ContainerClass = "IPF.Contact", Items = { objContact, objDistList } });
+            objTop.Folders.Add(new FolderSpec { Id = TasksId, Name = "Tasks", ContainerClass = "IPF.Task", Items = { objTask } });
+            objTop.Folders.Add(new FolderSpec { Id = NotesId, Name = "Notes", ContainerClass = "IPF.StickyNote", Items = { objNote } });
+            objTop.Folders.Add(new FolderSpec { Id = JournalId, Name = "Journal", ContainerClass = "IPF.Journal", Items = { objJournal } });
+            return new MailboxSpec { Id = MailboxId, Name = "Alice", Folders = { objTop } };
+        }
+
+        /// <summary>
+        /// Writes the sample as an Exchange 2007 database (format 12, 8 KB pages).
+        /// </summary>
+        internal static void Write2007(string p_strPath)
+        {
+            MailboxDatabase.Write(p_strPath, 12, 8192, Build());
+        }
+
+        /// <summary>
+        /// A stored recurrence pattern: weekly on Mondays between the two dates.
+        /// </summary>
+        private static byte[] WeeklyPattern(DateTime p_dtStart, DateTime p_dtEnd)
+        {
+            MemoryStream objStream = new MemoryStream();
+            BinaryWriter objWriter = new BinaryWriter(objStream);
+            objWriter.Write((ushort)0x3004);
+            objWriter.Write((ushort)0x3004);
+            objWriter.Write((ushort)0x200B);
+            objWriter.Write((ushort)1);
+            objWriter.Write((ushort)0);
+            objWriter.Write(0);
+            objWriter.Write(1);
+            objWriter.Write(0);
+            objWriter.Write(2);
+            objWriter.Write(0x2021);
+            objWriter.Write(10);
+            objWriter.Write(0);
+            objWriter.Write(0);
+            objWriter.Write(0);
+            objWriter.Write((uint)(p_dtStart - new DateTime(1601, 1, 1)).TotalMinutes);
+            objWriter.Write((uint)(p_dtEnd - new DateTime(1601, 1, 1)).TotalMinutes);
+            return objStream.ToArray();
+        }
+    }
+}
