@@ -1,5 +1,11 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Text;
+using EdbEngine;
+using TORTEZA.MailExaminerCommon;
+using TORTEZA.Reader;
+using TORTEZA.SysMessagingItems;
 
 namespace Example
 {
@@ -8,12 +14,32 @@ namespace Example
     /// </summary>
     internal static class Program
     {
+        private const string Usage = "usage:\n  vmdk <folder> <offset> <size>\n"
+            + "  edb <edb> <dest> --key <key> [--type 2003|2007|2010|2013] [--stm <stm>] [--fetch] [--eml] [--advanced] [--save <file>] [--resume <file>]";
+
+        private static readonly List<MailboxID> s_lstMailboxes = new List<MailboxID>();
+        private static readonly List<FolderID> s_lstFolders = new List<FolderID>();
+        private static readonly List<object> s_lstItems = new List<object>();
+
         private static int Main(string[] args)
         {
             if (args.Length >= 4 && args[0] == "vmdk")
                 return Vmdk(args[1], long.Parse(args[2]), int.Parse(args[3]));
-            Console.Error.WriteLine("usage: vmdk <folder> <offset> <size>");
+            if (args.Length >= 3 && args[0] == "edb")
+                return Edb(args[1], args[2], Options(args));
+            Console.Error.WriteLine(Usage);
             return 2;
+        }
+
+        private static Dictionary<string, string> Options(string[] args)
+        {
+            Dictionary<string, string> dictOptions = new Dictionary<string, string>();
+            for (int i = 3; i < args.Length; i++)
+            {
+                bool bHasValue = args[i] == "--key" || args[i] == "--type" || args[i] == "--stm" || args[i] == "--save" || args[i] == "--resume";
+                dictOptions[args[i]] = bHasValue && i + 1 < args.Length ? args[++i] : "";
+            }
+            return dictOptions;
         }
 
         private static int Vmdk(string p_strFolder, long p_lngOffset, int p_iSize)
@@ -36,6 +62,148 @@ namespace Example
                 Console.WriteLine(sbLine.ToString());
             }
             return 0;
+        }
+
+        private static int Edb(string p_strEdb, string p_strDest, Dictionary<string, string> p_dictOptions)
+        {
+            string strKey;
+            if (!p_dictOptions.TryGetValue("--key", out strKey))
+            {
+                Console.Error.WriteLine("--key is required");
+                return 2;
+            }
+            Directory.CreateDirectory(p_strDest);
+            EDBFactory objFactory = new EDBFactory();
+            IReader objReader;
+            string strValue;
+            if (p_dictOptions.TryGetValue("--resume", out strValue))
+            {
+                DeSerialiseParams objResume = new DeSerialiseParams();
+                objResume.m_strDeserialiseFilePath = strValue;
+                objResume.m_strSourcePath = p_strEdb;
+                objResume.m_strDestinationPath = p_strDest;
+                objReader = objFactory.CreateInstance(objResume, strKey);
+            }
+            else if (p_dictOptions.TryGetValue("--type", out strValue))
+                objReader = objFactory.CreateInstance(p_strEdb, p_strDest, strValue, strKey);
+            else
+            {
+                EDBCreateParam objParams = new EDBCreateParam { m_strSourcePath = p_strEdb, m_strDestinationPath = p_strDest };
+                if (p_dictOptions.TryGetValue("--stm", out strValue))
+                    objParams.m_stmFilePath = strValue;
+                objReader = objFactory.CreateInstance(objParams, strKey);
+            }
+            IEDBEngine objEngine = objReader as IEDBEngine;
+            if (null == objEngine)
+            {
+                Console.Error.WriteLine("no reader: the key, the database type or the file is not accepted");
+                return 1;
+            }
+            Subscribe(objEngine);
+            Console.WriteLine("reader " + objEngine.GetReaderSubType() + " " + objEngine.GetReaderGuid());
+
+            if (p_dictOptions.ContainsKey("--resume"))
+            {
+                objEngine.GetAllMailBoxes();
+                foreach (MailboxID objMailbox in s_lstMailboxes.ToArray())
+                    objEngine.GetAllFolders(objMailbox);
+            }
+            else
+            {
+                ScanParams objScan = new ScanParams();
+                if (p_dictOptions.ContainsKey("--advanced"))
+                    objScan.m_objScanType = ScanType.AdvanceScan;
+                if (!objEngine.Scan(objScan))
+                {
+                    Console.Error.WriteLine("scan failed");
+                    return 1;
+                }
+            }
+            GetParams objGet = new GetParams();
+            if (p_dictOptions.ContainsKey("--eml"))
+                objGet.EnumMode = Mode.Generate;
+            foreach (FolderID objFolder in s_lstFolders.ToArray())
+                objEngine.GetFolderItems(objGet, objFolder);
+
+            if (p_dictOptions.ContainsKey("--fetch"))
+                Fetch(objEngine, objGet);
+            if (p_dictOptions.TryGetValue("--save", out strValue))
+                Console.WriteLine("saved " + objEngine.Serialize(strValue));
+            return 0;
+        }
+
+        private static void Subscribe(IEDBEngine p_objEngine)
+        {
+            p_objEngine.eGetMailbox += o =>
+            {
+                Mailbox m = (Mailbox)o;
+                s_lstMailboxes.Add(m.m_objMailboxID);
+                Console.WriteLine("mailbox " + m.m_objMailboxID.m_strMailboxID + " " + m.m_strMailboxName);
+            };
+            p_objEngine.eGetFolder += o =>
+            {
+                Folder f = (Folder)o;
+                s_lstFolders.Add(f.m_objFolderID);
+                Console.WriteLine("folder " + f.m_objFolderID.m_strFolderID + " " + f.m_folderPath + " (" + f.m_FolderType + ")");
+            };
+            p_objEngine.eGetPercentage += p => Console.WriteLine("progress " + p + "%");
+            p_objEngine.eFolderItemsCompletion += c => Console.WriteLine("folder " + c.m_objFolderID.m_strFolderID + " done: " + c.m_uiFolderItemsCnt + " items");
+            p_objEngine.eGetMail += m => Print("mail", m, m.m_objMailID, "from " + m.SenderEmailAddress + " to " + m.To + " cc " + m.CC + " sent " + m.SentOn + " body " + m.Body);
+            p_objEngine.eventCalendarFound += a => Print("appointment", a, a.Appointment_ID, a.Start + " - " + a.End + " at " + a.Location + " " + a.RecurrenceString);
+            p_objEngine.eventContactFound += c => Print("contact", c, c.Contact_ID, c.FullName + " " + c.FirstName + " " + c.LastName + " " + c.Email1Address);
+            p_objEngine.eventDistListFound += d => Print("distribution list", d, d.DistList_ID, d.DLName);
+            p_objEngine.eventTaskFound += t => Print("task", t, t.Task_ID, "owner " + t.Owner + " due " + t.DueDate);
+            p_objEngine.eventNoteFound += n => Print("note", n, n.Note_ID, n.HTMLBody ?? n.Body);
+            p_objEngine.eventJournalFound += j => Print("journal", j, j.Journal_ID, j.EntryID + " " + j.Start);
+            p_objEngine.eGetAttachment += a =>
+            {
+                if (null == a)
+                    return;
+                s_lstItems.Add(a);
+                Console.WriteLine("  attachment " + (null == a.Attachment_ID ? "" : a.Attachment_ID.m_strAttachmentID) + " " + a.FileName + " " + a.FileSize + " bytes");
+            };
+        }
+
+        private static void Print(string p_strKind, GenericMessageItem p_objItem, GenericItemID p_objId, string p_strFields)
+        {
+            s_lstItems.Add(p_objItem);
+            Console.WriteLine(p_strKind + " " + (null == p_objId ? "" : p_objId.m_strGenericID) + " \"" + p_objItem.Subject + "\" " + p_strFields);
+        }
+
+        /// <summary>
+        /// Fetches each listed item again by its id and prints it.
+        /// </summary>
+        private static void Fetch(IEDBEngine p_objEngine, GetParams p_objGet)
+        {
+            Console.WriteLine("fetching by id");
+            foreach (object objItem in s_lstItems.ToArray())
+            {
+                object objFetched = null;
+                if (objItem is Mail)
+                    objFetched = p_objEngine.GetMail(p_objGet, ((Mail)objItem).m_objMailID);
+                else if (objItem is AppointmentItem)
+                    objFetched = p_objEngine.GetCalendar(p_objGet, ((AppointmentItem)objItem).Appointment_ID);
+                else if (objItem is ContactItem)
+                    objFetched = p_objEngine.GetContact(p_objGet, ((ContactItem)objItem).Contact_ID);
+                else if (objItem is DistListItem)
+                    objFetched = p_objEngine.GetDistributionList(p_objGet, ((DistListItem)objItem).DistList_ID);
+                else if (objItem is TaskItem)
+                    objFetched = p_objEngine.GetTask(p_objGet, ((TaskItem)objItem).Task_ID);
+                else if (objItem is NoteItem)
+                    objFetched = p_objEngine.GetNote(p_objGet, ((NoteItem)objItem).Note_ID);
+                else if (objItem is JournalItem)
+                    objFetched = p_objEngine.GetJournal(p_objGet, ((JournalItem)objItem).Journal_ID);
+                else if (objItem is Attachment)
+                    objFetched = p_objEngine.GetAttachment(((Attachment)objItem).Attachment_ID);
+                GenericMessageItem objMessage = objFetched as GenericMessageItem;
+                Attachment objAttachment = objFetched as Attachment;
+                if (null != objMessage)
+                    Console.WriteLine("fetched " + objMessage.GetType().Name + " \"" + objMessage.Subject + "\"");
+                else if (null != objAttachment)
+                    Console.WriteLine("fetched attachment " + objAttachment.FileName + " " + objAttachment.FileSize + " bytes");
+                else
+                    Console.WriteLine("fetched nothing for a " + objItem.GetType().Name);
+            }
         }
     }
 }

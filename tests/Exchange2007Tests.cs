@@ -223,5 +223,37 @@ namespace EdbEngine.Tests
             objContactsOnly.Engine.GetFolderItems(objContactsOnly.FolderId(SampleMailbox.ContactsId));
             Assert.Equal(new[] { typeof(ContactItem) }, objContactsOnly.Events.Select(e => e.GetType()));
         }
+        [Fact]
+        public void AdvancedScanFindsTheTreeAndItemsPageByPage()
+        {
+            EngineRun objRun = new EngineRun().Scanned(new ScanParams { m_objScanType = ScanType.AdvanceScan });
+
+            objRun.Engine.GetFolderItems(objRun.FolderId(SampleMailbox.InboxId));
+
+            Assert.Equal("Quarterly report", Assert.Single(objRun.Of<Mail>()).Subject);
+        }
+
+        [Fact]
+        public void SavedSessionResumesWithItsMailboxesFoldersAndItems()
+        {
+            EngineRun objRun = new EngineRun().Scanned();
+            string strSession = Path.Combine(objRun.Folder, "session.bin");
+            Assert.True(objRun.Engine.Serialize(strSession));
+            DeSerialiseParams objResume = new DeSerialiseParams();
+            objResume.m_strDeserialiseFilePath = strSession;
+            objResume.m_strSourcePath = objRun.EdbPath;
+            objResume.m_strDestinationPath = objRun.DestPath;
+
+            EngineRun objResumed = new EngineRun();
+            objResumed.Open((IEDBEngine)new EDBFactory().CreateInstance(objResume, EngineRun.Key));
+            objResumed.Engine.GetAllMailBoxes();
+            objResumed.Engine.GetAllFolders(new MailboxID(objResumed.Engine.GetReaderGuid().ToString(), SampleMailbox.MailboxId));
+            objResumed.Engine.GetFolderItems(objResumed.FolderId(SampleMailbox.InboxId));
+
+            Assert.Equal(objRun.Engine.GetReaderGuid(), objResumed.Engine.GetReaderGuid());
+            Assert.Equal("Alice", Assert.Single(objResumed.Of<Mailbox>()).m_strMailboxName);
+            Assert.Equal(7, objResumed.Of<Folder>().Count);
+            Assert.Equal("Quarterly report", Assert.Single(objResumed.Of<Mail>()).Subject);
+        }
     }
 }

@@ -17,7 +17,7 @@ namespace EdbEngine
     [Serializable]
     public class ApplicationVariables
     {
-        [NonSerialized] internal DatabaseManager dbManager;
+        [NonSerialized] internal DatabaseManager dbManager = new DatabaseManager();
         public string DBPath;
         public object EdbHelper_locker = new object();
         public Hashtable FolderIdToMailboxMap = new Hashtable();
