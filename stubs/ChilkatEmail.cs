@@ -26,8 +26,8 @@ namespace Chilkat
 
         public DateTime EmailDate
         {
-            get { return m_objMessage.Date.UtcDateTime; }
-            set { m_objMessage.Date = new DateTimeOffset(DateTime.SpecifyKind(value, DateTimeKind.Utc)); }
+            get { return m_objMessage.Date.LocalDateTime; }
+            set { m_objMessage.Date = new DateTimeOffset(value); }
         }
 
         /// <summary>The sender as text ("Name &lt;address&gt;"); set with a display name alone.</summary>

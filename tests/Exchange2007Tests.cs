@@ -200,6 +200,7 @@ namespace EdbEngine.Tests
             string strEml = File.ReadAllText(Assert.Single(Directory.GetFiles(objRun.DestPath, "*.eml", SearchOption.AllDirectories)));
             Assert.Contains("Subject: Quarterly report", strEml);
             Assert.Contains("To: bob@example.com", strEml);
+            Assert.Contains("Date: " + SampleMailbox.Sent.ToLocalTime().ToString("ddd, dd MMM yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture), strEml);
             Assert.Contains("filename=report.txt", strEml);
             string strIcs = File.ReadAllText(Assert.Single(Directory.GetFiles(objRun.DestPath, "*.ics")));
             Assert.Contains("SUMMARY:Planning", strIcs);

@@ -107,7 +107,7 @@ namespace TORTEZA.MailExaminerCommon
         public ScanType m_objScanType;
         public Mode m_objMode;
         public bool m_bSkipSystemFolders;
-        public int m_iNumOfThreadsInPool = 1;
+        public int m_iNumOfThreadsInPool;
         public List<MailItemType> m_ObjScanObjectList;
         public GetParams m_objGetParams;
     }

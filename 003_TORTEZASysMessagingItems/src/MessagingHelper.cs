@@ -35,7 +35,7 @@ namespace TORTEZA.MessagingHelper
             AddAddresses(objMessage.Bcc, p_objMail.BCC);
             objMessage.Subject = p_objMail.Subject ?? "";
             if (p_objMail.SentOn != DateTime.MinValue)
-                objMessage.Date = new DateTimeOffset(DateTime.SpecifyKind(p_objMail.SentOn, DateTimeKind.Utc));
+                objMessage.Date = new DateTimeOffset(p_objMail.SentOn);
             if (!string.IsNullOrEmpty(p_objMail.InternetMessageID))
                 objMessage.MessageId = p_objMail.InternetMessageID.Trim('<', '>');
             BodyBuilder objBody = new BodyBuilder();
@@ -107,7 +107,7 @@ namespace TORTEZA.MessagingHelper
             objMail.CC = JoinAddresses(objMessage.Cc);
             objMail.BCC = JoinAddresses(objMessage.Bcc);
             objMail.Subject = objMessage.Subject;
-            objMail.SentOn = objMessage.Date.UtcDateTime;
+            objMail.SentOn = objMessage.Date.LocalDateTime;
             objMail.InternetMessageID = objMessage.MessageId;
             objMail.FolderPath = p_strFolderPath;
             objMail.TransportMessageHeader = string.Join("\r\n", objMessage.Headers.Select(h => h.ToString()));
