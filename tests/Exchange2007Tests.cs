@@ -256,5 +256,64 @@ namespace EdbEngine.Tests
             Assert.Equal(7, objResumed.Of<Folder>().Count);
             Assert.Equal("Quarterly report", Assert.Single(objResumed.Of<Mail>()).Subject);
         }
+        [Fact]
+        public void StoreWithoutMailboxTableIsReadAsPublicFolders()
+        {
+            EngineRun objRun = new EngineRun();
+            MailboxSpec objPublic = SampleMailbox.Build();
+            objPublic.Id = "0100000000000006";
+            objPublic.Name = null;
+            MailboxDatabase.Write(objRun.EdbPath, 12, 8192, objPublic);
+            objRun.Open((IEDBEngine)new EDBFactory().CreateInstance(objRun.EdbPath, objRun.DestPath, "2007", EngineRun.Key));
+
+            Assert.True(objRun.Engine.Scan(new ScanParams()));
+            Folder objInbox = objRun.Of<Folder>().Single(f => f.m_strFolderName == "Inbox");
+            objRun.Engine.GetFolderItems(objInbox.m_objFolderID);
+
+            Mailbox objMailbox = Assert.Single(objRun.Of<Mailbox>());
+            Assert.True(objMailbox.m_isPublicStore);
+            Assert.Equal("\\\\Public folder\\Public Root\\Top\\Inbox", objInbox.m_folderPath);
+            Assert.Equal("Quarterly report", Assert.Single(objRun.Of<Mail>()).Subject);
+        }
+
+        [Fact]
+        public void StopProcessHaltsListingUntilReset()
+        {
+            EngineRun objRun = new EngineRun().Scanned();
+
+            objRun.Engine.StopProcess();
+            objRun.Engine.GetFolderItems(objRun.FolderId(SampleMailbox.InboxId));
+            Assert.Empty(objRun.Events);
+
+            objRun.Engine.Reset();
+            objRun.Engine.GetFolderItems(objRun.FolderId(SampleMailbox.InboxId));
+            Assert.Single(objRun.Of<Mail>());
+        }
+
+        [Theory]
+        [InlineData("disk.001")]
+        [InlineData("volume.bin")]
+        public void ReadsADatabaseInsideARawImageOrAContainer(string p_strImage)
+        {
+            EngineRun objRun = new EngineRun();
+            byte[] btEdb = File.ReadAllBytes(objRun.EdbPath);
+            byte[] btImage = new byte[1536 + btEdb.Length + 4096];
+            btEdb.CopyTo(btImage, 1536);
+            string strImage = Path.Combine(objRun.Folder, p_strImage);
+            File.WriteAllBytes(strImage, btImage);
+            TORTEZA.FileSystemItems.EDBFile objFile = new TORTEZA.FileSystemItems.EDBFile { ActualSize = btEdb.Length };
+            objFile.Offsets.Add(1536);
+            objFile.Sizes.Add(btEdb.Length);
+            if (strImage.EndsWith("001"))
+                objFile.ReaderStream = strImage;
+            CreateParam objParams = new CreateParam { m_strSourcePath = strImage, m_strDestinationPath = objRun.DestPath, m_objFileObject = objFile };
+
+            objRun.Open((IEDBEngine)new EDBFactory().CreateInstance(objParams, EngineRun.Key));
+            Assert.True(objRun.Engine.Scan(new ScanParams()));
+            objRun.Engine.GetFolderItems(objRun.FolderId(SampleMailbox.InboxId));
+
+            Assert.Equal(7, objRun.Of<Folder>().Count);
+            Assert.Equal("Quarterly report", Assert.Single(objRun.Of<Mail>()).Subject);
+        }
     }
 }

@@ -49,10 +49,15 @@ namespace EdbEngine.Tests
     /// </summary>
     internal static class MailboxDatabase
     {
+        /// <summary>
+        /// A mailbox without a name stands for the public folders: no Mailbox table is written,
+        /// and its folders hang below its id (the public root 0100000000000006).
+        /// </summary>
         internal static void Write(string p_strPath, int p_iVersion, int p_iPageSize, params MailboxSpec[] p_arrMailboxes)
         {
             EseWriter objWriter = new EseWriter(p_iVersion, p_iPageSize);
-            EseTable objMailbox = objWriter.Table("Mailbox").Column(1, "Q6764", ColType.Binary, 8).Column(128, "S3001", ColType.Text);
+            EseTable objMailbox = p_arrMailboxes.Any(m => m.Name == null) ? new EseTable()
+                : objWriter.Table("Mailbox").Column(1, "Q6764", ColType.Binary, 8).Column(128, "S3001", ColType.Text);
             EseTable objFolders = objWriter.Table("Folders").Column(1, "Q6748", ColType.Binary, 8).Column(2, "Q6749", ColType.Binary, 8)
                 .Column(3, "Q6764", ColType.Binary, 8).Column(128, "S3001", ColType.Text).Column(129, "S3613", ColType.Text);
             List<Tuple<FolderSpec, ItemSpec>> lstItems = new List<Tuple<FolderSpec, ItemSpec>>();
