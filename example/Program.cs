@@ -84,13 +84,17 @@ namespace Example
                 objResume.m_strDestinationPath = p_strDest;
                 objReader = objFactory.CreateInstance(objResume, strKey);
             }
-            else if (p_dictOptions.TryGetValue("--type", out strValue))
-                objReader = objFactory.CreateInstance(p_strEdb, p_strDest, strValue, strKey);
             else
             {
+                // Without a type the file header chooses the engine.
                 EDBCreateParam objParams = new EDBCreateParam { m_strSourcePath = p_strEdb, m_strDestinationPath = p_strDest };
+                if (p_dictOptions.TryGetValue("--type", out strValue))
+                    objParams.m_strFileType = strValue;
                 if (p_dictOptions.TryGetValue("--stm", out strValue))
+                {
                     objParams.m_stmFilePath = strValue;
+                    objParams.m_ExtraFilesPath = new System.Collections.ArrayList { strValue };
+                }
                 objReader = objFactory.CreateInstance(objParams, strKey);
             }
             IEDBEngine objEngine = objReader as IEDBEngine;

@@ -22,10 +22,10 @@ namespace EdbEngine.Tests
         internal readonly List<int> Percentages = new List<int>();
         internal readonly List<uint> Completions = new List<uint>();
 
-        internal EngineRun()
+        internal EngineRun(Action<string> p_objWrite = null)
         {
             Directory.CreateDirectory(DestPath);
-            SampleMailbox.Write2007(EdbPath);
+            (p_objWrite ?? SampleMailbox.Write2007)(EdbPath);
         }
 
         internal EngineRun Open(IEDBEngine p_objEngine)
