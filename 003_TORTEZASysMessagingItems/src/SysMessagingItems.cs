@@ -362,7 +362,6 @@ namespace TORTEZA.SysMessagingItems
     [Serializable]
     public class Mail : GenericMessageItem
     {
-        public int AttachmentCount;
         public byte[] ByteArrHtmlBody;
         public string FlagRequest;
         public int FlagStatus;
@@ -378,6 +377,8 @@ namespace TORTEZA.SysMessagingItems
         /// The engines write the mail's id under both names; both reach one value.
         /// </summary>
         public MailID m_objMail_ID { get { return m_objMailID; } set { m_objMailID = value; } }
+
+        public int AttachmentCount { get { return null == Attachments ? 0 : Attachments.Count; } }
     }
 
     [Serializable]

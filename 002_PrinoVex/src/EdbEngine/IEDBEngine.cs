@@ -1,5 +1,3 @@
-using System.Collections;
-using PrinoVex.Recovery.Edb;
 using TORTEZA.MailExaminerCommon;
 using TORTEZA.Reader;
 using TORTEZA.Reader.Reader2;
@@ -9,7 +7,7 @@ namespace EdbEngine
 {
     /// <summary>
     /// What the four database engines offer beyond the reader contract: each item kind by id,
-    /// singly or as a list, and the folder tree they build.
+    /// singly or as a list.
     /// </summary>
     public interface IEDBEngine : IReader, IReader2
     {
@@ -31,10 +29,5 @@ namespace EdbEngine
         uint GetNoteList(GetParams p_objGetParams, NoteID[] p_objNoteIDs);
         uint GetTaskList(GetParams p_objGetParams, TaskID[] p_objTaskIDs);
         uint GetAttachmentsFromAttachmentIds(AttachmentID[] p_objAttachmentIds);
-
-        void readMailboxFolders(bool p_isPublicStore, bool p_isAdvanceScan, bool p_isDeserializeCall, string p_mailboxKey);
-        void getTotalFolderCount(bool p_isPublicStore);
-        void addSubNodes(ref ArrayList p_alistSubNodeIds, ref EdbMailbox p_objMailbox);
-        void addSubNodesForPublicFolders(ref ArrayList p_alistSubNodeIds, ref EDBPublicFolder p_objMailbox);
     }
 }
