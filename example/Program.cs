@@ -201,7 +201,9 @@ namespace Example
                     objFetched = p_objEngine.GetAttachment(((Attachment)objItem).Attachment_ID);
                 GenericMessageItem objMessage = objFetched as GenericMessageItem;
                 Attachment objAttachment = objFetched as Attachment;
-                if (null != objMessage)
+                if (objFetched is ContactItem)
+                    Console.WriteLine("fetched ContactItem " + ((ContactItem)objFetched).FullName);
+                else if (null != objMessage)
                     Console.WriteLine("fetched " + objMessage.GetType().Name + " \"" + objMessage.Subject + "\"");
                 else if (null != objAttachment)
                     Console.WriteLine("fetched attachment " + objAttachment.FileName + " " + objAttachment.FileSize + " bytes");
