@@ -238,7 +238,7 @@ namespace EdbEngine.Tests
             {
                 case ColType.Bit: return new[] { (byte)((bool)p_objValue ? 1 : 0) };
                 case ColType.Long: return BitConverter.GetBytes(Convert.ToInt32(p_objValue));
-                case ColType.Currency: return BitConverter.GetBytes(p_objValue is DateTime ? ((DateTime)p_objValue).ToFileTimeUtc() : Convert.ToInt64(p_objValue));
+                case ColType.Currency: return BitConverter.GetBytes(Convert.ToInt64(p_objValue));
                 case ColType.Text:
                 case ColType.LongText: return Encoding.Unicode.GetBytes((string)p_objValue);
                 default: return (byte[])p_objValue;

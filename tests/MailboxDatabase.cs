@@ -122,7 +122,7 @@ namespace EdbEngine.Tests
         /// The name the reader gives a folder's view table: the first id byte, then the last six,
         /// both in hex without leading zeros ("0100000000001234" gives "1-1234").
         /// </summary>
-        internal static string ViewTableName(string p_strFolderId)
+        private static string ViewTableName(string p_strFolderId)
         {
             return Convert.ToUInt64(p_strFolderId.Substring(0, 2), 16).ToString("x") + "-" + Convert.ToUInt64(p_strFolderId.Substring(4), 16).ToString("X");
         }
@@ -139,7 +139,7 @@ namespace EdbEngine.Tests
             }
         }
 
-        internal static byte[] Hex(string p_strHex)
+        private static byte[] Hex(string p_strHex)
         {
             return Convert.FromHexString(p_strHex);
         }
