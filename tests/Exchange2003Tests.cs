@@ -10,33 +10,27 @@ namespace EdbEngine.Tests
     public class Exchange2003Tests
     {
         /// <summary>
-        /// Exchange 2003 keeps message bodies in the STM file; the Msg row's F6659 column points
-        /// at the message's fragments there (total size, fragment count, then per fragment its
-        /// end and its offset).
+        /// Given the STM file, Exchange 2003 takes a mail from it: the Msg row's F6659 column
+        /// points at the message's fragments there. Its attachments come with ids that GetAttachment
+        /// takes back.
         /// </summary>
         [Fact]
-        public void MailComesFromTheStreamingFile()
+        public void MailAndItsAttachmentsComeFromTheStreamingFile()
         {
-            byte[] btEml = Encoding.ASCII.GetBytes("From: Eve <eve@example.com>\r\nTo: bob@example.com\r\nSubject: Streamed\r\n"
-                + "Date: Mon, 06 May 2024 07:08:09 +0000\r\nMIME-Version: 1.0\r\nContent-Type: text/plain\r\n\r\nStreamed body\r\n");
-            EngineRun objRun = new EngineRun(p_strPath =>
-            {
-                MailboxSpec objBox = SampleMailbox.Build();
-                objBox.Folders[0].Folders[0].Items[0].Columns["F6659"] = new ulong[] { (ulong)btEml.Length, 1, 0, (ulong)btEml.Length, 4096, 0 }
-                    .SelectMany(v => System.BitConverter.GetBytes(v)).ToArray();
-                MailboxDatabase.Write(p_strPath, 11, 4096, objBox);
-            });
-            string strStm = Path.ChangeExtension(objRun.EdbPath, ".stm");
-            File.WriteAllBytes(strStm, new byte[4096].Concat(btEml).ToArray());
-            EDBCreateParam objParams = new EDBCreateParam { m_strSourcePath = objRun.EdbPath, m_strDestinationPath = objRun.DestPath, m_strFileType = "2003", m_stmFilePath = strStm };
+            EngineRun objRun = new EngineRun(null, "2003");
+            EDBCreateParam objParams = new EDBCreateParam { m_strSourcePath = objRun.EdbPath, m_strDestinationPath = objRun.DestPath, m_strFileType = "2003",
+                m_stmFilePath = Path.ChangeExtension(objRun.EdbPath, ".stm") };
 
-            objRun.Open((IEDBEngine)new EDBFactory().CreateInstance(objParams, "LICENSE_KEY_PLACEHOLDER"));
-            Assert.True(objRun.Engine.Scan(new ScanParams { m_objScanType = ScanType.AdvanceScan }));
+            objRun.Open((IEDBEngine)new EDBFactory().CreateInstance(objParams, EngineRun.Key2003));
+            Assert.True(objRun.Engine.Scan(new ScanParams()));
             objRun.Engine.GetFolderItems(objRun.FolderId(SampleMailbox.InboxId));
 
             Mail objMail = Assert.Single(objRun.Of<Mail>());
-            Assert.Equal("Streamed body", objMail.Body.Trim());
-            Assert.Equal("eve@example.com", objMail.SenderEmailAddress);
+            Assert.Equal("Streamed figures", objMail.Body.Trim());
+            Assert.Equal("alice@example.com", objMail.SenderEmailAddress);
+            Attachment objAttachment = Assert.Single(objRun.Of<Attachment>());
+            Assert.Equal(("q2.txt", "revenue 43"), (objAttachment.FileName, Encoding.ASCII.GetString(objAttachment.AsArray).Trim()));
+            Assert.Equal("revenue 43", Encoding.ASCII.GetString(objRun.Engine.GetAttachment(objAttachment.Attachment_ID).AsArray).Trim());
         }
     }
 }

@@ -13,7 +13,8 @@ namespace EdbEngine.Tests
     /// </summary>
     internal class EngineRun
     {
-        internal const string Key = "{01B5D572-D8B6-4ae0-95A2-01AA812F54B4}";
+        internal const string Key = "{01B5D572-D8B6-4ae0-95A2-01AA812F54B4}", Key2003 = "LICENSE_KEY_PLACEHOLDER";
+        internal readonly string Version;
         internal readonly string Folder = Path.Combine(Path.GetTempPath(), "edb-" + Guid.NewGuid().ToString("N"));
         internal string EdbPath { get { return Path.Combine(Folder, "priv1.edb"); } }
         internal string DestPath { get { return Path.Combine(Folder, "out"); } }
@@ -22,11 +23,17 @@ namespace EdbEngine.Tests
         internal readonly List<int> Percentages = new List<int>();
         internal readonly List<uint> Completions = new List<uint>();
 
-        internal EngineRun(Action<string> p_objWrite = null)
+        internal EngineRun(Action<string> p_objWrite = null, string p_strVersion = "2007")
         {
+            Version = p_strVersion;
             Directory.CreateDirectory(DestPath);
-            (p_objWrite ?? SampleMailbox.Write2007)(EdbPath);
+            (p_objWrite ?? (p => SampleMailbox.Write(p, p_strVersion)))(EdbPath);
         }
+
+        /// <summary>
+        /// The key that the engine of this run's version compares with.
+        /// </summary>
+        internal string VersionKey { get { return Version == "2003" ? Key2003 : Key; } }
 
         internal EngineRun Open(IEDBEngine p_objEngine)
         {
@@ -48,7 +55,7 @@ namespace EdbEngine.Tests
 
         internal EngineRun Scanned(ScanParams p_objParams = null)
         {
-            Open((IEDBEngine)new EDBFactory().CreateInstance(EdbPath, DestPath, "2007", Key));
+            Open((IEDBEngine)new EDBFactory().CreateInstance(EdbPath, DestPath, Version, VersionKey));
             Assert.True(Engine.Scan(p_objParams ?? new ScanParams()));
             Events.Clear();
             return this;
@@ -75,39 +82,47 @@ namespace EdbEngine.Tests
 
     public class Exchange2007Tests
     {
-        [Fact]
-        public void OpensByTypeByHeaderAndByPathAlone()
+        [Theory]
+        [InlineData("2003")]
+        [InlineData("2007")]
+        public void OpensByTypeByHeaderAndByPathAlone(string p_strVersion)
         {
-            EngineRun objRun = new EngineRun();
+            EngineRun objRun = new EngineRun(null, p_strVersion);
             EDBFactory objFactory = new EDBFactory();
             CreateParam objParams = new CreateParam { m_strSourcePath = objRun.EdbPath, m_strDestinationPath = objRun.DestPath };
 
-            Assert.Equal("2007", objFactory.CreateInstance(objRun.EdbPath, objRun.DestPath, "2007", EngineRun.Key).GetReaderSubType());
-            Assert.Equal("2007", objFactory.CreateInstance(objParams, EngineRun.Key).GetReaderSubType());
-            Assert.Equal("2007", objFactory.CreateInstance(objRun.EdbPath, objRun.DestPath, EngineRun.Key).GetReaderSubType());
+            Assert.Equal(p_strVersion, objFactory.CreateInstance(objRun.EdbPath, objRun.DestPath, p_strVersion, objRun.VersionKey).GetReaderSubType());
+            Assert.Equal(p_strVersion, objFactory.CreateInstance(objParams, objRun.VersionKey).GetReaderSubType());
+            Assert.Equal(p_strVersion, objFactory.CreateInstance(objRun.EdbPath, objRun.DestPath, objRun.VersionKey).GetReaderSubType());
         }
 
-        [Fact]
-        public void BadInputGivesNoReaderOrNoScan()
+        [Theory]
+        [InlineData("2003")]
+        [InlineData("2007")]
+        public void BadInputGivesNoReaderOrNoScan(string p_strVersion)
         {
-            EngineRun objRun = new EngineRun();
+            EngineRun objRun = new EngineRun(null, p_strVersion);
             EDBFactory objFactory = new EDBFactory();
+            string strOtherKey = p_strVersion == "2003" ? EngineRun.Key : EngineRun.Key2003;
 
-            Assert.Null(objFactory.CreateInstance(objRun.EdbPath, objRun.DestPath, "2007", "wrong key"));
-            Assert.Null(objFactory.CreateInstance(objRun.EdbPath, objRun.DestPath, "2007", "LICENSE_KEY_PLACEHOLDER"));
-            Assert.Null(objFactory.CreateInstance(objRun.EdbPath, objRun.DestPath, "2005", EngineRun.Key));
-            Assert.Null(objFactory.CreateInstance(Path.Combine(objRun.Folder, "missing.edb"), objRun.DestPath, EngineRun.Key));
-            Assert.Null(objFactory.CreateInstance(objRun.EdbPath, "", "2007", EngineRun.Key));
-            TORTEZA.Reader.IReader objReader = objFactory.CreateInstance(objRun.EdbPath, objRun.DestPath, "2007", EngineRun.Key);
+            Assert.Null(objFactory.CreateInstance(objRun.EdbPath, objRun.DestPath, p_strVersion, "wrong key"));
+            Assert.Null(objFactory.CreateInstance(objRun.EdbPath, objRun.DestPath, p_strVersion, strOtherKey));
+            Assert.Null(objFactory.CreateInstance(objRun.EdbPath, objRun.DestPath, strOtherKey));
+            Assert.Null(objFactory.CreateInstance(objRun.EdbPath, objRun.DestPath, "2005", objRun.VersionKey));
+            Assert.Null(objFactory.CreateInstance(Path.Combine(objRun.Folder, "missing.edb"), objRun.DestPath, objRun.VersionKey));
+            Assert.Null(objFactory.CreateInstance(objRun.EdbPath, "", p_strVersion, objRun.VersionKey));
+            TORTEZA.Reader.IReader objReader = objFactory.CreateInstance(objRun.EdbPath, objRun.DestPath, p_strVersion, objRun.VersionKey);
             objReader.m_strDestFolderPath = "";
             Assert.False(objReader.Scan(new ScanParams()));
         }
 
-        [Fact]
-        public void ScanRaisesTheMailboxItsFolderTreeAndProgress()
+        [Theory]
+        [InlineData("2003")]
+        [InlineData("2007")]
+        public void ScanRaisesTheMailboxItsFolderTreeAndProgress(string p_strVersion)
         {
-            EngineRun objRun = new EngineRun();
-            objRun.Open((IEDBEngine)new EDBFactory().CreateInstance(objRun.EdbPath, objRun.DestPath, "2007", EngineRun.Key));
+            EngineRun objRun = new EngineRun(null, p_strVersion);
+            objRun.Open((IEDBEngine)new EDBFactory().CreateInstance(objRun.EdbPath, objRun.DestPath, p_strVersion, objRun.VersionKey));
 
             Assert.True(objRun.Engine.Scan(new ScanParams()));
 
@@ -115,14 +130,16 @@ namespace EdbEngine.Tests
             List<Folder> lstFolders = objRun.Of<Folder>();
             Assert.Equal(new[] { "\\\\Alice\\Top", "\\\\Alice\\Top\\Inbox", "\\\\Alice\\Top\\Calendar", "\\\\Alice\\Top\\Contacts",
                 "\\\\Alice\\Top\\Tasks", "\\\\Alice\\Top\\Notes", "\\\\Alice\\Top\\Journal" }, lstFolders.Select(f => f.m_folderPath));
-            Assert.Equal(FolderType.Calendar, lstFolders.Single(f => f.m_strFolderName == "Calendar").m_FolderType);
+            Assert.Equal(p_strVersion == "2003" ? FolderType.Meeting_Request : FolderType.Calendar, lstFolders.Single(f => f.m_strFolderName == "Calendar").m_FolderType);
             Assert.Equal(new[] { 40, 60, 100 }, objRun.Percentages);
         }
 
-        [Fact]
-        public void GetFolderItemsRaisesEachItemKindFromItsFolder()
+        [Theory]
+        [InlineData("2003")]
+        [InlineData("2007")]
+        public void GetFolderItemsRaisesEachItemKindFromItsFolder(string p_strVersion)
         {
-            EngineRun objRun = new EngineRun().Scanned();
+            EngineRun objRun = new EngineRun(null, p_strVersion).Scanned();
             foreach (string strFolder in new[] { SampleMailbox.InboxId, SampleMailbox.CalendarId, SampleMailbox.ContactsId, SampleMailbox.TasksId, SampleMailbox.NotesId, SampleMailbox.JournalId })
                 objRun.Engine.GetFolderItems(objRun.FolderId(strFolder));
 
@@ -150,13 +167,16 @@ namespace EdbEngine.Tests
             Assert.Equal("Buy milk today", Assert.Single(objRun.Of<NoteItem>()).HTMLBody);
             JournalItem objJournal = Assert.Single(objRun.Of<JournalItem>());
             Assert.Equal(("Call with Bob", "Phone call"), (objJournal.Subject, objJournal.EntryID));
+            Assert.Equal(SampleMailbox.Sent, objJournal.Start.ToUniversalTime());
             Assert.Equal(new uint[] { 1, 1, 2, 1, 1, 1 }, objRun.Completions);
         }
 
-        [Fact]
-        public void FetchesEachItemKindAndAttachmentById()
+        [Theory]
+        [InlineData("2003")]
+        [InlineData("2007")]
+        public void FetchesEachItemKindAndAttachmentById(string p_strVersion)
         {
-            EngineRun objRun = new EngineRun().Scanned();
+            EngineRun objRun = new EngineRun(null, p_strVersion).Scanned();
             IEDBEngine objEngine = objRun.Engine;
             GetParams objParams = new GetParams();
             MailID objMailId = objRun.Item<MailID>(SampleMailbox.InboxId, SampleMailbox.MailId);
@@ -188,10 +208,12 @@ namespace EdbEngine.Tests
             Assert.Equal(2, objRun.Of<Attachment>().Count);
         }
 
-        [Fact]
-        public void GenerateModeWritesEmlAndIcsFiles()
+        [Theory]
+        [InlineData("2003")]
+        [InlineData("2007")]
+        public void GenerateModeWritesEmlAndIcsFiles(string p_strVersion)
         {
-            EngineRun objRun = new EngineRun().Scanned();
+            EngineRun objRun = new EngineRun(null, p_strVersion).Scanned();
             GetParams objParams = new GetParams { EnumMode = Mode.Generate };
 
             objRun.Engine.GetFolderItems(objParams, objRun.FolderId(SampleMailbox.InboxId));
@@ -224,20 +246,24 @@ namespace EdbEngine.Tests
             objContactsOnly.Engine.GetFolderItems(objContactsOnly.FolderId(SampleMailbox.ContactsId));
             Assert.Equal(new[] { typeof(ContactItem) }, objContactsOnly.Events.Select(e => e.GetType()));
         }
-        [Fact]
-        public void AdvancedScanFindsTheTreeAndItemsPageByPage()
+        [Theory]
+        [InlineData("2003")]
+        [InlineData("2007")]
+        public void AdvancedScanFindsTheTreeAndItemsPageByPage(string p_strVersion)
         {
-            EngineRun objRun = new EngineRun().Scanned(new ScanParams { m_objScanType = ScanType.AdvanceScan });
+            EngineRun objRun = new EngineRun(null, p_strVersion).Scanned(new ScanParams { m_objScanType = ScanType.AdvanceScan });
 
             objRun.Engine.GetFolderItems(objRun.FolderId(SampleMailbox.InboxId));
 
             Assert.Equal("Quarterly report", Assert.Single(objRun.Of<Mail>()).Subject);
         }
 
-        [Fact]
-        public void SavedSessionResumesWithItsMailboxesFoldersAndItems()
+        [Theory]
+        [InlineData("2003")]
+        [InlineData("2007")]
+        public void SavedSessionResumesWithItsMailboxesFoldersAndItems(string p_strVersion)
         {
-            EngineRun objRun = new EngineRun().Scanned();
+            EngineRun objRun = new EngineRun(null, p_strVersion).Scanned();
             string strSession = Path.Combine(objRun.Folder, "session.bin");
             Assert.True(objRun.Engine.Serialize(strSession));
             DeSerialiseParams objResume = new DeSerialiseParams();
@@ -245,8 +271,8 @@ namespace EdbEngine.Tests
             objResume.m_strSourcePath = objRun.EdbPath;
             objResume.m_strDestinationPath = objRun.DestPath;
 
-            EngineRun objResumed = new EngineRun();
-            objResumed.Open((IEDBEngine)new EDBFactory().CreateInstance(objResume, EngineRun.Key));
+            EngineRun objResumed = new EngineRun(null, p_strVersion);
+            objResumed.Open((IEDBEngine)new EDBFactory().CreateInstance(objResume, objRun.VersionKey));
             objResumed.Engine.GetAllMailBoxes();
             objResumed.Engine.GetAllFolders(new MailboxID(objResumed.Engine.GetReaderGuid().ToString(), SampleMailbox.MailboxId));
             objResumed.Engine.GetFolderItems(objResumed.FolderId(SampleMailbox.InboxId));

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 
 namespace EdbEngine.Tests
@@ -7,7 +8,8 @@ namespace EdbEngine.Tests
     /// <summary>
     /// One mailbox "Alice" whose folder "Top" holds a folder per item kind: a mail with a sender,
     /// To and CC and one attachment, a weekly appointment, a contact and a distribution list, a
-    /// task, a note and a journal entry.
+    /// task, a note and a journal entry. Named properties (location, recurrence, journal entry
+    /// type and start) go in the columns that the code of each version reads.
     /// </summary>
     internal static class SampleMailbox
     {
@@ -19,8 +21,9 @@ namespace EdbEngine.Tests
         internal const string AttachmentId = "0300000000000001";
         internal static readonly DateTime Sent = new DateTime(2024, 5, 6, 7, 8, 9, DateTimeKind.Utc);
 
-        internal static MailboxSpec Build()
+        internal static MailboxSpec Build(string p_strVersion = "2007")
         {
+            bool b2003 = p_strVersion == "2003";
             ItemSpec objMail = new ItemSpec { Id = MailId, MessageClass = "IPM.Note", Subject = "Quarterly report" };
             objMail.Columns["S1000"] = "Figures attached.";
             objMail.Columns["T836e"] = Sent.ToFileTimeUtc();
@@ -31,8 +34,8 @@ namespace EdbEngine.Tests
             ItemSpec objAppointment = new ItemSpec { Id = AppointmentId, MessageClass = "IPM.Appointment", Subject = "Planning" };
             objAppointment.Columns["T10c3"] = Sent.ToFileTimeUtc();
             objAppointment.Columns["T10c4"] = Sent.AddHours(1).ToFileTimeUtc();
-            objAppointment.Columns["S8009"] = "Room 1";
-            objAppointment.Columns["N81ae"] = WeeklyPattern(Sent.Date, Sent.Date.AddDays(63));
+            objAppointment.Columns[b2003 ? "S810c" : "S8009"] = "Room 1";
+            objAppointment.Columns[b2003 ? "N8136" : "N81ae"] = WeeklyPattern(Sent.Date, Sent.Date.AddDays(63));
 
             ItemSpec objContact = new ItemSpec { Id = ContactId, MessageClass = "IPM.Contact", Subject = "Dan Brown" };
             objContact.Columns["S3001"] = "Dan Brown";
@@ -52,8 +55,8 @@ namespace EdbEngine.Tests
             objNote.Columns["N1013"] = Encoding.ASCII.GetBytes("Buy milk today");
 
             ItemSpec objJournal = new ItemSpec { Id = JournalEntryId, MessageClass = "IPM.Activity", Subject = "Call with Bob" };
-            objJournal.Columns["S801a"] = "Phone call";
-            objJournal.Columns["T81be"] = Sent.ToFileTimeUtc();
+            objJournal.Columns[b2003 ? "S829e" : "S801a"] = "Phone call";
+            objJournal.Columns[b2003 ? "T8199" : "T81be"] = Sent.ToFileTimeUtc();
 
             FolderSpec objTop = new FolderSpec { Id = TopId, Name = "Top", ContainerClass = "" };
             objTop.Folders.Add(new FolderSpec { Id = InboxId, Name = "Inbox", Items = { objMail } });
@@ -66,11 +69,31 @@ namespace EdbEngine.Tests
         }
 
         /// <summary>
-        /// Writes the sample as an Exchange 2007 database (format 12, 8 KB pages).
+        /// The mail as the 2003 streaming file holds it, with its attachment.
         /// </summary>
-        internal static void Write2007(string p_strPath)
+        internal const string StreamedMail = "From: Alice <alice@example.com>\r\nTo: bob@example.com\r\nSubject: Quarterly report\r\n"
+            + "Date: Mon, 06 May 2024 07:08:09 +0000\r\nMIME-Version: 1.0\r\nContent-Type: multipart/mixed; boundary=b\r\n\r\n"
+            + "--b\r\nContent-Type: text/plain\r\n\r\nStreamed figures\r\n"
+            + "--b\r\nContent-Type: text/plain; name=q2.txt\r\nContent-Disposition: attachment; filename=q2.txt\r\n\r\nrevenue 43\r\n--b--\r\n";
+
+        /// <summary>
+        /// Writes the sample as a database of the given Exchange version: 2003 (format 11, 4 KB
+        /// pages, with the mail also in the streaming file beside it, which its F6659 column
+        /// points at) or 2007 (format 12, 8 KB pages).
+        /// </summary>
+        internal static void Write(string p_strPath, string p_strVersion)
         {
-            MailboxDatabase.Write(p_strPath, 12, 8192, Build());
+            if (p_strVersion == "2003")
+            {
+                MailboxSpec objBox = Build(p_strVersion);
+                byte[] btEml = Encoding.ASCII.GetBytes(StreamedMail);
+                objBox.Folders[0].Folders[0].Items[0].Columns["F6659"] = new ulong[] { (ulong)btEml.Length, 1, 0, (ulong)btEml.Length, 4096, 0 }
+                    .SelectMany(BitConverter.GetBytes).ToArray();
+                MailboxDatabase.Write(p_strPath, 11, 4096, objBox);
+                File.WriteAllBytes(Path.ChangeExtension(p_strPath, ".stm"), new byte[4096].Concat(btEml).ToArray());
+            }
+            else
+                MailboxDatabase.Write(p_strPath, 12, 8192, Build());
         }
 
         /// <summary>

@@ -6,13 +6,14 @@ namespace EdbEngine.Tests
     {
         private static int Main(string[] args)
         {
-            if (args.Length != 1)
+            string strVersion = args.Length == 2 ? args[1] : "2007";
+            if (args.Length < 1 || args.Length > 2 || (strVersion != "2003" && strVersion != "2007"))
             {
-                Console.Error.WriteLine("usage: Generator <file.edb>   writes the sample Exchange 2007 database");
+                Console.Error.WriteLine("usage: Generator <file.edb> [2003|2007]   writes the sample database of that Exchange version (2007 by default)");
                 return 2;
             }
             System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(args[0])));
-            SampleMailbox.Write2007(args[0]);
+            SampleMailbox.Write(args[0], strVersion);
             Console.WriteLine("wrote " + args[0]);
             return 0;
         }

@@ -2275,7 +2275,7 @@ namespace PrinoVex.Recovery.Edb
                         if (m_appVariables.m_hshEDBTable.ContainsKey(l_iMailboxTableId))
                         {
                             EdbTable l_objFoldersTable = (EdbTable)m_appVariables.m_hshEDBTable[l_iMailboxTableId];
-                            l_objFoldersTable.ReadTable(false);
+                            l_objFoldersTable.ReadTable(true);
                         }
                     }
                     else

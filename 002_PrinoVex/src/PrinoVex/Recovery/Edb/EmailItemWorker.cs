@@ -115,6 +115,13 @@ namespace PrinoVex.Recovery.Edb
                 if (oMailManipulator.MailHeaderPropertiesMapping(strEmlPath, p_emailItem.FolderPath, m_appVariables.m_strDestFolderPath, null))
                 {
                     p_emailItem = oMailManipulator.m_objMail;
+                    m_attachOffsetList = new ArrayList();
+                    for (iLoopCount = 0; p_emailItem.Attachments != null && iLoopCount < p_emailItem.Attachments.Count; iLoopCount++)
+                    {
+                        Attachment objAttachment = (Attachment)p_emailItem.Attachments[iLoopCount];
+                        objAttachment.Attachment_ID = new AttachmentID("", "", "", "", ObjectHolder.generateSTMAttachmentID(iLoopCount));
+                        m_attachOffsetList.Add(new AttachmentOffset("", ObjectHolder.generateSTMAttachmentID(iLoopCount), m_messageID, objAttachment.FileName));
+                    }
                 }
                 else
                 {
