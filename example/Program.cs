@@ -164,7 +164,8 @@ namespace Example
                 if (null == a)
                     return;
                 s_lstItems.Add(a);
-                Console.WriteLine("  attachment " + (null == a.Attachment_ID ? "" : a.Attachment_ID.m_strAttachmentID) + " " + a.FileName + " " + a.FileSize + " bytes");
+                Console.WriteLine("  attachment " + (null == a.Attachment_ID ? "" : a.Attachment_ID.m_strAttachmentID) + " " + a.FileName + " " + a.FileSize + " bytes"
+                    + (a.EmbeddedMessage is Mail ? " embedded mail \"" + ((Mail)a.EmbeddedMessage).Subject + "\"" : ""));
             };
         }
 

@@ -85,6 +85,7 @@ namespace EdbEngine.Tests
         [Theory]
         [InlineData("2003")]
         [InlineData("2007")]
+        [InlineData("2010")]
         public void OpensByTypeByHeaderAndByPathAlone(string p_strVersion)
         {
             EngineRun objRun = new EngineRun(null, p_strVersion);
@@ -99,6 +100,7 @@ namespace EdbEngine.Tests
         [Theory]
         [InlineData("2003")]
         [InlineData("2007")]
+        [InlineData("2010")]
         public void BadInputGivesNoReaderOrNoScan(string p_strVersion)
         {
             EngineRun objRun = new EngineRun(null, p_strVersion);
@@ -119,6 +121,7 @@ namespace EdbEngine.Tests
         [Theory]
         [InlineData("2003")]
         [InlineData("2007")]
+        [InlineData("2010")]
         public void ScanRaisesTheMailboxItsFolderTreeAndProgress(string p_strVersion)
         {
             EngineRun objRun = new EngineRun(null, p_strVersion);
@@ -137,6 +140,7 @@ namespace EdbEngine.Tests
         [Theory]
         [InlineData("2003")]
         [InlineData("2007")]
+        [InlineData("2010")]
         public void GetFolderItemsRaisesEachItemKindFromItsFolder(string p_strVersion)
         {
             EngineRun objRun = new EngineRun(null, p_strVersion).Scanned();
@@ -150,9 +154,12 @@ namespace EdbEngine.Tests
             Assert.Equal("bob@example.com", objMail.To);
             Assert.Equal("carol@example.com", objMail.CC);
             Assert.Equal(SampleMailbox.Sent, objMail.SentOn.ToUniversalTime());
-            Attachment objAttachment = Assert.Single(objRun.Of<Attachment>());
-            Assert.Equal("report.txt", objAttachment.FileName);
-            Assert.Equal("revenue 42", System.Text.Encoding.ASCII.GetString(objAttachment.AsArray));
+            List<Attachment> lstAttachments = objRun.Of<Attachment>();
+            Assert.Equal(2, lstAttachments.Count);
+            Assert.Equal("report.txt", lstAttachments[0].FileName);
+            Assert.Equal("revenue 42", System.Text.Encoding.ASCII.GetString(lstAttachments[0].AsArray));
+            Assert.True(lstAttachments[1].IsEmbeded);
+            Assert.Equal("Old figures.", ((Mail)lstAttachments[1].EmbeddedMessage).Body);
             AppointmentItem objAppointment = Assert.Single(objRun.Of<AppointmentItem>());
             Assert.Equal(("Planning", "Room 1"), (objAppointment.Subject, objAppointment.Location));
             Assert.Equal(SampleMailbox.Sent.AddHours(1), objAppointment.End.ToUniversalTime());
@@ -174,6 +181,7 @@ namespace EdbEngine.Tests
         [Theory]
         [InlineData("2003")]
         [InlineData("2007")]
+        [InlineData("2010")]
         public void FetchesEachItemKindAndAttachmentById(string p_strVersion)
         {
             EngineRun objRun = new EngineRun(null, p_strVersion).Scanned();
@@ -205,12 +213,13 @@ namespace EdbEngine.Tests
             Assert.Equal(1u, objEngine.GetAttachmentsFromAttachmentIds(new[] { objAttachmentId }));
             Assert.Equal(new[] { "Quarterly report", "Planning", "Dan Brown", "Team", "Send report", "Buy milk", "Call with Bob" },
                 objRun.Events.OfType<GenericMessageItem>().Select(i => i is ContactItem ? ((ContactItem)i).FullName : i is DistListItem ? ((DistListItem)i).DLName : i.Subject));
-            Assert.Equal(2, objRun.Of<Attachment>().Count);
+            Assert.Equal(3, objRun.Of<Attachment>().Count);
         }
 
         [Theory]
         [InlineData("2003")]
         [InlineData("2007")]
+        [InlineData("2010")]
         public void GenerateModeWritesEmlAndIcsFiles(string p_strVersion)
         {
             EngineRun objRun = new EngineRun(null, p_strVersion).Scanned();
@@ -239,7 +248,7 @@ namespace EdbEngine.Tests
             objRun.Engine.GetFolderItems(objMailOnly, objRun.FolderId(SampleMailbox.ContactsId));
             objRun.Engine.GetFolderItems(objMailOnly, objRun.FolderId(SampleMailbox.InboxId));
             Assert.Null(objRun.Engine.GetTask(objMailOnly, objRun.Item<TaskID>(SampleMailbox.TasksId, SampleMailbox.TaskId)));
-            Assert.Equal(new[] { typeof(Attachment), typeof(Mail) }, objRun.Events.Select(e => e.GetType()));
+            Assert.Equal(new[] { typeof(Attachment), typeof(Attachment), typeof(Mail) }, objRun.Events.Select(e => e.GetType()));
 
             EngineRun objContactsOnly = new EngineRun().Scanned(new ScanParams { m_ObjScanObjectList = new List<MailItemType> { MailItemType.Contact } });
             objContactsOnly.Engine.GetFolderItems(objContactsOnly.FolderId(SampleMailbox.InboxId));
@@ -249,6 +258,7 @@ namespace EdbEngine.Tests
         [Theory]
         [InlineData("2003")]
         [InlineData("2007")]
+        [InlineData("2010")]
         public void AdvancedScanFindsTheTreeAndItemsPageByPage(string p_strVersion)
         {
             EngineRun objRun = new EngineRun(null, p_strVersion).Scanned(new ScanParams { m_objScanType = ScanType.AdvanceScan });
@@ -261,6 +271,7 @@ namespace EdbEngine.Tests
         [Theory]
         [InlineData("2003")]
         [InlineData("2007")]
+        [InlineData("2010")]
         public void SavedSessionResumesWithItsMailboxesFoldersAndItems(string p_strVersion)
         {
             EngineRun objRun = new EngineRun(null, p_strVersion).Scanned();

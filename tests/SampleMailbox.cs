@@ -7,9 +7,9 @@ namespace EdbEngine.Tests
 {
     /// <summary>
     /// One mailbox "Alice" whose folder "Top" holds a folder per item kind: a mail with a sender,
-    /// To and CC and one attachment, a weekly appointment, a contact and a distribution list, a
-    /// task, a note and a journal entry. Named properties (location, recurrence, journal entry
-    /// type and start) go in the columns that the code of each version reads.
+    /// To and CC, a file attachment and an embedded message, a weekly appointment, a contact and a distribution list, a
+    /// task, a note and a journal entry. Named properties go in the columns that the code of each
+    /// version reads.
     /// </summary>
     internal static class SampleMailbox
     {
@@ -18,45 +18,47 @@ namespace EdbEngine.Tests
             ContactsId = "0100000000000013", TasksId = "0100000000000014", NotesId = "0100000000000015", JournalId = "0100000000000016";
         internal const string MailId = "0200000000000001", AppointmentId = "0200000000000002", ContactId = "0200000000000003",
             DistListId = "0200000000000004", TaskId = "0200000000000005", NoteId = "0200000000000006", JournalEntryId = "0200000000000007";
-        internal const string AttachmentId = "0300000000000001";
+        internal const string AttachmentId = "0300000000000001", EmbeddedAttachmentId = "0300000000000002", EmbeddedMailId = "0200000000000008";
         internal static readonly DateTime Sent = new DateTime(2024, 5, 6, 7, 8, 9, DateTimeKind.Utc);
 
         internal static MailboxSpec Build(string p_strVersion = "2007")
         {
-            bool b2003 = p_strVersion == "2003";
             ItemSpec objMail = new ItemSpec { Id = MailId, MessageClass = "IPM.Note", Subject = "Quarterly report" };
             objMail.Columns["S1000"] = "Figures attached.";
             objMail.Columns["T836e"] = Sent.ToFileTimeUtc();
             objMail.Columns["N67b4"] = MailboxDatabase.Recipients(Tuple.Create(1, "Bob Smith", "bob@example.com"), Tuple.Create(2, "Carol", "carol@example.com"));
             objMail.Columns["N67b6"] = MailboxDatabase.Sender("Alice", "alice@example.com");
             objMail.Attachments.Add(new AttachmentSpec { Id = AttachmentId, FileName = "report.txt", Data = Encoding.ASCII.GetBytes("revenue 42") });
+            ItemSpec objForwarded = new ItemSpec { Id = EmbeddedMailId, MessageClass = "IPM.Note", Subject = "Last quarter" };
+            objForwarded.Columns["S1000"] = "Old figures.";
+            objMail.Attachments.Add(new AttachmentSpec { Id = EmbeddedAttachmentId, FileName = "Last quarter", Embedded = objForwarded });
 
             ItemSpec objAppointment = new ItemSpec { Id = AppointmentId, MessageClass = "IPM.Appointment", Subject = "Planning" };
-            objAppointment.Columns["T10c3"] = Sent.ToFileTimeUtc();
-            objAppointment.Columns["T10c4"] = Sent.AddHours(1).ToFileTimeUtc();
-            objAppointment.Columns[b2003 ? "S810c" : "S8009"] = "Room 1";
-            objAppointment.Columns[b2003 ? "N8136" : "N81ae"] = WeeklyPattern(Sent.Date, Sent.Date.AddDays(63));
+            objAppointment.Columns[Named(p_strVersion, "T10c3")] = Sent.ToFileTimeUtc();
+            objAppointment.Columns[Named(p_strVersion, "T10c4")] = Sent.AddHours(1).ToFileTimeUtc();
+            objAppointment.Columns[Named(p_strVersion, "S8009")] = "Room 1";
+            objAppointment.Columns[Named(p_strVersion, "N81ae")] = WeeklyPattern(Sent.Date, Sent.Date.AddDays(63));
 
             ItemSpec objContact = new ItemSpec { Id = ContactId, MessageClass = "IPM.Contact", Subject = "Dan Brown" };
             objContact.Columns["S3001"] = "Dan Brown";
             objContact.Columns["S3a06"] = "Dan";
             objContact.Columns["S3a11"] = "Brown";
-            objContact.Columns["S8013"] = "dan@example.com";
+            objContact.Columns[Named(p_strVersion, "S8013")] = "dan@example.com";
 
             ItemSpec objDistList = new ItemSpec { Id = DistListId, MessageClass = "IPM.DistList", Subject = "Team" };
             objDistList.Columns["S3001"] = "Team";
 
             ItemSpec objTask = new ItemSpec { Id = TaskId, MessageClass = "IPM.Task", Subject = "Send report" };
-            objTask.Columns["T8144"] = Sent.ToFileTimeUtc();
-            objTask.Columns["T8145"] = Sent.AddDays(2).ToFileTimeUtc();
-            objTask.Columns["S8122"] = "Alice";
+            objTask.Columns[Named(p_strVersion, "T8144")] = Sent.ToFileTimeUtc();
+            objTask.Columns[Named(p_strVersion, "T8145")] = Sent.AddDays(2).ToFileTimeUtc();
+            objTask.Columns[Named(p_strVersion, "S8122")] = "Alice";
 
             ItemSpec objNote = new ItemSpec { Id = NoteId, MessageClass = "IPM.StickyNote", Subject = "Buy milk" };
             objNote.Columns["N1013"] = Encoding.ASCII.GetBytes("Buy milk today");
 
             ItemSpec objJournal = new ItemSpec { Id = JournalEntryId, MessageClass = "IPM.Activity", Subject = "Call with Bob" };
-            objJournal.Columns[b2003 ? "S829e" : "S801a"] = "Phone call";
-            objJournal.Columns[b2003 ? "T8199" : "T81be"] = Sent.ToFileTimeUtc();
+            objJournal.Columns[Named(p_strVersion, "S801a")] = "Phone call";
+            objJournal.Columns[Named(p_strVersion, "T81be")] = Sent.ToFileTimeUtc();
 
             FolderSpec objTop = new FolderSpec { Id = TopId, Name = "Top", ContainerClass = "" };
             objTop.Folders.Add(new FolderSpec { Id = InboxId, Name = "Inbox", Items = { objMail } });
@@ -66,6 +68,19 @@ namespace EdbEngine.Tests
             objTop.Folders.Add(new FolderSpec { Id = NotesId, Name = "Notes", ContainerClass = "IPF.StickyNote", Items = { objNote } });
             objTop.Folders.Add(new FolderSpec { Id = JournalId, Name = "Journal", ContainerClass = "IPF.Journal", Items = { objJournal } });
             return new MailboxSpec { Id = MailboxId, Name = "Alice", Folders = { objTop } };
+        }
+
+        /// <summary>
+        /// The column of a version for what 2007 keeps in the given column: named properties
+        /// (location, recurrence, journal entry type and start, e-mail address, task dates
+        /// and owner) and the appointment's dates.
+        /// </summary>
+        private static string Named(string p_strVersion, string p_str2007)
+        {
+            string[] arr2007 = { "S8009", "N81ae", "S801a", "T81be", "T10c3", "T10c4", "S8013", "T8144", "T8145", "S8122" };
+            string[] arrOther = p_strVersion == "2003" ? new[] { "S810c", "N8136", "S829e", "T8199", "T10c3", "T10c4", "S8013", "T8144", "T8145", "S8122" }
+                : p_strVersion == "2010" ? new[] { "S8004", "N8048", "S8015", "T80a9", "T60", "T61", "S8028", "T8081", "T8082", "S8016" } : arr2007;
+            return arrOther[Array.IndexOf(arr2007, p_str2007)];
         }
 
         /// <summary>
@@ -79,7 +94,7 @@ namespace EdbEngine.Tests
         /// <summary>
         /// Writes the sample as a database of the given Exchange version: 2003 (format 11, 4 KB
         /// pages, with the mail also in the streaming file beside it, which its F6659 column
-        /// points at) or 2007 (format 12, 8 KB pages).
+        /// points at), 2007 (format 12, 8 KB pages) or 2010 (format 17, 32 KB pages).
         /// </summary>
         internal static void Write(string p_strPath, string p_strVersion)
         {
@@ -92,6 +107,8 @@ namespace EdbEngine.Tests
                 MailboxDatabase.Write(p_strPath, 11, 4096, objBox);
                 File.WriteAllBytes(Path.ChangeExtension(p_strPath, ".stm"), new byte[4096].Concat(btEml).ToArray());
             }
+            else if (p_strVersion == "2010")
+                MailboxDatabase.Write(p_strPath, 17, 32768, Build(p_strVersion));
             else
                 MailboxDatabase.Write(p_strPath, 12, 8192, Build());
         }

@@ -84,9 +84,7 @@ namespace PrinoVex.Recovery.Edb
                         EdbEngine.ObjectHolder.m_objLogFile.Info("L3705 present");
                         ArrayList alAttType = p_dictColVal["L3705"];
 
-                        // This log call runs before the null test on the next line. A null value
-                        // therefore throws here and ends the row in the outer catch.
-                        EdbEngine.ObjectHolder.m_objLogFile.Info("L3705 Value " + alAttType[0].ToString());
+                        EdbEngine.ObjectHolder.m_objLogFile.Info("L3705 Value " + alAttType[0]);
                         if (alAttType[0] != null && alAttType[0].ToString() == "1" && m_appVariables.m_intPageSize == 32768)
                             edbTableType = "2k10_Attach";
                         else if (alAttType[0] != null && alAttType[0].ToString() == "5")
