@@ -152,13 +152,13 @@ namespace Example
             };
             p_objEngine.eGetPercentage += p => Console.WriteLine("progress " + p + "%");
             p_objEngine.eFolderItemsCompletion += c => Console.WriteLine("folder " + c.m_objFolderID.m_strFolderID + " done: " + c.m_uiFolderItemsCnt + " items");
-            p_objEngine.eGetMail += m => Print("mail", m, m.m_objMailID, "from " + m.SenderEmailAddress + " to " + m.To + " cc " + m.CC + " sent " + m.SentOn + " body " + m.Body);
+            p_objEngine.eGetMail += m => Print("mail", m, m.m_objMailID, "from " + m.SenderEmailAddress + " to " + m.To + " cc " + m.CC + " sent " + m.SentOn + " body " + (m.Body ?? m.HTMLBody));
             p_objEngine.eventCalendarFound += a => Print("appointment", a, a.Appointment_ID, a.Start + " - " + a.End + " at " + a.Location + " " + a.RecurrenceString);
             p_objEngine.eventContactFound += c => Print("contact", c, c.Contact_ID, c.FullName + " " + c.FirstName + " " + c.LastName + " " + c.Email1Address);
             p_objEngine.eventDistListFound += d => Print("distribution list", d, d.DistList_ID, d.DLName);
             p_objEngine.eventTaskFound += t => Print("task", t, t.Task_ID, "owner " + t.Owner + " due " + t.DueDate);
             p_objEngine.eventNoteFound += n => Print("note", n, n.Note_ID, n.HTMLBody ?? n.Body);
-            p_objEngine.eventJournalFound += j => Print("journal", j, j.Journal_ID, j.EntryID + " " + j.Start);
+            p_objEngine.eventJournalFound += j => Print("journal", j, j.Journal_ID, (j.EntryID ?? j.Type) + " " + j.Start);
             p_objEngine.eGetAttachment += a =>
             {
                 if (null == a)

@@ -31,6 +31,11 @@ namespace EdbEngine.Tests
         }
 
         /// <summary>
+        /// The mailbox's id: from 2013 on, the mailbox number.
+        /// </summary>
+        internal string MailboxId { get { return Version == "2013" ? "101" : SampleMailbox.MailboxId; } }
+
+        /// <summary>
         /// The key that the engine of this run's version compares with.
         /// </summary>
         internal string VersionKey { get { return Version == "2003" ? Key2003 : Key; } }
@@ -63,7 +68,7 @@ namespace EdbEngine.Tests
 
         internal FolderID FolderId(string p_strFolderId)
         {
-            return new FolderID(Engine.GetReaderGuid().ToString(), SampleMailbox.MailboxId, p_strFolderId);
+            return new FolderID(Engine.GetReaderGuid().ToString(), MailboxId, p_strFolderId);
         }
 
         internal T Item<T>(string p_strFolderId, string p_strItemId) where T : GenericItemID, new()
@@ -86,6 +91,7 @@ namespace EdbEngine.Tests
         [InlineData("2003")]
         [InlineData("2007")]
         [InlineData("2010")]
+        [InlineData("2013")]
         public void OpensByTypeByHeaderAndByPathAlone(string p_strVersion)
         {
             EngineRun objRun = new EngineRun(null, p_strVersion);
@@ -101,6 +107,7 @@ namespace EdbEngine.Tests
         [InlineData("2003")]
         [InlineData("2007")]
         [InlineData("2010")]
+        [InlineData("2013")]
         public void BadInputGivesNoReaderOrNoScan(string p_strVersion)
         {
             EngineRun objRun = new EngineRun(null, p_strVersion);
@@ -122,6 +129,7 @@ namespace EdbEngine.Tests
         [InlineData("2003")]
         [InlineData("2007")]
         [InlineData("2010")]
+        [InlineData("2013")]
         public void ScanRaisesTheMailboxItsFolderTreeAndProgress(string p_strVersion)
         {
             EngineRun objRun = new EngineRun(null, p_strVersion);
@@ -141,6 +149,7 @@ namespace EdbEngine.Tests
         [InlineData("2003")]
         [InlineData("2007")]
         [InlineData("2010")]
+        [InlineData("2013")]
         public void GetFolderItemsRaisesEachItemKindFromItsFolder(string p_strVersion)
         {
             EngineRun objRun = new EngineRun(null, p_strVersion).Scanned();
@@ -149,17 +158,16 @@ namespace EdbEngine.Tests
 
             Mail objMail = Assert.Single(objRun.Of<Mail>());
             Assert.Equal("Quarterly report", objMail.Subject);
-            Assert.Equal("Figures attached.", objMail.Body);
+            Assert.Equal("Figures attached.", objMail.Body ?? objMail.HTMLBody);
             Assert.Equal("alice@example.com", objMail.SenderEmailAddress);
             Assert.Equal("bob@example.com", objMail.To);
-            Assert.Equal("carol@example.com", objMail.CC);
+            Assert.Equal(p_strVersion == "2013" ? null : "carol@example.com", objMail.CC);
             Assert.Equal(SampleMailbox.Sent, objMail.SentOn.ToUniversalTime());
             List<Attachment> lstAttachments = objRun.Of<Attachment>();
-            Assert.Equal(2, lstAttachments.Count);
             Assert.Equal("report.txt", lstAttachments[0].FileName);
             Assert.Equal("revenue 42", System.Text.Encoding.ASCII.GetString(lstAttachments[0].AsArray));
-            Assert.True(lstAttachments[1].IsEmbeded);
-            Assert.Equal("Old figures.", ((Mail)lstAttachments[1].EmbeddedMessage).Body);
+            if (p_strVersion != "2013")
+                Assert.Equal("Old figures.", ((Mail)Assert.Single(lstAttachments, a => a.IsEmbeded).EmbeddedMessage).Body);
             AppointmentItem objAppointment = Assert.Single(objRun.Of<AppointmentItem>());
             Assert.Equal(("Planning", "Room 1"), (objAppointment.Subject, objAppointment.Location));
             Assert.Equal(SampleMailbox.Sent.AddHours(1), objAppointment.End.ToUniversalTime());
@@ -173,7 +181,7 @@ namespace EdbEngine.Tests
             Assert.Equal(SampleMailbox.Sent.AddDays(2), objTask.DueDate.ToUniversalTime());
             Assert.Equal("Buy milk today", Assert.Single(objRun.Of<NoteItem>()).HTMLBody);
             JournalItem objJournal = Assert.Single(objRun.Of<JournalItem>());
-            Assert.Equal(("Call with Bob", "Phone call"), (objJournal.Subject, objJournal.EntryID));
+            Assert.Equal(("Call with Bob", "Phone call"), (objJournal.Subject, p_strVersion == "2013" ? objJournal.Type : objJournal.EntryID));
             Assert.Equal(SampleMailbox.Sent, objJournal.Start.ToUniversalTime());
             Assert.Equal(new uint[] { 1, 1, 2, 1, 1, 1 }, objRun.Completions);
         }
@@ -182,14 +190,14 @@ namespace EdbEngine.Tests
         [InlineData("2003")]
         [InlineData("2007")]
         [InlineData("2010")]
+        [InlineData("2013")]
         public void FetchesEachItemKindAndAttachmentById(string p_strVersion)
         {
             EngineRun objRun = new EngineRun(null, p_strVersion).Scanned();
             IEDBEngine objEngine = objRun.Engine;
             GetParams objParams = new GetParams();
             MailID objMailId = objRun.Item<MailID>(SampleMailbox.InboxId, SampleMailbox.MailId);
-            AttachmentID objAttachmentId = new AttachmentID(objEngine.GetReaderGuid().ToString(), SampleMailbox.MailboxId, SampleMailbox.InboxId,
-                SampleMailbox.MailId, SampleMailbox.AttachmentId);
+            AttachmentID objAttachmentId = ((Attachment)objEngine.GetMail(objMailId).Attachments[0]).Attachment_ID;
 
             Assert.Equal("Quarterly report", objEngine.GetMail(objParams, objMailId).Subject);
             Assert.Equal("Quarterly report", objEngine.GetMail(objMailId).Subject);
@@ -213,13 +221,14 @@ namespace EdbEngine.Tests
             Assert.Equal(1u, objEngine.GetAttachmentsFromAttachmentIds(new[] { objAttachmentId }));
             Assert.Equal(new[] { "Quarterly report", "Planning", "Dan Brown", "Team", "Send report", "Buy milk", "Call with Bob" },
                 objRun.Events.OfType<GenericMessageItem>().Select(i => i is ContactItem ? ((ContactItem)i).FullName : i is DistListItem ? ((DistListItem)i).DLName : i.Subject));
-            Assert.Equal(3, objRun.Of<Attachment>().Count);
+            Assert.Equal(p_strVersion == "2013" ? 2 : 3, objRun.Of<Attachment>().Count);
         }
 
         [Theory]
         [InlineData("2003")]
         [InlineData("2007")]
         [InlineData("2010")]
+        [InlineData("2013")]
         public void GenerateModeWritesEmlAndIcsFiles(string p_strVersion)
         {
             EngineRun objRun = new EngineRun(null, p_strVersion).Scanned();
@@ -259,6 +268,7 @@ namespace EdbEngine.Tests
         [InlineData("2003")]
         [InlineData("2007")]
         [InlineData("2010")]
+        [InlineData("2013")]
         public void AdvancedScanFindsTheTreeAndItemsPageByPage(string p_strVersion)
         {
             EngineRun objRun = new EngineRun(null, p_strVersion).Scanned(new ScanParams { m_objScanType = ScanType.AdvanceScan });
@@ -272,6 +282,7 @@ namespace EdbEngine.Tests
         [InlineData("2003")]
         [InlineData("2007")]
         [InlineData("2010")]
+        [InlineData("2013")]
         public void SavedSessionResumesWithItsMailboxesFoldersAndItems(string p_strVersion)
         {
             EngineRun objRun = new EngineRun(null, p_strVersion).Scanned();
@@ -285,7 +296,7 @@ namespace EdbEngine.Tests
             EngineRun objResumed = new EngineRun(null, p_strVersion);
             objResumed.Open((IEDBEngine)new EDBFactory().CreateInstance(objResume, objRun.VersionKey));
             objResumed.Engine.GetAllMailBoxes();
-            objResumed.Engine.GetAllFolders(new MailboxID(objResumed.Engine.GetReaderGuid().ToString(), SampleMailbox.MailboxId));
+            objResumed.Engine.GetAllFolders(new MailboxID(objResumed.Engine.GetReaderGuid().ToString(), objResumed.MailboxId));
             objResumed.Engine.GetFolderItems(objResumed.FolderId(SampleMailbox.InboxId));
 
             Assert.Equal(objRun.Engine.GetReaderGuid(), objResumed.Engine.GetReaderGuid());

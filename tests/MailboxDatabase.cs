@@ -62,6 +62,17 @@ namespace EdbEngine.Tests
         internal static void Write(string p_strPath, int p_iVersion, int p_iPageSize, params MailboxSpec[] p_arrMailboxes)
         {
             EseWriter objWriter = new EseWriter(p_iVersion, p_iPageSize);
+            if (p_iVersion >= 18)
+            {
+                EseTable objNumbered = objWriter.Table("Mailbox").Column(1, "MailboxNumber", ColType.Long).Column(128, "DisplayName", ColType.Text);
+                for (int i = 0; i < p_arrMailboxes.Length; i++)
+                {
+                    objNumbered.Add(Hex("7F" + (101 + i).ToString("X8")), "MailboxNumber", 101 + i, "DisplayName", p_arrMailboxes[i].Name);
+                    WriteStore2013(objWriter, (101 + i).ToString(), p_arrMailboxes[i]);
+                }
+                objWriter.Write(p_strPath);
+                return;
+            }
             EseTable objMailbox = p_arrMailboxes.Any(m => m.Name == null) ? new EseTable()
                 : objWriter.Table("Mailbox").Column(1, "Q6764", ColType.Binary, 8).Column(128, "S3001", ColType.Text);
             foreach (MailboxSpec objBox in p_arrMailboxes)
@@ -138,6 +149,112 @@ namespace EdbEngine.Tests
             }
         }
 
+        /// <summary>
+        /// The 2013 tables of the mailbox with the given number: Folder_, Message_ (an item's
+        /// columns become entries of its PropertyBlob, named properties under numbers that
+        /// ExtendedPropertyNameMapping_ maps), Attachment_ and ExtendedPropertyNameMapping_.
+        /// </summary>
+        private static void WriteStore2013(EseWriter p_objWriter, string p_strNumber, MailboxSpec p_objBox)
+        {
+            EseTable objFolders = p_objWriter.Table("Folder_" + p_strNumber).Column(1, "FolderId", ColType.Binary, 8).Column(2, "ParentFolderId", ColType.Binary, 8)
+                .Column(128, "DisplayName", ColType.Text).Column(129, "ContainerClass", ColType.Text);
+            EseTable objMsg = p_objWriter.Table("Message_" + p_strNumber).Column(1, "MessageDocumentId", ColType.Long).Column(2, "FolderId", ColType.Binary, 8)
+                .Column(3, "MessageId", ColType.Binary, 8).Column(4, "CodePage", ColType.Long).Column(256, "MessageClass", ColType.LongText)
+                .Column(257, "PropertyBlob", ColType.LongBinary).Column(258, "NativeBody", ColType.LongBinary).Column(259, "DisplayTo", ColType.LongText)
+                .Column(260, "SubobjectsBlob", ColType.LongBinary).Column(261, "BodyType", ColType.Long);
+            EseTable objAttach = p_objWriter.Table("Attachment_" + p_strNumber).Column(1, "Inid", ColType.Long).Column(2, "AttachmentMethod", ColType.Long)
+                .Column(256, "Name", ColType.LongText).Column(257, "Content", ColType.LongBinary);
+            EseTable objMapping = p_objWriter.Table("ExtendedPropertyNameMapping_" + p_strNumber).Column(1, "PropNumber", ColType.Long).Column(2, "PropDispId", ColType.Long);
+            List<Tuple<FolderSpec, string>> lstFolders = new List<Tuple<FolderSpec, string>>();
+            Collect(p_objBox.Folders, new string('0', 16), p_objBox.Id, lstFolders);
+            List<int> lstNamed = new List<int>();
+            int iDocument = 0, iAttachment = 0;
+            foreach (Tuple<FolderSpec, string> objEntry in lstFolders)
+            {
+                objFolders.Add(Key(objEntry.Item1.Id), "FolderId", Hex(objEntry.Item1.Id), "ParentFolderId", Hex(objEntry.Item2.Split('/')[0]),
+                    "DisplayName", objEntry.Item1.Name, "ContainerClass", objEntry.Item1.ContainerClass);
+                foreach (ItemSpec objItem in objEntry.Item1.Items)
+                {
+                    iDocument++;
+                    EseRecord objRecord = objMsg.Add(Hex("7F80" + iDocument.ToString("X6")), "MessageDocumentId", iDocument, "FolderId", Hex(objEntry.Item1.Id),
+                        "MessageId", Hex(objItem.Id), "CodePage", 65001, "MessageClass", objItem.MessageClass, "PropertyBlob", PropertyBlob(objItem, lstNamed), "BodyType", 3);
+                    object objValue;
+                    if (objItem.Columns.TryGetValue("S1000", out objValue) || objItem.Columns.TryGetValue("N1013", out objValue))
+                        objRecord.Values["NativeBody"] = objValue is string ? Encoding.Unicode.GetBytes((string)objValue) : objValue;
+                    if (objItem.Columns.TryGetValue("N67b4", out objValue))
+                        objRecord.Values["DisplayTo"] = ToAddresses((byte[])objValue);
+                    if (objItem.Attachments.Count == 0)
+                        continue;
+                    MemoryStream objSubobjects = new MemoryStream();
+                    objSubobjects.Write(new byte[] { 0, 0, (byte)objItem.Attachments.Count, 0x18 });
+                    foreach (AttachmentSpec objAttachment in objItem.Attachments)
+                    {
+                        iAttachment++;
+                        objSubobjects.Write(new byte[] { 0x21, (byte)iAttachment, 0, 0 });
+                        objAttach.Add(Hex("7F80" + iAttachment.ToString("X14")), "Inid", iAttachment, "AttachmentMethod", 1, "Name", objAttachment.FileName,
+                            "Content", objAttachment.Data);
+                    }
+                    objRecord.Values["SubobjectsBlob"] = objSubobjects.ToArray();
+                }
+            }
+            for (int i = 0; i < lstNamed.Count; i++)
+                objMapping.Add(Hex("7F" + (0x8000 + i).ToString("X8")), "PropNumber", 0x8000 + i, "PropDispId", lstNamed[i]);
+        }
+
+        /// <summary>
+        /// An item's PropertyBlob: six bytes, the entry count, entries of type, tag and value,
+        /// then the values that do not fit in an entry. Text (S…) is a UTF-16 record, a date
+        /// (T…) a FILETIME after a byte, binary data (N…) a record with a two-byte length; a
+        /// number (L…) stays in its entry. A tag of 0x8000 and up is a named property: its entry
+        /// takes the number under which the mapping table files it.
+        /// </summary>
+        private static byte[] PropertyBlob(ItemSpec p_objItem, List<int> p_lstNamed)
+        {
+            List<KeyValuePair<string, object>> lstColumns = p_objItem.Columns.Where(c => "STLN".IndexOf(c.Key[0]) >= 0 && !c.Key.StartsWith("N67b4"))
+                .Prepend(new KeyValuePair<string, object>("S37", p_objItem.Subject)).ToList();
+            MemoryStream objData = new MemoryStream();
+            BinaryWriter objEntries = new BinaryWriter(new MemoryStream());
+            int iDataStart = 8 + 8 * lstColumns.Count;
+            foreach (KeyValuePair<string, object> objColumn in lstColumns)
+            {
+                int iTag = Convert.ToInt32(objColumn.Key.Substring(1), 16);
+                if (iTag >= 0x8000)
+                {
+                    if (!p_lstNamed.Contains(iTag))
+                        p_lstNamed.Add(iTag);
+                    iTag = 0x8000 + p_lstNamed.IndexOf(iTag);
+                }
+                int iValue = iDataStart + (int)objData.Length;
+                switch (objColumn.Key[0])
+                {
+                    case 'L':
+                        iValue = Convert.ToInt32(objColumn.Value);
+                        break;
+                    case 'T':
+                        objData.WriteByte(0);
+                        objData.Write(BitConverter.GetBytes(Convert.ToInt64(objColumn.Value)));
+                        break;
+                    case 'S':
+                        byte[] btText = Encoding.Unicode.GetBytes((string)objColumn.Value);
+                        objData.WriteByte(0x49);
+                        objData.WriteByte((byte)btText.Length);
+                        objData.Write(btText);
+                        break;
+                    default:
+                        byte[] btBinary = (byte[])objColumn.Value;
+                        objData.WriteByte(0x4B);
+                        objData.Write(BitConverter.GetBytes((short)btBinary.Length));
+                        objData.Write(btBinary);
+                        break;
+                }
+                objEntries.Write((ushort)("L".Contains(objColumn.Key[0]) ? 0x1818 : objColumn.Key[0] == 'T' ? 0x3838 : 0x4848));
+                objEntries.Write((ushort)iTag);
+                objEntries.Write(iValue);
+            }
+            return new byte[6].Concat(BitConverter.GetBytes((ushort)lstColumns.Count)).Concat(((MemoryStream)objEntries.BaseStream).ToArray())
+                .Concat(objData.ToArray()).ToArray();
+        }
+
         private static void Collect(List<FolderSpec> p_lstFolders, string p_strParent, string p_strBox, List<Tuple<FolderSpec, string>> p_lstOut)
         {
             foreach (FolderSpec objFolder in p_lstFolders)
@@ -207,6 +324,23 @@ namespace EdbEngine.Tests
                 objWriter.Write(btPayload);
             }
             return objStream.ToArray();
+        }
+
+        /// <summary>
+        /// The To addresses of a recipient list, as the 2013 column DisplayTo holds them.
+        /// </summary>
+        private static string ToAddresses(byte[] p_btRecipients)
+        {
+            List<string> lstTo = new List<string>();
+            for (int i = 6; i < p_btRecipients.Length; )
+            {
+                int iLength = BitConverter.ToInt16(p_btRecipients, i + 3);
+                string[] arrNameAddress = Encoding.Unicode.GetString(p_btRecipients, i + 9, iLength - 4).Split('\0');
+                if (p_btRecipients[i] == 1)
+                    lstTo.Add(arrNameAddress[1]);
+                i += 5 + iLength;
+            }
+            return string.Join(";", lstTo);
         }
 
         /// <summary>

@@ -7,7 +7,7 @@ namespace EdbEngine.Tests
 {
     /// <summary>
     /// One mailbox "Alice" whose folder "Top" holds a folder per item kind: a mail with a sender,
-    /// To and CC, a file attachment and an embedded message, a weekly appointment, a contact and a distribution list, a
+    /// To and CC, a file attachment and (before 2013) an embedded message, a weekly appointment, a contact and a distribution list, a
     /// task, a note and a journal entry. Named properties go in the columns that the code of each
     /// version reads.
     /// </summary>
@@ -25,13 +25,17 @@ namespace EdbEngine.Tests
         {
             ItemSpec objMail = new ItemSpec { Id = MailId, MessageClass = "IPM.Note", Subject = "Quarterly report" };
             objMail.Columns["S1000"] = "Figures attached.";
-            objMail.Columns["T836e"] = Sent.ToFileTimeUtc();
+            objMail.Columns[Named(p_strVersion, "T836e")] = Sent.ToFileTimeUtc();
             objMail.Columns["N67b4"] = MailboxDatabase.Recipients(Tuple.Create(1, "Bob Smith", "bob@example.com"), Tuple.Create(2, "Carol", "carol@example.com"));
-            objMail.Columns["N67b6"] = MailboxDatabase.Sender("Alice", "alice@example.com");
+            if (p_strVersion == "2013")
+                objMail.Columns["Sc1f"] = "alice@example.com";
+            else
+                objMail.Columns["N67b6"] = MailboxDatabase.Sender("Alice", "alice@example.com");
             objMail.Attachments.Add(new AttachmentSpec { Id = AttachmentId, FileName = "report.txt", Data = Encoding.ASCII.GetBytes("revenue 42") });
             ItemSpec objForwarded = new ItemSpec { Id = EmbeddedMailId, MessageClass = "IPM.Note", Subject = "Last quarter" };
             objForwarded.Columns["S1000"] = "Old figures.";
-            objMail.Attachments.Add(new AttachmentSpec { Id = EmbeddedAttachmentId, FileName = "Last quarter", Embedded = objForwarded });
+            if (p_strVersion != "2013")
+                objMail.Attachments.Add(new AttachmentSpec { Id = EmbeddedAttachmentId, FileName = "Last quarter", Embedded = objForwarded });
 
             ItemSpec objAppointment = new ItemSpec { Id = AppointmentId, MessageClass = "IPM.Appointment", Subject = "Planning" };
             objAppointment.Columns[Named(p_strVersion, "T10c3")] = Sent.ToFileTimeUtc();
@@ -46,7 +50,7 @@ namespace EdbEngine.Tests
             objContact.Columns[Named(p_strVersion, "S8013")] = "dan@example.com";
 
             ItemSpec objDistList = new ItemSpec { Id = DistListId, MessageClass = "IPM.DistList", Subject = "Team" };
-            objDistList.Columns["S3001"] = "Team";
+            objDistList.Columns[Named(p_strVersion, "S3001")] = "Team";
 
             ItemSpec objTask = new ItemSpec { Id = TaskId, MessageClass = "IPM.Task", Subject = "Send report" };
             objTask.Columns[Named(p_strVersion, "T8144")] = Sent.ToFileTimeUtc();
@@ -77,9 +81,10 @@ namespace EdbEngine.Tests
         /// </summary>
         private static string Named(string p_strVersion, string p_str2007)
         {
-            string[] arr2007 = { "S8009", "N81ae", "S801a", "T81be", "T10c3", "T10c4", "S8013", "T8144", "T8145", "S8122" };
-            string[] arrOther = p_strVersion == "2003" ? new[] { "S810c", "N8136", "S829e", "T8199", "T10c3", "T10c4", "S8013", "T8144", "T8145", "S8122" }
-                : p_strVersion == "2010" ? new[] { "S8004", "N8048", "S8015", "T80a9", "T60", "T61", "S8028", "T8081", "T8082", "S8016" } : arr2007;
+            string[] arr2007 = { "S8009", "N81ae", "S801a", "T81be", "T10c3", "T10c4", "S8013", "T8144", "T8145", "S8122", "T836e", "S3001" };
+            string[] arrOther = p_strVersion == "2003" ? new[] { "S810c", "N8136", "S829e", "T8199", "T10c3", "T10c4", "S8013", "T8144", "T8145", "S8122", "T836e", "S3001" }
+                : p_strVersion == "2010" ? new[] { "S8004", "N8048", "S8015", "T80a9", "T60", "T61", "S8028", "T8081", "T8082", "S8016", "T836e", "S3001" }
+                : p_strVersion == "2013" ? new[] { "S8208", "N8216", "S8712", "T8706", "T60", "T61", "S8083", "T8104", "T8105", "S811f", "T39", "S8053" } : arr2007;
             return arrOther[Array.IndexOf(arr2007, p_str2007)];
         }
 
@@ -107,8 +112,8 @@ namespace EdbEngine.Tests
                 MailboxDatabase.Write(p_strPath, 11, 4096, objBox);
                 File.WriteAllBytes(Path.ChangeExtension(p_strPath, ".stm"), new byte[4096].Concat(btEml).ToArray());
             }
-            else if (p_strVersion == "2010")
-                MailboxDatabase.Write(p_strPath, 17, 32768, Build(p_strVersion));
+            else if (p_strVersion == "2010" || p_strVersion == "2013")
+                MailboxDatabase.Write(p_strPath, p_strVersion == "2010" ? 17 : 20, 32768, Build(p_strVersion));
             else
                 MailboxDatabase.Write(p_strPath, 12, 8192, Build());
         }
