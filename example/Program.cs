@@ -5,6 +5,7 @@ using System.Text;
 using EdbEngine;
 using TORTEZA.MailExaminerCommon;
 using TORTEZA.Reader;
+using TORTEZA.Reader.Reader2;
 using TORTEZA.SysMessagingItems;
 
 namespace Example
@@ -15,7 +16,8 @@ namespace Example
     internal static class Program
     {
         private const string Usage = "usage:\n  vmdk <folder> <offset> <size>\n"
-            + "  edb <edb> <dest> --key <key> [--type 2003|2007|2010|2013] [--stm <stm>] [--fetch] [--eml] [--advanced] [--save <file>] [--resume <file>]";
+            + "  edb <edb> <dest> --key <key> [--type 2003|2007|2010|2013] [--stm <stm>] [--fetch] [--eml] [--advanced] [--save <file>] [--resume <file>]\n"
+            + "  logs <edb> <dest> --key <key> [--type 2003|2007|2010|2013] [--save <file>] [--resume <file>]";
 
         private static readonly List<MailboxID> s_lstMailboxes = new List<MailboxID>();
         private static readonly List<FolderID> s_lstFolders = new List<FolderID>();
@@ -27,6 +29,8 @@ namespace Example
                 return Vmdk(args[1], long.Parse(args[2]), int.Parse(args[3]));
             if (args.Length >= 3 && args[0] == "edb")
                 return Edb(args[1], args[2], Options(args));
+            if (args.Length >= 3 && args[0] == "logs")
+                return Logs(args[1], args[2], Options(args));
             Console.Error.WriteLine(Usage);
             return 2;
         }
@@ -98,31 +102,11 @@ namespace Example
                 objReader = objFactory.CreateInstance(objParams, strKey);
             }
             IEDBEngine objEngine = objReader as IEDBEngine;
-            if (null == objEngine)
-            {
-                Console.Error.WriteLine("no reader: the key, the database type or the file is not accepted");
+            ScanParams objScan = new ScanParams();
+            if (p_dictOptions.ContainsKey("--advanced"))
+                objScan.m_objScanType = ScanType.AdvanceScan;
+            if (!Start(objEngine, "reader", p_dictOptions.ContainsKey("--resume"), objScan))
                 return 1;
-            }
-            Subscribe(objEngine);
-            Console.WriteLine("reader " + objEngine.GetReaderSubType() + " " + objEngine.GetReaderGuid());
-
-            if (p_dictOptions.ContainsKey("--resume"))
-            {
-                objEngine.GetAllMailBoxes();
-                foreach (MailboxID objMailbox in s_lstMailboxes.ToArray())
-                    objEngine.GetAllFolders(objMailbox);
-            }
-            else
-            {
-                ScanParams objScan = new ScanParams();
-                if (p_dictOptions.ContainsKey("--advanced"))
-                    objScan.m_objScanType = ScanType.AdvanceScan;
-                if (!objEngine.Scan(objScan))
-                {
-                    Console.Error.WriteLine("scan failed");
-                    return 1;
-                }
-            }
             GetParams objGet = new GetParams();
             if (p_dictOptions.ContainsKey("--eml"))
                 objGet.EnumMode = Mode.Generate;
@@ -136,7 +120,60 @@ namespace Example
             return 0;
         }
 
-        private static void Subscribe(IEDBEngine p_objEngine)
+        /// <summary>
+        /// Opens a transaction-log reader for the database's logs, scans them or resumes a saved
+        /// session, and lists the mails of every folder.
+        /// </summary>
+        private static int Logs(string p_strEdb, string p_strDest, Dictionary<string, string> p_dictOptions)
+        {
+            string strKey, strValue;
+            if (!p_dictOptions.TryGetValue("--key", out strKey))
+            {
+                Console.Error.WriteLine("--key is required");
+                return 2;
+            }
+            Directory.CreateDirectory(p_strDest);
+            CreateParam objParams = new CreateParam { m_strSourcePath = p_strEdb, m_strDestinationPath = p_strDest };
+            if (p_dictOptions.TryGetValue("--type", out strValue))
+                objParams.m_strFileType = strValue;
+            if (p_dictOptions.TryGetValue("--resume", out strValue))
+                objParams.m_strDeSerialiseFilePath = strValue;
+            IReader2 objReader = new EdbLogReader.EdbLogFactory().CreateInstance(objParams, strKey);
+            if (!Start(objReader, "log reader", p_dictOptions.ContainsKey("--resume"), new ScanParams()))
+                return 1;
+            foreach (FolderID objFolder in s_lstFolders.ToArray())
+                objReader.GetFolderItems(new GetParams(), objFolder);
+            if (p_dictOptions.TryGetValue("--save", out strValue))
+                Console.WriteLine("saved " + objReader.Serialize(strValue));
+            return 0;
+        }
+
+        /// <summary>
+        /// Subscribes to the reader's events, then lists what a resumed session holds, or scans.
+        /// </summary>
+        private static bool Start(IReader2 p_objReader, string p_strKind, bool p_bResume, ScanParams p_objScan)
+        {
+            if (null == p_objReader)
+            {
+                Console.Error.WriteLine("no reader: the key, the database type or the file is not accepted");
+                return false;
+            }
+            Subscribe(p_objReader);
+            Console.WriteLine(p_strKind + " " + p_objReader.GetReaderSubType() + " " + p_objReader.GetReaderGuid());
+            if (p_bResume)
+            {
+                p_objReader.GetAllMailBoxes();
+                foreach (MailboxID objMailbox in s_lstMailboxes.ToArray())
+                    p_objReader.GetAllFolders(objMailbox);
+                return true;
+            }
+            if (p_objReader.Scan(p_objScan))
+                return true;
+            Console.Error.WriteLine("scan failed");
+            return false;
+        }
+
+        private static void Subscribe(IReader2 p_objEngine)
         {
             p_objEngine.eGetMailbox += o =>
             {

@@ -99,6 +99,35 @@ namespace EdbEngine.Tests
             File.WriteAllBytes(p_strPath, btFile);
         }
 
+        /// <summary>
+        /// Writes the records of the chosen tables into a transaction-log file as the log readers
+        /// find them: a page number, a key of the entry, filler, the table's marker (root page and
+        /// table id), the two parts of the key length, the data size, the key and the record's
+        /// data part.
+        /// </summary>
+        internal void WriteLog(string p_strPath, Func<EseTable, bool> p_objChoose)
+        {
+            MemoryStream objStream = new MemoryStream();
+            BinaryWriter objWriter = new BinaryWriter(objStream);
+            objWriter.Write(new byte[64]);
+            long lngEntry = 0x4C4F4700000000;
+            foreach (EseTable objTable in Tables.Where(p_objChoose))
+                foreach (EseRecord objRecord in objTable.Records)
+                {
+                    byte[] btRecord = TableRecord(objTable, objRecord);
+                    objWriter.Write(objTable.RootPage);
+                    objWriter.Write(++lngEntry);
+                    objWriter.Write(new byte[20]);
+                    objWriter.Write(objTable.RootPage);
+                    objWriter.Write(objTable.ObjId);
+                    objWriter.Write((short)objRecord.Key.Length);
+                    objWriter.Write((short)0);
+                    objWriter.Write((short)(btRecord.Length - 2 - objRecord.Key.Length));
+                    objWriter.Write(btRecord, 2, btRecord.Length - 2);
+                }
+            File.WriteAllBytes(p_strPath, objStream.ToArray());
+        }
+
         private void WriteHeader(byte[] p_btFile, int p_iOffset)
         {
             BitConverter.GetBytes(0x89ABCDEF).CopyTo(p_btFile, p_iOffset + 4);

@@ -51,7 +51,8 @@ namespace EdbEngine.Tests
     /// have the Mailbox and Folders tables, one view table per folder named from its id, the Msg
     /// table and the attachment table 1-23. Exchange 2010 (32 KB pages) has per mailbox the
     /// tables Folders-, MsgHeader- (the view of all its folders) and Body- (messages and
-    /// attachments) named with the mailbox id.
+    /// attachments) named with the mailbox id. Beside the database a transaction log holds the
+    /// records of its message and attachment tables.
     /// </summary>
     internal static class MailboxDatabase
     {
@@ -71,6 +72,7 @@ namespace EdbEngine.Tests
                     WriteStore2013(objWriter, (101 + i).ToString(), p_arrMailboxes[i]);
                 }
                 objWriter.Write(p_strPath);
+                objWriter.WriteLog(LogPath(p_strPath), t => t.Name.StartsWith("Message_"));
                 return;
             }
             EseTable objMailbox = p_arrMailboxes.Any(m => m.Name == null) ? new EseTable()
@@ -83,6 +85,15 @@ namespace EdbEngine.Tests
             else
                 WriteStore(objWriter, null, p_arrMailboxes);
             objWriter.Write(p_strPath);
+            objWriter.WriteLog(LogPath(p_strPath), t => t.Name == "Msg" || t.Name == "1-23");
+        }
+
+        /// <summary>
+        /// The transaction log beside a database, which holds its messages and attachments again.
+        /// </summary>
+        internal static string LogPath(string p_strPath)
+        {
+            return Path.Combine(Path.GetDirectoryName(Path.GetFullPath(p_strPath)), "E00000001.log");
         }
 
         /// <summary>

@@ -34,6 +34,7 @@ namespace EdbEngine.Tests
             objMail.Attachments.Add(new AttachmentSpec { Id = AttachmentId, FileName = "report.txt", Data = Encoding.ASCII.GetBytes("revenue 42") });
             ItemSpec objForwarded = new ItemSpec { Id = EmbeddedMailId, MessageClass = "IPM.Note", Subject = "Last quarter" };
             objForwarded.Columns["S1000"] = "Old figures.";
+            objForwarded.Columns["T836e"] = Sent.AddMonths(-3).ToFileTimeUtc();
             if (p_strVersion != "2013")
                 objMail.Attachments.Add(new AttachmentSpec { Id = EmbeddedAttachmentId, FileName = "Last quarter", Embedded = objForwarded });
 

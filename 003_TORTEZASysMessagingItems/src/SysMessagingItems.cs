@@ -94,6 +94,21 @@ namespace TORTEZA.SysMessagingItems
             m_strReaderGuid = p_strReaderGuid;
             m_strMailboxID = p_strMailboxID;
         }
+
+        /// <summary>
+        /// Two ids are equal when they name the same mailbox of the same reader, as the readers
+        /// compare them and key their folder lists with them, also after a session is resumed.
+        /// </summary>
+        public override bool Equals(object p_objOther)
+        {
+            MailboxID objOther = p_objOther as MailboxID;
+            return null != objOther && objOther.m_strReaderGuid == m_strReaderGuid && objOther.m_strMailboxID == m_strMailboxID;
+        }
+
+        public override int GetHashCode()
+        {
+            return (m_strReaderGuid + "/" + m_strMailboxID).GetHashCode();
+        }
     }
 
     [Serializable]

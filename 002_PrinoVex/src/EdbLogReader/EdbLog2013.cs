@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Data.OleDb;
-using System.Data.SqlClient;
 using System.Configuration;
 using System.Runtime.CompilerServices;
 
@@ -46,29 +44,29 @@ namespace EdbLogReader
 
         #region Events
 
-        public event TORTEZA.Reader.Reader2.CalendarFound eventCalendarFound;
+        public override event TORTEZA.Reader.Reader2.CalendarFound eventCalendarFound;
 
-        public event TORTEZA.Reader.Reader2.ContactFound eventContactFound;
+        public override event TORTEZA.Reader.Reader2.ContactFound eventContactFound;
 
-        public event TORTEZA.Reader.Reader2.DistributionListFound eventDistListFound;
+        public override event TORTEZA.Reader.Reader2.DistributionListFound eventDistListFound;
 
-        public event TORTEZA.Reader.Reader2.JournalFound eventJournalFound;
+        public override event TORTEZA.Reader.Reader2.JournalFound eventJournalFound;
 
-        public event TORTEZA.Reader.Reader2.NoteFound eventNoteFound;
+        public override event TORTEZA.Reader.Reader2.NoteFound eventNoteFound;
 
-        public event TORTEZA.Reader.Reader2.TaskFound eventTaskFound;
+        public override event TORTEZA.Reader.Reader2.TaskFound eventTaskFound;
 
-        public event TORTEZA.Reader.FolderItemsCompletion eFolderItemsCompletion;
+        public override event TORTEZA.Reader.FolderItemsCompletion eFolderItemsCompletion;
 
-        public event TORTEZA.Reader.AttachmentFound eGetAttachment;
+        public override event TORTEZA.Reader.AttachmentFound eGetAttachment;
 
-        public event TORTEZA.Reader.FolderFound eGetFolder;
+        public override event TORTEZA.Reader.FolderFound eGetFolder;
 
-        public event TORTEZA.Reader.MailFound eGetMail;
+        public override event TORTEZA.Reader.MailFound eGetMail;
 
-        public event TORTEZA.Reader.MailboxFound eGetMailbox;
+        public override event TORTEZA.Reader.MailboxFound eGetMailbox;
 
-        public event TORTEZA.Reader.UpdatePercentage eGetPercentage;
+        public override event TORTEZA.Reader.UpdatePercentage eGetPercentage;
 
         /// <summary>
         /// Application properties
@@ -115,10 +113,9 @@ namespace EdbLogReader
 
             m_appVariables.m_strEdbPath = p_strEdbPath;
             m_appVariables.m_intPageSize = p_edbPageSize;
-            m_appVariables.m_intHeaderSize = 40;
-            // Body size is the page size less the 40-byte header; for example, an 8192-byte page
-            // leaves 8152 bytes of body. A page size under 40 gives a negative body size, and
-            // nothing here rejects it.
+            m_appVariables.m_intHeaderSize = p_edbPageSize == 32768 ? 80 : 40;
+            // Body size is the page size less the header (80 bytes on 32 KB pages, else 40); for
+            // example, an 8192-byte page leaves 8152 bytes of body.
             m_appVariables.m_intPgBodySize = m_appVariables.m_intPageSize - m_appVariables.m_intHeaderSize;
             //Fields Initialisation
             log4net.Config.XmlConfigurator.Configure();
@@ -180,8 +177,8 @@ namespace EdbLogReader
             if (p_objCreateParams.m_ExtraFilesPath != null && p_objCreateParams.m_ExtraFilesPath.Count > 0)
                 m_appVariables.strStmPath = p_objCreateParams.m_ExtraFilesPath[0] as string;
             m_appVariables.m_intPageSize = p_edbPageSize;
-            m_appVariables.m_intHeaderSize = 40;
-            // Body size is the page size less the 40-byte header; for example, 32768 gives 32728.
+            m_appVariables.m_intHeaderSize = p_edbPageSize == 32768 ? 80 : 40;
+            // Body size is the page size less the header; for example, 32768 gives 32688.
             m_appVariables.m_intPgBodySize = m_appVariables.m_intPageSize - m_appVariables.m_intHeaderSize;
             //Fields Initialisation
             log4net.Config.XmlConfigurator.Configure();
@@ -211,8 +208,8 @@ namespace EdbLogReader
 
             m_appVariables.m_formatVersion = (int)FormatVersion.EXCHANGE2003;
             m_appVariables.m_intPageSize = p_edbPageSize;
-            m_appVariables.m_intHeaderSize = 40;
-            // Body size is the page size less the 40-byte header; for example, 4096 gives 4056.
+            m_appVariables.m_intHeaderSize = p_edbPageSize == 32768 ? 80 : 40;
+            // Body size is the page size less the header; for example, 4096 gives 4056.
             m_appVariables.m_intPgBodySize = m_appVariables.m_intPageSize - m_appVariables.m_intHeaderSize;
             //Fields Initialisation
             log4net.Config.XmlConfigurator.Configure();
