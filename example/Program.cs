@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using EdbEngine;
 using TORTEZA.MailExaminerCommon;
@@ -16,7 +17,8 @@ namespace Example
     internal static class Program
     {
         private const string Usage = "usage:\n  vmdk <folder> <offset> <size>\n"
-            + "  edb <edb> <dest> --key <key> [--type 2003|2007|2010|2013] [--stm <stm>] [--fetch] [--eml] [--advanced] [--save <file>] [--resume <file>]\n"
+            + "  edb <edb> <dest> --key <key> [--type 2003|2007|2010|2013] [--stm <stm>] [--image <file or VMDK folder> --offset <n>]\n"
+            + "      [--fetch] [--eml] [--advanced] [--save <file>] [--resume <file>]\n"
             + "  logs <edb> <dest> --key <key> [--type 2003|2007|2010|2013] [--save <file>] [--resume <file>]";
 
         private static readonly List<MailboxID> s_lstMailboxes = new List<MailboxID>();
@@ -40,7 +42,8 @@ namespace Example
             Dictionary<string, string> dictOptions = new Dictionary<string, string>();
             for (int i = 3; i < args.Length; i++)
             {
-                bool bHasValue = args[i] == "--key" || args[i] == "--type" || args[i] == "--stm" || args[i] == "--save" || args[i] == "--resume";
+                bool bHasValue = args[i] == "--key" || args[i] == "--type" || args[i] == "--stm" || args[i] == "--save" || args[i] == "--resume"
+                    || args[i] == "--image" || args[i] == "--offset";
                 dictOptions[args[i]] = bHasValue && i + 1 < args.Length ? args[++i] : "";
             }
             return dictOptions;
@@ -99,6 +102,8 @@ namespace Example
                     objParams.m_stmFilePath = strValue;
                     objParams.m_ExtraFilesPath = new System.Collections.ArrayList { strValue };
                 }
+                if (p_dictOptions.TryGetValue("--image", out strValue))
+                    InImage(objParams, p_strEdb, strValue, long.Parse(p_dictOptions.GetValueOrDefault("--offset", "0")));
                 objReader = objFactory.CreateInstance(objParams, strKey);
             }
             IEDBEngine objEngine = objReader as IEDBEngine;
@@ -118,6 +123,35 @@ namespace Example
             if (p_dictOptions.TryGetValue("--save", out strValue))
                 Console.WriteLine("saved " + objEngine.Serialize(strValue));
             return 0;
+        }
+
+        /// <summary>
+        /// What the host hands for a database it found inside an image: the image as the source
+        /// (for a VMDK folder, its descriptor, and a reader of the disk), and the database's place
+        /// in it. Its size is that of the edb argument when that file exists, else the rest of the
+        /// image.
+        /// </summary>
+        private static void InImage(CreateParam p_objParams, string p_strEdb, string p_strImage, long p_lngOffset)
+        {
+            TORTEZA.FileSystemItems.EDBFile objFile = new TORTEZA.FileSystemItems.EDBFile();
+            long lngImageSize;
+            if (Directory.Exists(p_strImage))
+            {
+                FileInfo[] arrVmdk = new DirectoryInfo(p_strImage).GetFiles("*.vmdk").OrderBy(f => f.Length).ToArray();
+                p_objParams.m_strSourcePath = arrVmdk[0].FullName;
+                lngImageSize = arrVmdk.Length == 1 ? arrVmdk[0].Length : arrVmdk.Skip(1).Sum(f => f.Length);
+                objFile.VMReaderStream = new VMDKStreamReader.VMDKStreamReader(p_strImage);
+            }
+            else
+            {
+                p_objParams.m_strSourcePath = p_strImage;
+                lngImageSize = new FileInfo(p_strImage).Length;
+                objFile.ReaderStream = p_strImage;
+            }
+            objFile.ActualSize = File.Exists(p_strEdb) ? new FileInfo(p_strEdb).Length : lngImageSize - p_lngOffset;
+            objFile.Offsets.Add(p_lngOffset);
+            objFile.Sizes.Add(objFile.ActualSize);
+            p_objParams.m_objFileObject = objFile;
         }
 
         /// <summary>

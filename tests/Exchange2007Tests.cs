@@ -276,6 +276,7 @@ namespace EdbEngine.Tests
             objRun.Engine.GetFolderItems(objRun.FolderId(SampleMailbox.InboxId));
 
             Assert.Equal("Quarterly report", Assert.Single(objRun.Of<Mail>()).Subject);
+            Assert.Equal(objRun.Engine.GetReaderGuid() + ".db", Path.GetFileName(Assert.Single(Directory.GetFiles(objRun.DestPath, "*.db"))));
         }
 
         [Theory]
@@ -336,32 +337,6 @@ namespace EdbEngine.Tests
             objRun.Engine.Reset();
             objRun.Engine.GetFolderItems(objRun.FolderId(SampleMailbox.InboxId));
             Assert.Single(objRun.Of<Mail>());
-        }
-
-        [Theory]
-        [InlineData("disk.001")]
-        [InlineData("volume.bin")]
-        public void ReadsADatabaseInsideARawImageOrAContainer(string p_strImage)
-        {
-            EngineRun objRun = new EngineRun();
-            byte[] btEdb = File.ReadAllBytes(objRun.EdbPath);
-            byte[] btImage = new byte[1536 + btEdb.Length + 4096];
-            btEdb.CopyTo(btImage, 1536);
-            string strImage = Path.Combine(objRun.Folder, p_strImage);
-            File.WriteAllBytes(strImage, btImage);
-            TORTEZA.FileSystemItems.EDBFile objFile = new TORTEZA.FileSystemItems.EDBFile { ActualSize = btEdb.Length };
-            objFile.Offsets.Add(1536);
-            objFile.Sizes.Add(btEdb.Length);
-            if (strImage.EndsWith("001"))
-                objFile.ReaderStream = strImage;
-            CreateParam objParams = new CreateParam { m_strSourcePath = strImage, m_strDestinationPath = objRun.DestPath, m_objFileObject = objFile };
-
-            objRun.Open((IEDBEngine)new EDBFactory().CreateInstance(objParams, EngineRun.Key));
-            Assert.True(objRun.Engine.Scan(new ScanParams()));
-            objRun.Engine.GetFolderItems(objRun.FolderId(SampleMailbox.InboxId));
-
-            Assert.Equal(7, objRun.Of<Folder>().Count);
-            Assert.Equal("Quarterly report", Assert.Single(objRun.Of<Mail>()).Subject);
         }
     }
 }

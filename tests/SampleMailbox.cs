@@ -76,6 +76,20 @@ namespace EdbEngine.Tests
         }
 
         /// <summary>
+        /// Writes the sample with the mail also in the streaming file beside the database, which
+        /// the mail's F6659 column points at.
+        /// </summary>
+        internal static void WriteStreamed(string p_strPath, string p_strVersion)
+        {
+            MailboxSpec objBox = Build(p_strVersion);
+            byte[] btEml = Encoding.ASCII.GetBytes(StreamedMail);
+            objBox.Folders[0].Folders[0].Items[0].Columns["F6659"] = new ulong[] { (ulong)btEml.Length, 1, 0, (ulong)btEml.Length, 4096, 0 }
+                .SelectMany(BitConverter.GetBytes).ToArray();
+            MailboxDatabase.Write(p_strPath, p_strVersion == "2003" ? 11 : p_strVersion == "2010" ? 17 : 12, p_strVersion == "2003" ? 4096 : p_strVersion == "2010" ? 32768 : 8192, objBox);
+            File.WriteAllBytes(Path.ChangeExtension(p_strPath, ".stm"), new byte[4096].Concat(btEml).ToArray());
+        }
+
+        /// <summary>
         /// The column of a version for what 2007 keeps in the given column: named properties
         /// (location, recurrence, journal entry type and start, e-mail address, task dates
         /// and owner) and the appointment's dates.
@@ -105,14 +119,7 @@ namespace EdbEngine.Tests
         internal static void Write(string p_strPath, string p_strVersion)
         {
             if (p_strVersion == "2003")
-            {
-                MailboxSpec objBox = Build(p_strVersion);
-                byte[] btEml = Encoding.ASCII.GetBytes(StreamedMail);
-                objBox.Folders[0].Folders[0].Items[0].Columns["F6659"] = new ulong[] { (ulong)btEml.Length, 1, 0, (ulong)btEml.Length, 4096, 0 }
-                    .SelectMany(BitConverter.GetBytes).ToArray();
-                MailboxDatabase.Write(p_strPath, 11, 4096, objBox);
-                File.WriteAllBytes(Path.ChangeExtension(p_strPath, ".stm"), new byte[4096].Concat(btEml).ToArray());
-            }
+                WriteStreamed(p_strPath, p_strVersion);
             else if (p_strVersion == "2010" || p_strVersion == "2013")
                 MailboxDatabase.Write(p_strPath, p_strVersion == "2010" ? 17 : 20, 32768, Build(p_strVersion));
             else

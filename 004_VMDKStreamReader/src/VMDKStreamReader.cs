@@ -162,7 +162,9 @@ namespace VMDKStreamReader
                                 Int64 offContainingVirtNum = (Int64)EntryatoffSet.valueAtEntry.SectToBytes + remainder;
                                 if (!(pointerToGrain < offContainingVirtNum + p_iSize))
                                 {
-                                    getBuffer(offContainingVirtNum, p_iSize, 0, ref p_objBuffer);
+                                    // A grain that is not allocated reads as zeros.
+                                    if (0 != EntryatoffSet.valueAtEntry.Sectors)
+                                        getBuffer(offContainingVirtNum, p_iSize, 0, ref p_objBuffer);
                                     if (null != p_objBuffer)
                                         iReadBytes += p_objBuffer.Length;
                                 }
@@ -170,12 +172,13 @@ namespace VMDKStreamReader
                                 {
                                     int chunk1Size = (int)(pointerToGrain - offContainingVirtNum);
                                     int iResBufStartOffset = 0;
-                                    if (getBuffer(offContainingVirtNum, chunk1Size, iResBufStartOffset, ref p_objBuffer))
+                                    if (0 == EntryatoffSet.valueAtEntry.Sectors || getBuffer(offContainingVirtNum, chunk1Size, iResBufStartOffset, ref p_objBuffer))
                                     {
                                         iResBufStartOffset += chunk1Size;
                                         GrainTableEntry nextEntry = readGTEntry(iPos, EntryatoffSet.EntryFileOffset + /*Size of GTE*/4);
                                         int chunk2Size = p_iSize - chunk1Size; ;
-                                        getBuffer((Int64)nextEntry.valueAtEntry.SectToBytes, chunk2Size, iResBufStartOffset, ref p_objBuffer);
+                                        if (0 != nextEntry.valueAtEntry.Sectors)
+                                            getBuffer((Int64)nextEntry.valueAtEntry.SectToBytes, chunk2Size, iResBufStartOffset, ref p_objBuffer);
                                         if (null != p_objBuffer)
                                             iReadBytes += p_objBuffer.Length;
                                     }
@@ -543,8 +546,10 @@ namespace VMDKStreamReader
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private void MonolithicSparse(DiskInfoParams p_infoParams)
         {
-            m_VMDiskType = VMDKType.monoithicSparse;
-            init(p_infoParams);
+            GrainStream(p_infoParams, VMDKType.monoithicSparse);
+            // The disk is one run of clusters from its start.
+            m_objStartOffsets = new List<Int64> { 0 };
+            m_arrAllocClusters = new List<Int64> { (Int64)p_infoParams.m_SparseHeader.capacity.SectToBytes };
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]

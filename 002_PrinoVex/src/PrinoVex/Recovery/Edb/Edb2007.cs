@@ -215,7 +215,7 @@ namespace PrinoVex.Recovery.Edb
                 fileName = fileName.Replace(".EDB", ".STM");
             }
 
-            m_appVariables.strStmPath = folderPath + "\\" + fileName;
+            m_appVariables.strStmPath = Path.Combine(folderPath, fileName);
 
 
             m_appVariables.m_intPageSize = p_edbPageSize;
@@ -284,7 +284,7 @@ namespace PrinoVex.Recovery.Edb
                 fileName = fileName.Replace(".EDB", ".STM");
             }
 
-            m_appVariables.strStmPath = folderPath + "\\" + fileName;
+            m_appVariables.strStmPath = Path.Combine(folderPath, fileName);
 
 
             m_appVariables.m_intPageSize = p_edbPageSize;

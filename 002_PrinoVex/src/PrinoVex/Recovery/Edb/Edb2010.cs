@@ -185,7 +185,7 @@ namespace PrinoVex.Recovery.Edb
             {
                 sFileName = sFileName.Replace(".EDB", ".STM");
             }
-            m_appVariables.strStmPath = sFilePath + "\\" + sFileName;
+            m_appVariables.strStmPath = Path.Combine(sFilePath, sFileName);
             m_appVariables.m_intPageSize = p_edbPageSize;
             m_appVariables.m_intHeaderSize = 80;
             m_appVariables.m_intPgBodySize = m_appVariables.m_intPageSize - m_appVariables.m_intHeaderSize;
@@ -230,7 +230,7 @@ namespace PrinoVex.Recovery.Edb
             {
                 sFileName = sFileName.Replace(".EDB", ".STM");
             }
-            m_appVariables.strStmPath = sFilePath + "\\" + sFileName;
+            m_appVariables.strStmPath = Path.Combine(sFilePath, sFileName);
             m_appVariables.m_intPageSize = p_edbPageSize;
             m_appVariables.m_intHeaderSize = 80;
             m_appVariables.m_intPgBodySize = m_appVariables.m_intPageSize - m_appVariables.m_intHeaderSize;

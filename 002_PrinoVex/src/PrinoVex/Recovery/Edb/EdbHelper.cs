@@ -698,9 +698,9 @@ namespace PrinoVex.Recovery.Edb
         }
                 
         /// <summary>
-        /// Reads p_iSize bytes from the DD image, starting at the first fragment offset.
-        /// p_lFileOffset is not used, and the result is the buffer length rather than the number of
-        /// bytes actually read.
+        /// Reads p_iSize bytes at p_lFileOffset of the database that starts at the first fragment
+        /// offset of the DD image. The result is the buffer length rather than the number of bytes
+        /// actually read.
         /// </summary>
         private int ReadDDData(ref byte[] p_byteArrBuffer, long p_lFileOffset,
             int p_iSize, EdbEngine.ApplicationVariables p_objAppVar)
@@ -710,7 +710,7 @@ namespace PrinoVex.Recovery.Edb
             try
             {
                 objDD = new DDReader.DDStreamReader(m_appVariables.m_strEdbPath, m_appVariables.m_lngOffsets[0]);
-                objDD.Read(ref p_byteArrBuffer, m_appVariables.m_lngOffsets[0], p_iSize);
+                objDD.Read(ref p_byteArrBuffer, p_lFileOffset, p_iSize);
                 if (null != p_byteArrBuffer)
                     bytesRead = p_byteArrBuffer.Length;
             }
@@ -752,14 +752,10 @@ namespace PrinoVex.Recovery.Edb
 
         /// <summary>
         /// Maps a database offset onto the E01 fragment list and reads the page with a single seek.
-        /// The whole page has to sit in one fragment of at least a page; no page is read across a
-        /// fragment boundary here.
+        /// A page that runs past the end of a fragment is joined with the start of the next.
         /// </summary>
         private void ReadE01EDBPage(long p_lFileOffset, ref byte[] p_btHeader, ref byte[] p_btBody, EdbEngine.ApplicationVariables p_objAppVar)
         {
-            long lngTotal = 0;
-            long lngFgpOffSet = 0;
-            byte[] byteArrHeader = null;
             EdbEngine.E01StreamObject objE01 = null;
 
             try
@@ -774,30 +770,11 @@ namespace PrinoVex.Recovery.Edb
                 // its lock.
                 lock (p_objAppVar.m_objE01Stream)
                 {
-                    for (int i = 0; i < m_appVariables.m_lngOffsets.Count; i++)
-                    {
-                        // lngTotal never changes from 0, so the target is always that fragment's
-                        // offset plus the database offset. The offset is not reduced by the
-                        // fragments before it.
-                        if (p_lFileOffset < m_appVariables.m_lngSizes[i])
-                        {
-                            if (lngTotal == 0)
-                                lngFgpOffSet = m_appVariables.m_lngOffsets[i] + p_lFileOffset;
-                            else
-                                lngFgpOffSet = m_appVariables.m_lngOffsets[i] + (p_lFileOffset - lngTotal);
-                            if (p_objAppVar.m_intPageSize <= m_appVariables.m_lngSizes[i] && null == byteArrHeader)
-                            {
-                                objE01.m_objEWFStream.Seek(lngFgpOffSet, System.IO.SeekOrigin.Begin);
-                                objE01.m_objEWFStream.Read(p_btHeader, 0, p_objAppVar.m_intHeaderSize);
-                                objE01.m_objEWFStream.Read(p_btBody, 0, p_objAppVar.m_intPgBodySize);
-                                break;
-                            }
-                            else
-                                EdbEngine.ObjectHolder.m_objLogFile.Error("Reading next cluster1...!!!");
-                        }
-                        else
-                            EdbEngine.ObjectHolder.m_objLogFile.Error("Reading next cluster2...!!!");
-                    }
+                    byte[] byteArrPage = new byte[p_objAppVar.m_intPageSize];
+                    ReadFragments((o, b, i, c) => { objE01.m_objEWFStream.Seek(o, System.IO.SeekOrigin.Begin); return objE01.m_objEWFStream.Read(b, i, c); },
+                        p_lFileOffset, byteArrPage, byteArrPage.Length);
+                    System.Array.Copy(byteArrPage, p_btHeader, p_objAppVar.m_intHeaderSize);
+                    System.Array.Copy(byteArrPage, p_objAppVar.m_intHeaderSize, p_btBody, 0, p_objAppVar.m_intPgBodySize);
                 }
             }
             catch (Exception ex)
@@ -932,9 +909,8 @@ namespace PrinoVex.Recovery.Edb
                 if (m_appVariables.m_objVMDKStream == null || null == m_appVariables.m_objVMDKStream)
                 {
                     m_appVariables.m_objVMDKStream = new EdbEngine.VMDKStreamObject();
-                    // The reader is built from the directory of m_strEdbPath, taken up to the last
-                    // backslash, so the path must contain one.
-                    m_appVariables.m_objVMDKStream = new VMReader.VMDKStreamReader(m_appVariables.m_strEdbPath.Substring(0, m_appVariables.m_strEdbPath.LastIndexOf("\\")));
+                    // The reader is built from the directory of m_strEdbPath.
+                    ((EdbEngine.VMDKStreamObject)m_appVariables.m_objVMDKStream).f_objVMDKStm = new VMReader.VMDKStreamReader(System.IO.Path.GetDirectoryName(m_appVariables.m_strEdbPath));
                 }
                 objVMDK = (EdbEngine.VMDKStreamObject)m_appVariables.m_objVMDKStream;
                 lngPreSize = 0;
@@ -1015,11 +991,7 @@ namespace PrinoVex.Recovery.Edb
             E01Reader.EWFImageStream objE01 = null;
             NPS.Libewfcs.EWFImageReader objEWF = null;
             NPS.Libewfcs.EWFSegmentFileStreamProvider objProvider = null;
-            long lngTotal = 0;
-            long lngFgpOffSet = 0;
             int bytesRead = 0;
-            int intTotalBytesRead = 0;
-            byte[] byteTemp = null;
 
             try
             {
@@ -1028,43 +1000,8 @@ namespace PrinoVex.Recovery.Edb
                 objEWF.DisableAdler32Validation = true;
                 objE01 = new E01Reader.EWFImageStream(objEWF);
 
-                // lngTotal stays 0, so every fragment is read at its own offset plus
-                // p_lFileOffset.
-                for (int intIndex = 0; intIndex < m_appVariables.m_lngOffsets.Count; intIndex++)
-                {
-                    if (lngTotal == 0)
-                        lngFgpOffSet = m_appVariables.m_lngOffsets[intIndex] + p_lFileOffset;
-                    else
-                        lngFgpOffSet = m_appVariables.m_lngOffsets[intIndex] + (p_lFileOffset - lngTotal);
-
-                    // When the request fits in the current fragment, a single read goes straight
-                    // into the output buffer. The result is the count from that last read, not
-                    // intTotalBytesRead.
-                    if (p_iSize <= m_appVariables.m_lngSizes[intIndex] && null == byteTemp)
-                    {
-                        objE01.Seek(lngFgpOffSet, SeekOrigin.Begin);
-                        bytesRead = objE01.Read(p_byteArrBuffer, 0, p_iSize);
-                    }
-                    else
-                    {
-                        if ((p_iSize - intTotalBytesRead) >= m_appVariables.m_lngSizes[intIndex])
-                        {
-                            objE01.Seek(lngFgpOffSet, SeekOrigin.Begin);
-                            bytesRead = objE01.Read(byteTemp, 0, (int)m_appVariables.m_lngSizes[intIndex]);
-                        }
-                        else
-                        {
-                            objE01.Seek(lngFgpOffSet, SeekOrigin.Begin);
-                            bytesRead = objE01.Read(byteTemp, 0, (p_iSize - intTotalBytesRead));
-                        }
-                        System.Array.Copy(byteTemp, 0, p_byteArrBuffer, intTotalBytesRead, byteTemp.Length);
-                    }
-                    intTotalBytesRead += bytesRead;
-                    if (intTotalBytesRead == p_iSize)
-                    {
-                        break;
-                    }
-                }
+                bytesRead = ReadFragments((o, b, i, c) => { objE01.Seek(o, SeekOrigin.Begin); return objE01.Read(b, i, c); },
+                    p_lFileOffset, p_byteArrBuffer, p_iSize);
             }
             catch (Exception ex)
             {
@@ -1093,6 +1030,32 @@ namespace PrinoVex.Recovery.Edb
         }
 
         /// <summary>
+        /// Reads p_iSize bytes at the database offset p_lFileOffset through the fragment list:
+        /// fragment i starts at m_lngOffsets[i] of the source and is m_lngSizes[i] bytes long. A
+        /// range that runs past the end of a fragment goes on at the start of the next one.
+        /// p_objRead reads count bytes at a source offset into the buffer at an index. Returns the
+        /// bytes read.
+        /// </summary>
+        private int ReadFragments(Func<long, byte[], int, int, int> p_objRead, long p_lFileOffset, byte[] p_byteArrBuffer, int p_iSize)
+        {
+            int intTotalBytesRead = 0;
+            long lngTotal = 0;
+            for (int intIndex = 0; intIndex < m_appVariables.m_lngOffsets.Count && intTotalBytesRead < p_iSize; intIndex++)
+            {
+                long lngRelative = p_lFileOffset + intTotalBytesRead - lngTotal;
+                if (lngRelative < m_appVariables.m_lngSizes[intIndex])
+                {
+                    int intChunk = (int)Math.Min(p_iSize - intTotalBytesRead, m_appVariables.m_lngSizes[intIndex] - lngRelative);
+                    if (p_objRead(m_appVariables.m_lngOffsets[intIndex] + lngRelative, p_byteArrBuffer, intTotalBytesRead, intChunk) < intChunk)
+                        break;
+                    intTotalBytesRead += intChunk;
+                }
+                lngTotal += m_appVariables.m_lngSizes[intIndex];
+            }
+            return intTotalBytesRead;
+        }
+
+        /// <summary>
         /// Like ReadE01FileData, but for a plain file. A fresh FileStream is opened and closed on
         /// every call.
         /// </summary>
@@ -1101,49 +1064,14 @@ namespace PrinoVex.Recovery.Edb
         {
             System.IO.FileStream ofileStream = null;
             System.IO.BinaryReader sBinaryReader = null;
-            long lngTotal = 0;
-            long lngFgpOffSet = 0;
             int bytesRead = 0;
-            int intTotalBytesRead = 0;
-            byte[] byteTemp = null;
             try
             {
                 ofileStream = new System.IO.FileStream(p_objAppVar.m_strEdbPath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
 
                 sBinaryReader = new System.IO.BinaryReader(ofileStream);
-
-                for (int intIndex = 0; intIndex < m_appVariables.m_lngOffsets.Count; intIndex++)
-                {
-                    if (lngTotal == 0)
-                        lngFgpOffSet = m_appVariables.m_lngOffsets[intIndex] + p_lFileOffset;
-                    else
-                        lngFgpOffSet = m_appVariables.m_lngOffsets[intIndex] + (p_lFileOffset - lngTotal);
-
-                    if (p_iSize <= m_appVariables.m_lngSizes[intIndex] && null == byteTemp)
-                    {
-                        ofileStream.Seek(lngFgpOffSet, SeekOrigin.Begin);
-                        bytesRead = sBinaryReader.Read(p_byteArrBuffer, 0, p_iSize);
-                    }
-                    else
-                    {
-                        if ((p_iSize - intTotalBytesRead) >= m_appVariables.m_lngSizes[intIndex])
-                        {
-                            ofileStream.Seek(lngFgpOffSet, SeekOrigin.Begin);
-                            bytesRead = sBinaryReader.Read(byteTemp, 0, (int)m_appVariables.m_lngSizes[intIndex]);
-                        }
-                        else
-                        {
-                            ofileStream.Seek(lngFgpOffSet, SeekOrigin.Begin);
-                            bytesRead = sBinaryReader.Read(byteTemp, 0, (p_iSize - intTotalBytesRead));
-                        }
-                        System.Array.Copy(byteTemp, 0, p_byteArrBuffer, intTotalBytesRead, byteTemp.Length);
-                    }
-                    intTotalBytesRead += bytesRead;
-                    if (intTotalBytesRead == p_iSize)
-                    {
-                        break;
-                    }
-                }
+                bytesRead = ReadFragments((o, b, i, c) => { ofileStream.Seek(o, SeekOrigin.Begin); return sBinaryReader.Read(b, i, c); },
+                    p_lFileOffset, p_byteArrBuffer, p_iSize);
             }
             catch (Exception ex)
             {
@@ -1167,8 +1095,8 @@ namespace PrinoVex.Recovery.Edb
         }
 
         /// <summary>
-        /// Builds a VMDK reader from the directory of the path and reads p_iSize bytes at the first
-        /// fragment offset, whatever p_lFileOffset is.
+        /// Builds a VMDK reader from the directory of the path and reads p_iSize bytes at
+        /// p_lFileOffset of the database through the fragment list.
         /// </summary>
         private int ReadVMDKData(ref byte[] p_byteArrBuffer, long p_lFileOffset,
             int p_iSize, EdbEngine.ApplicationVariables p_objAppVar)
@@ -1178,12 +1106,10 @@ namespace PrinoVex.Recovery.Edb
             VMReader.VMDKStreamReader objVMDK = null;
             try
             {
-                objVMDK = new VMReader.VMDKStreamReader(m_appVariables.m_strEdbPath.Substring(0, m_appVariables.m_strEdbPath.LastIndexOf("\\")));
+                objVMDK = new VMReader.VMDKStreamReader(System.IO.Path.GetDirectoryName(m_appVariables.m_strEdbPath));
 
-                objVMDK.Read(out p_byteArrBuffer, m_appVariables.m_lngOffsets[0], p_iSize);
-
-                if (null != p_byteArrBuffer)
-                    bytesRead = p_byteArrBuffer.Length;
+                bytesRead = ReadFragments((o, b, i, c) => { byte[] t; objVMDK.Read(out t, o, c); System.Array.Copy(t, 0, b, i, c); return c; },
+                    p_lFileOffset, p_byteArrBuffer, p_iSize);
             }
             catch (Exception ex)
             {

@@ -98,16 +98,16 @@ namespace PrinoVex.Recovery.Edb
 
                 if (Boolean.Parse(appDirectoryPath))
                 {
-                    m_appVariables.DBPath = System.IO.Directory.GetCurrentDirectory() + @"\DataBase\" + m_appVariables.m_ReaderGuid + ".db";
+                    m_appVariables.DBPath = System.IO.Path.Combine(System.IO.Directory.GetCurrentDirectory(), "DataBase", m_appVariables.m_ReaderGuid + ".db");
                 }else
                 {
-                    m_appVariables.DBPath = m_appVariables.m_strDestFolderPath + "\\" + m_appVariables.m_ReaderGuid + ".db";
+                    m_appVariables.DBPath = System.IO.Path.Combine(m_appVariables.m_strDestFolderPath, m_appVariables.m_ReaderGuid + ".db");
                 }
                 
             }
             catch (Exception ex)
             {
-                m_appVariables.DBPath = m_appVariables.m_strDestFolderPath + "\\" + m_appVariables.m_ReaderGuid + ".db";
+                m_appVariables.DBPath = System.IO.Path.Combine(m_appVariables.m_strDestFolderPath, m_appVariables.m_ReaderGuid + ".db");
             }
 
             try
