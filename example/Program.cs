@@ -18,7 +18,7 @@ namespace Example
     {
         private const string Usage = "usage:\n  vmdk <folder> <offset> <size>\n"
             + "  edb <edb> <dest> --key <key> [--type 2003|2007|2010|2013] [--stm <stm>] [--image <file or VMDK folder> --offset <n>]\n"
-            + "      [--fetch] [--eml] [--advanced] [--save <file>] [--resume <file>]\n"
+            + "      [--fetch] [--eml] [--advanced] [--skip-system-folders] [--save <file>] [--resume <file>]\n"
             + "  logs <edb> <dest> --key <key> [--type 2003|2007|2010|2013] [--save <file>] [--resume <file>]";
 
         private static readonly List<MailboxID> s_lstMailboxes = new List<MailboxID>();
@@ -79,7 +79,8 @@ namespace Example
                 Console.Error.WriteLine("--key is required");
                 return 2;
             }
-            Directory.CreateDirectory(p_strDest);
+            if (!string.IsNullOrEmpty(p_strDest))
+                Directory.CreateDirectory(p_strDest);
             EDBFactory objFactory = new EDBFactory();
             IReader objReader;
             string strValue;
@@ -110,6 +111,7 @@ namespace Example
             ScanParams objScan = new ScanParams();
             if (p_dictOptions.ContainsKey("--advanced"))
                 objScan.m_objScanType = ScanType.AdvanceScan;
+            objScan.m_bSkipSystemFolders = p_dictOptions.ContainsKey("--skip-system-folders");
             if (!Start(objEngine, "reader", p_dictOptions.ContainsKey("--resume"), objScan))
                 return 1;
             GetParams objGet = new GetParams();
@@ -166,7 +168,8 @@ namespace Example
                 Console.Error.WriteLine("--key is required");
                 return 2;
             }
-            Directory.CreateDirectory(p_strDest);
+            if (!string.IsNullOrEmpty(p_strDest))
+                Directory.CreateDirectory(p_strDest);
             CreateParam objParams = new CreateParam { m_strSourcePath = p_strEdb, m_strDestinationPath = p_strDest };
             if (p_dictOptions.TryGetValue("--type", out strValue))
                 objParams.m_strFileType = strValue;

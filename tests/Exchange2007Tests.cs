@@ -325,6 +325,44 @@ namespace EdbEngine.Tests
             Assert.Equal("Quarterly report", Assert.Single(objRun.Of<Mail>()).Subject);
         }
 
+        /// <summary>
+        /// A host that hands the session in CreateParam gives no type: the factory reads it from
+        /// the session file. A file that is no session gives no reader.
+        /// </summary>
+        [Fact]
+        public void SessionOpensThroughCreateParamAndOnlyFromASessionFile()
+        {
+            EngineRun objRun = new EngineRun().Scanned();
+            string strSession = Path.Combine(objRun.Folder, "session.bin");
+            Assert.True(objRun.Engine.Serialize(strSession));
+            CreateParam objResume = new CreateParam { m_strDeSerialiseFilePath = strSession, m_strSourcePath = objRun.EdbPath, m_strDestinationPath = objRun.DestPath };
+
+            EngineRun objResumed = new EngineRun();
+            objResumed.Open((IEDBEngine)new EDBFactory().CreateInstance(objResume, EngineRun.Key));
+            objResumed.Engine.GetAllMailBoxes();
+
+            Assert.Equal("2007", objResumed.Engine.GetReaderSubType());
+            Assert.Equal("Alice", Assert.Single(objResumed.Of<Mailbox>()).m_strMailboxName);
+            objResume.m_strDeSerialiseFilePath = objRun.EdbPath;
+            Assert.Null(new EDBFactory().CreateInstance(objResume, EngineRun.Key));
+        }
+
+        [Fact]
+        public void StopProcessDuringAScanStopsItAndResetLetsTheNextScanRun()
+        {
+            EngineRun objRun = new EngineRun();
+            objRun.Open((IEDBEngine)new EDBFactory().CreateInstance(objRun.EdbPath, objRun.DestPath, "2007", EngineRun.Key));
+            bool bStopped = false;
+            objRun.Engine.eGetMailbox += m => bStopped = bStopped || objRun.Engine.StopProcess();
+
+            objRun.Engine.Scan(new ScanParams());
+            Assert.Empty(objRun.Of<Folder>());
+
+            objRun.Engine.Reset();
+            Assert.True(objRun.Engine.Scan(new ScanParams()));
+            Assert.Equal(7, objRun.Of<Folder>().Count);
+        }
+
         [Fact]
         public void StopProcessHaltsListingUntilReset()
         {

@@ -90,6 +90,8 @@ namespace PrinoVex.Recovery.Edb
         private void CreateDb()
         {
             string appDirectoryPath = "";
+            // A database path set in the configuration (DBPath) is kept.
+            if (string.IsNullOrEmpty(m_appVariables.DBPath))
             try
             {
                 // A missing setting makes ToString throw, and a non-boolean value makes Parse
