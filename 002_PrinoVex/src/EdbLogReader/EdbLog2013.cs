@@ -102,7 +102,8 @@ namespace EdbLogReader
             // Every instance gets a new reader GUID, and m_appVariables holds a copy of it.
             m_ReaderGuid = Guid.NewGuid();
 
-            // The format version is always recorded as EXCHANGE2003, whatever the source file is.
+            // The format version starts as EXCHANGE2003; Scan switches to EXCHANGE2013 to read the
+            // records as the 2013 engine does.
             m_appVariables.m_formatVersion = (int)FormatVersion.EXCHANGE2003;
             m_appVariables.m_ReaderGuid = this.m_ReaderGuid;
             m_appVariables.m_strDestFolderPath = p_strDestFolderPath;
