@@ -792,96 +792,21 @@ namespace PrinoVex.Recovery.Edb
         private void ReadFileSysEDBPage(long p_lFileOffset, ref byte[] p_btHeader, ref byte[] p_btBody,
             EdbEngine.ApplicationVariables p_objAppVar)
         {
-            long lngTotal = 0;
-            long lngFgpOffSet = 0;
             try
             {
                 lock (p_objAppVar.m_objStream)
                 {
                     if (null == p_objAppVar.m_objStream.m_objFileStream)
                         p_objAppVar.m_objStream.m_objFileStream = new System.IO.FileStream(p_objAppVar.m_strEdbPath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
+                    System.IO.FileStream objFileStream = p_objAppVar.m_objStream.m_objFileStream;
 
-                    long lngPreSize = 0;
-                    // lngPageSize holds the offset relative to the current fragment. It is reduced
-                    // by each skipped fragment size. Example: with sizes 8192 and 16384, a
-                    // database offset of 12288 finds fragment 1 at relative offset 4096.
-                    long lngPageSize = p_lFileOffset;
+                    // A page that runs past the end of a fragment is joined from the start of the
+                    // next ones, then split into header and body.
                     byte[] byteBodyInMem = new byte[p_objAppVar.m_intPageSize];
-                    for (int intIndex = 0; intIndex < m_appVariables.m_lngSizes.Count; intIndex++)
-                    {
-                        lngPreSize = lngPreSize + m_appVariables.m_lngSizes[intIndex];
-                        if (p_lFileOffset < lngPreSize)
-                        {
-                            if (lngTotal == 0)
-                            {
-                                lngFgpOffSet = m_appVariables.m_lngOffsets[intIndex] + lngPageSize;
-                            }
-                            else
-                            {
-                                lngFgpOffSet = m_appVariables.m_lngOffsets[intIndex] + (lngPageSize - lngTotal);
-                            }
-
-                            // lngAvlSize is what remains of this fragment after the page start. If
-                            // it is less than a page, the page is joined together from the next
-                            // fragments.
-                            long lngAvlSize = m_appVariables.m_lngSizes[intIndex] - lngPageSize;
-
-                            // Fast path: the whole page lies inside this fragment and can be read
-                            // directly.
-                            if (p_objAppVar.m_intPageSize <= m_appVariables.m_lngSizes[intIndex] && p_objAppVar.m_intPageSize <= lngAvlSize)
-                            {
-                                p_objAppVar.m_objStream.m_objFileStream.Position = lngFgpOffSet;
-                                p_objAppVar.m_objStream.m_objFileStream.Read(p_btHeader, 0, p_objAppVar.m_intHeaderSize);
-                                p_objAppVar.m_objStream.m_objFileStream.Read(p_btBody, 0, p_objAppVar.m_intPageSize - p_objAppVar.m_intHeaderSize);
-                                break;
-                            }
-                            else
-                            {
-                                p_objAppVar.m_objStream.m_objFileStream.Position = lngFgpOffSet;
-                                byte[] byteTemp = new byte[lngAvlSize];
-                                p_objAppVar.m_objStream.m_objFileStream.Read(byteTemp, 0, (int)lngAvlSize);
-                                System.Array.Copy(byteTemp, byteBodyInMem, byteTemp.Length);
-
-                                int intBytesRead = byteTemp.Length;
-                                // Example with 8 KB pages: if 2048 bytes remain in this fragment,
-                                // 6144 more are taken from the start of fragment i+1, or from
-                                // several fragments when they are smaller.
-                                long intPageToRead = p_objAppVar.m_intPageSize - intBytesRead;
-                                int intTemp = 1;
-                                while (intPageToRead > 0)
-                                {
-                                    // Following fragments are read from their start. The list must
-                                    // contain enough fragments to complete the page; running past
-                                    // its end throws, the exception is caught, and the buffers
-                                    // stay zeroed.
-                                    if (intPageToRead <= m_appVariables.m_lngSizes[intIndex + intTemp])
-                                    {
-                                        p_objAppVar.m_objStream.m_objFileStream.Position = m_appVariables.m_lngOffsets[intIndex + intTemp];
-                                        byteTemp = new byte[intPageToRead];
-                                        p_objAppVar.m_objStream.m_objFileStream.Read(byteTemp, 0, (int)intPageToRead);
-                                        System.Array.Copy(byteTemp, 0, byteBodyInMem, (int)(intBytesRead), (int)(intPageToRead));
-                                        break;
-                                    }
-                                    else
-                                    {
-                                        p_objAppVar.m_objStream.m_objFileStream.Position = m_appVariables.m_lngOffsets[intIndex + intTemp];
-                                        byteTemp = new byte[m_appVariables.m_lngSizes[intIndex + intTemp]];
-                                        p_objAppVar.m_objStream.m_objFileStream.Read(byteTemp, 0, byteTemp.Length);
-                                        System.Array.Copy(byteTemp, 0, byteBodyInMem, (int)(intBytesRead), (byteTemp.Length));
-                                        intBytesRead = intBytesRead + byteTemp.Length;
-                                        intPageToRead = p_objAppVar.m_intPageSize - intBytesRead;
-                                    }
-                                    intTemp = intTemp + 1;
-                                }
-                                // The joined page is then split into header and body, the same way
-                                // as the direct read.
-                                System.Array.Copy(byteBodyInMem, p_btHeader, p_objAppVar.m_intHeaderSize);
-                                System.Array.Copy(byteBodyInMem, p_objAppVar.m_intHeaderSize, p_btBody, 0, (p_objAppVar.m_intPageSize - p_objAppVar.m_intHeaderSize));
-                                break;
-                            }
-                        }
-                        lngPageSize = lngPageSize - m_appVariables.m_lngSizes[intIndex];
-                    }
+                    ReadFragments((o, b, i, c) => { objFileStream.Position = o; return objFileStream.Read(b, i, c); },
+                        p_lFileOffset, byteBodyInMem, byteBodyInMem.Length);
+                    System.Array.Copy(byteBodyInMem, p_btHeader, p_objAppVar.m_intHeaderSize);
+                    System.Array.Copy(byteBodyInMem, p_objAppVar.m_intHeaderSize, p_btBody, 0, (p_objAppVar.m_intPageSize - p_objAppVar.m_intHeaderSize));
                 }
             }
             catch (Exception ex)
@@ -892,9 +817,8 @@ namespace PrinoVex.Recovery.Edb
         }
 
         /// <summary>
-        /// Maps a database offset onto the fragment list, using the same relative-offset walk as
-        /// ReadFileSysEDBPage, and reads through the cached VMDK reader. No page is joined across a
-        /// fragment boundary here.
+        /// Maps a database offset onto the fragment list and reads through the cached VMDK reader.
+        /// No page is joined across a fragment boundary here.
         /// </summary>
         private void ReadVMDKEDBPage(long p_lFileOffset, ref byte[] p_btHeader, ref byte[] p_btBody,
                 EdbEngine.ApplicationVariables p_objAppVar)
