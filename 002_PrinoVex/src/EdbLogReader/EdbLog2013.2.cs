@@ -44,11 +44,6 @@ namespace EdbLogReader
         internal Dictionary<string, List<Folder>> m_objInnerFolderlist = new Dictionary<string, List<Folder>>();
 
         /// <summary>
-        /// folder objects by folder id
-        /// </summary>
-        internal Dictionary<string, Folder> m_objFolderObjList = new Dictionary<string, Folder>();
-
-        /// <summary>
         /// mailbox objects by mailbox id
         /// </summary>
         internal Dictionary<MailboxID, Mailbox> m_objMailBoxObjList = new Dictionary<MailboxID, Mailbox>();
@@ -57,8 +52,6 @@ namespace EdbLogReader
         /// record ids, their folders, record params and the tables of the records
         /// </summary>
         internal DataTable m_objDataTable = MakeDataTable();
-
-        internal double m_iPerc = 0;
 
         #endregion
 
@@ -154,7 +147,6 @@ namespace EdbLogReader
                 m_objMailBoxFolderList = (Dictionary<MailboxID, List<Folder>>)objBinFormatter.Deserialize(objFileStream);
                 m_objMailBoxObjList = (Dictionary<MailboxID, Mailbox>)objBinFormatter.Deserialize(objFileStream);
                 m_objDataTable = (DataTable)objBinFormatter.Deserialize(objFileStream);
-                m_objFolderObjList = (Dictionary<string, Folder>)objBinFormatter.Deserialize(objFileStream);
                 m_objInnerFolderlist = (Dictionary<string, List<Folder>>)objBinFormatter.Deserialize(objFileStream);
                 m_appVariables = (ApplicationVariables)objBinFormatter.Deserialize(objFileStream);
 
@@ -190,7 +182,6 @@ namespace EdbLogReader
                 objBinFormatter.Serialize(objFileStream, m_objMailBoxFolderList);
                 objBinFormatter.Serialize(objFileStream, m_objMailBoxObjList);
                 objBinFormatter.Serialize(objFileStream, m_objDataTable);
-                objBinFormatter.Serialize(objFileStream, m_objFolderObjList);
                 objBinFormatter.Serialize(objFileStream, m_objInnerFolderlist);
                 objBinFormatter.Serialize(objFileStream, m_appVariables);
                 return true;
@@ -336,7 +327,7 @@ namespace EdbLogReader
                         lstMessageTables.Add(objMessages);
                 }
                 RaiseMailBoxEvent();
-                double dPerc = (double)100 / fileNames.Length;
+                double dPerc = (double)100 / fileNames.Length, dDone = 0;
                 foreach (string strFile in fileNames)
                 {
                     if (m_appVariables.isStopEventRaised)
@@ -349,9 +340,9 @@ namespace EdbLogReader
                         if (lstPositions != null)
                             ValidateNReadRecordMarkers(strFile, btLog, lstPositions, objTable, objRecordMarker);
                     }
-                    m_iPerc += dPerc;
+                    dDone += dPerc;
                     if (eGetPercentage != null)
-                        eGetPercentage((int)m_iPerc);
+                        eGetPercentage((int)dDone);
                 }
                 return true;
             }
@@ -423,13 +414,20 @@ namespace EdbLogReader
         /// </summary>
         private GenericMessageItem GetItemFromRecordParams(string p_strTableName, LogRecordParams p_objParam)
         {
+            return ReadLogRecord(p_strTableName, EdbLogCommon.readData(p_objParam.FilePath, p_objParam.RecordStartPosition, p_objParam.RecordSize), p_objParam);
+        }
+
+        /// <summary>
+        /// Decodes a record's data part with the named table.
+        /// </summary>
+        private GenericMessageItem ReadLogRecord(string p_strTableName, byte[] p_btData, LogRecordParams p_objParam)
+        {
             try
             {
-                byte[] data = EdbLogCommon.readData(p_objParam.FilePath, p_objParam.RecordStartPosition, p_objParam.RecordSize);
                 lock (mlock)
                 {
                     if (m_appVariables.isStopEventRaised == false)
-                        return GetTableObject(p_strTableName).GetLogRecord(new BinaryReader(new MemoryStream(data)), p_objParam);
+                        return GetTableObject(p_strTableName).GetLogRecord(new BinaryReader(new MemoryStream(p_btData)), p_objParam);
                 }
             }
             catch (Exception exp)
@@ -495,7 +493,6 @@ namespace EdbLogReader
             objFolder.m_folderPath = p_strPath;
             objFolder.m_strMailboxName = p_objMailbox.m_strMailboxName;
             objFolder.m_FolderType = FolderType.OrdinaryFolder;
-            m_objFolderObjList.Add(objFolder.m_objFolderID.m_strFolderID, objFolder);
             return objFolder;
         }
 
@@ -560,12 +557,12 @@ namespace EdbLogReader
                     objParam.FilePath = p_strFileName;
                     objParam.RecordStartPosition = intStartAtOffset;
                     objParam.RecordSize = intDataSize;
-                    objParam.EdbPageNo = EdbLogCommon.readData(p_strFileName, iPosition - 32, 4);
-                    objParam.ScatteredDataKey = EdbLogCommon.readData(p_strFileName, iPosition - 28, 8);
+                    objParam.EdbPageNo = p_btLog[(iPosition - 32)..(iPosition - 28)];
+                    objParam.ScatteredDataKey = p_btLog[(iPosition - 28)..(iPosition - 20)];
                     objParam.MSGRecordMarker = p_objRecordMarker;
                     objParam.ScatteredDataSearchStartPostion = intStartAtOffset + intDataSize;
 
-                    Mail objMail = GetItemFromRecordParams(p_objTable.m_strTableName, objParam) as Mail;
+                    Mail objMail = ReadLogRecord(p_objTable.m_strTableName, p_btLog[intStartAtOffset..(intStartAtOffset + intDataSize)], objParam) as Mail;
                     if (objMail != null)
                         ProcessMail(objMail, p_objTable.m_strTableName, objParam);
                 }
