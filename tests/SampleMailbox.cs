@@ -85,7 +85,7 @@ namespace EdbEngine.Tests
             byte[] btEml = Encoding.ASCII.GetBytes(StreamedMail);
             objBox.Folders[0].Folders[0].Items[0].Columns["F6659"] = new ulong[] { (ulong)btEml.Length, 1, 0, (ulong)btEml.Length, 4096, 0 }
                 .SelectMany(BitConverter.GetBytes).ToArray();
-            MailboxDatabase.Write(p_strPath, p_strVersion == "2003" ? 11 : p_strVersion == "2010" ? 17 : 12, p_strVersion == "2003" ? 4096 : p_strVersion == "2010" ? 32768 : 8192, objBox);
+            WriteDatabase(p_strPath, p_strVersion, objBox);
             File.WriteAllBytes(Path.ChangeExtension(p_strPath, ".stm"), new byte[4096].Concat(btEml).ToArray());
         }
 
@@ -112,18 +112,25 @@ namespace EdbEngine.Tests
             + "--b\r\nContent-Type: text/plain; name=q2.txt\r\nContent-Disposition: attachment; filename=q2.txt\r\n\r\nrevenue 43\r\n--b--\r\n";
 
         /// <summary>
-        /// Writes the sample as a database of the given Exchange version: 2003 (format 11, 4 KB
-        /// pages, with the mail also in the streaming file beside it, which its F6659 column
-        /// points at), 2007 (format 12, 8 KB pages) or 2010 (format 17, 32 KB pages).
+        /// Writes the sample as a database of the given Exchange version; for 2003 with the mail
+        /// also in the streaming file beside it, which its F6659 column points at.
         /// </summary>
         internal static void Write(string p_strPath, string p_strVersion)
         {
             if (p_strVersion == "2003")
                 WriteStreamed(p_strPath, p_strVersion);
-            else if (p_strVersion == "2010" || p_strVersion == "2013")
-                MailboxDatabase.Write(p_strPath, p_strVersion == "2010" ? 17 : 20, 32768, Build(p_strVersion));
             else
-                MailboxDatabase.Write(p_strPath, 12, 8192, Build());
+                WriteDatabase(p_strPath, p_strVersion, Build(p_strVersion));
+        }
+
+        /// <summary>
+        /// Writes the mailbox as a database of the version: 2003 (format 11, 4 KB pages), 2007
+        /// (format 12, 8 KB pages), 2010 (format 17, 32 KB pages) or 2013 (format 20, 32 KB pages).
+        /// </summary>
+        private static void WriteDatabase(string p_strPath, string p_strVersion, MailboxSpec p_objBox)
+        {
+            int iVersion = Array.IndexOf(new[] { "2003", "2007", "2010", "2013" }, p_strVersion);
+            MailboxDatabase.Write(p_strPath, new[] { 11, 12, 17, 20 }[iVersion], new[] { 4096, 8192, 32768, 32768 }[iVersion], p_objBox);
         }
 
         /// <summary>
