@@ -305,15 +305,14 @@ namespace EdbEngine.Tests
             Assert.Equal(7, objResumed.Of<Folder>().Count);
             Assert.Equal("Quarterly report", Assert.Single(objResumed.Of<Mail>()).Subject);
         }
-        [Fact]
-        public void StoreWithoutMailboxTableIsReadAsPublicFolders()
+        [Theory]
+        [InlineData("2007")]
+        [InlineData("2010")]
+        [InlineData("2013")]
+        public void StoreWithoutMailboxTableIsReadAsPublicFolders(string p_strVersion)
         {
-            EngineRun objRun = new EngineRun();
-            MailboxSpec objPublic = SampleMailbox.Build();
-            objPublic.Id = "0100000000000006";
-            objPublic.Name = null;
-            MailboxDatabase.Write(objRun.EdbPath, 12, 8192, objPublic);
-            objRun.Open((IEDBEngine)new EDBFactory().CreateInstance(objRun.EdbPath, objRun.DestPath, "2007", EngineRun.Key));
+            EngineRun objRun = new EngineRun(p => SampleMailbox.Write(p, p_strVersion, true), p_strVersion);
+            objRun.Open((IEDBEngine)new EDBFactory().CreateInstance(objRun.EdbPath, objRun.DestPath, p_strVersion, EngineRun.Key));
 
             Assert.True(objRun.Engine.Scan(new ScanParams()));
             Folder objInbox = objRun.Of<Folder>().Single(f => f.m_strFolderName == "Inbox");
@@ -322,7 +321,15 @@ namespace EdbEngine.Tests
             Mailbox objMailbox = Assert.Single(objRun.Of<Mailbox>());
             Assert.True(objMailbox.m_isPublicStore);
             Assert.Equal("\\\\Public folder\\Public Root\\Top\\Inbox", objInbox.m_folderPath);
-            Assert.Equal("Quarterly report", Assert.Single(objRun.Of<Mail>()).Subject);
+            if (p_strVersion == "2013")
+            {
+                // Edb2013 reads items only from the Message_ table of a mailbox; a public store has none.
+                Assert.Empty(objRun.Of<Mail>());
+                return;
+            }
+            Mail objMail = Assert.Single(objRun.Of<Mail>());
+            Assert.Equal("Quarterly report", objMail.Subject);
+            Assert.Equal("report.txt", objRun.Engine.GetAttachment(((Attachment)objMail.Attachments[0]).Attachment_ID).FileName);
         }
 
         /// <summary>

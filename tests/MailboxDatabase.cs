@@ -51,8 +51,9 @@ namespace EdbEngine.Tests
     /// have the Mailbox and Folders tables, one view table per folder named from its id, the Msg
     /// table and the attachment table 1-23. Exchange 2010 (32 KB pages) has per mailbox the
     /// tables Folders-, MsgHeader- (the view of all its folders) and Body- (messages and
-    /// attachments) named with the mailbox id. Beside the database a transaction log holds the
-    /// records of its message and attachment tables.
+    /// attachments) named with the mailbox id; a 2010 or 2013 public store has the Folders table
+    /// and per folder MsgHeader- and Body- named with the folder id. Beside the database a
+    /// transaction log holds the records of its message and attachment tables.
     /// </summary>
     internal static class MailboxDatabase
     {
@@ -63,7 +64,7 @@ namespace EdbEngine.Tests
         internal static void Write(string p_strPath, int p_iVersion, int p_iPageSize, params MailboxSpec[] p_arrMailboxes)
         {
             EseWriter objWriter = new EseWriter(p_iVersion, p_iPageSize);
-            if (p_iVersion >= 18)
+            if (p_iVersion >= 18 && p_arrMailboxes[0].Name != null)
             {
                 EseTable objNumbered = objWriter.Table("Mailbox").Column(1, "MailboxNumber", ColType.Long).Column(128, "DisplayName", ColType.Text);
                 for (int i = 0; i < p_arrMailboxes.Length; i++)
@@ -79,7 +80,9 @@ namespace EdbEngine.Tests
                 : objWriter.Table("Mailbox").Column(1, "Q6764", ColType.Binary, 8).Column(128, "S3001", ColType.Text);
             foreach (MailboxSpec objBox in p_arrMailboxes)
                 objMailbox.Add(Key(objBox.Id), "Q6764", Hex(objBox.Id), "S3001", objBox.Name);
-            if (p_iPageSize == 32768)
+            if (p_iPageSize == 32768 && p_arrMailboxes[0].Name == null)
+                WriteStore(objWriter, "", p_arrMailboxes);
+            else if (p_iPageSize == 32768)
                 foreach (MailboxSpec objBox in p_arrMailboxes)
                     WriteStore(objWriter, "-" + objBox.Id, objBox);
             else
@@ -98,11 +101,11 @@ namespace EdbEngine.Tests
 
         /// <summary>
         /// The folder, view, message and attachment tables of the mailboxes; with a suffix, the
-        /// 2010 tables of one mailbox.
+        /// 2010 tables of one mailbox; with an empty suffix, those of a 2010 public store.
         /// </summary>
         private static void WriteStore(EseWriter p_objWriter, string p_strSuffix, params MailboxSpec[] p_arrMailboxes)
         {
-            bool b2010 = p_strSuffix != null;
+            bool b2010 = p_strSuffix != null, bPublic = p_strSuffix == "";
             EseTable objFolders = p_objWriter.Table("Folders" + p_strSuffix).Column(1, "Q6748", ColType.Binary, 8).Column(2, "Q6749", ColType.Binary, 8)
                 .Column(3, "Q6764", ColType.Binary, 8).Column(128, "S3001", ColType.Text).Column(129, "S3613", ColType.Text);
             List<Tuple<FolderSpec, ItemSpec>> lstItems = new List<Tuple<FolderSpec, ItemSpec>>();
@@ -116,8 +119,8 @@ namespace EdbEngine.Tests
                 string[] arrParentAndBox = objEntry.Item2.Split('/');
                 objFolders.Add(Key(objFolder.Id), "Q6748", Hex(objFolder.Id), "Q6749", Hex(arrParentAndBox[0]), "Q6764", Hex(arrParentAndBox[1]),
                     "S3001", objFolder.Name, "S3613", objFolder.ContainerClass);
-                if (objView == null || !b2010)
-                    objView = p_objWriter.Table(b2010 ? "MsgHeader" + p_strSuffix : ViewTableName(objFolder.Id)).Column(1, "Q6748", ColType.Binary, 8)
+                if (objView == null || !b2010 || bPublic)
+                    objView = p_objWriter.Table(b2010 ? "MsgHeader" + (bPublic ? "-" + objFolder.Id : p_strSuffix) : ViewTableName(objFolder.Id)).Column(1, "Q6748", ColType.Binary, 8)
                         .Column(2, "N67b0", ColType.Binary, 8).Column(128, "S1a", ColType.Text).Column(129, "Se1d", ColType.Text);
                 foreach (ItemSpec objItem in objFolder.Items)
                 {
@@ -125,16 +128,27 @@ namespace EdbEngine.Tests
                     lstItems.Add(Tuple.Create(objFolder, objItem));
                 }
             }
-            EseTable objMsg = p_objWriter.Table(b2010 ? "Body" + p_strSuffix : "Msg").Column(1, "N67b0", ColType.Binary, 8).Column(2, "L3fde", ColType.Long)
+            foreach (IGrouping<FolderSpec, Tuple<FolderSpec, ItemSpec>> objGroup in lstItems.GroupBy(t => bPublic ? t.Item1 : null))
+                WriteMessages(p_objWriter, b2010 ? "Body" + (bPublic ? "-" + objGroup.Key.Id : p_strSuffix) : "Msg", objGroup.ToList());
+        }
+
+        /// <summary>
+        /// The message table of the items with their attachments and embedded messages: before
+        /// 2010 the attachments go in the table 1-23, in 2010 in the Body- table itself.
+        /// </summary>
+        private static void WriteMessages(EseWriter p_objWriter, string p_strTable, List<Tuple<FolderSpec, ItemSpec>> p_lstItems)
+        {
+            bool b2010 = p_strTable != "Msg";
+            EseTable objMsg = p_objWriter.Table(p_strTable).Column(1, "N67b0", ColType.Binary, 8).Column(2, "L3fde", ColType.Long)
                 .Column(128, "S70", ColType.Text);
             IEnumerable<string> lstAttachColumns = b2010 ? new[] { "N67b3", "L3705", "Q674a", "S3001", "S3703", "N3701" } : new[] { "N67b3" };
-            List<string> lstNames = lstItems.SelectMany(t => t.Item2.Columns.Keys).Concat(lstAttachColumns).Distinct().OrderBy(n => n, StringComparer.Ordinal).ToList();
+            List<string> lstNames = p_lstItems.SelectMany(t => t.Item2.Columns.Keys).Concat(lstAttachColumns).Distinct().OrderBy(n => n, StringComparer.Ordinal).ToList();
             for (int i = 0; i < lstNames.Count; i++)
                 objMsg.Column(256 + i, lstNames[i], TypeOf(lstNames[i]));
             EseTable objAttach = b2010 ? objMsg : p_objWriter.Table("1-23").Column(1, "Q3f88", ColType.Binary, 8).Column(2, "L3705", ColType.Long)
                 .Column(3, "N67b0", ColType.Binary, 8).Column(128, "S3704", ColType.Text).Column(129, "S3703", ColType.Text).Column(256, "N3701", ColType.LongBinary);
-            lstItems.AddRange(lstItems.SelectMany(t => t.Item2.Attachments).Where(a => a.Embedded != null).Select(a => Tuple.Create((FolderSpec)null, a.Embedded)).ToList());
-            foreach (Tuple<FolderSpec, ItemSpec> objEntry in lstItems)
+            p_lstItems.AddRange(p_lstItems.SelectMany(t => t.Item2.Attachments).Where(a => a.Embedded != null).Select(a => Tuple.Create((FolderSpec)null, a.Embedded)).ToList());
+            foreach (Tuple<FolderSpec, ItemSpec> objEntry in p_lstItems)
             {
                 ItemSpec objItem = objEntry.Item2;
                 EseRecord objRecord = objMsg.Add(MsgKey(objItem.Id, b2010), "N67b0", Hex(objItem.Id), "L3fde", 65001, "S70", objItem.Subject);

@@ -113,14 +113,21 @@ namespace EdbEngine.Tests
 
         /// <summary>
         /// Writes the sample as a database of the given Exchange version; for 2003 with the mail
-        /// also in the streaming file beside it, which its F6659 column points at.
+        /// also in the streaming file beside it, which its F6659 column points at. A public store
+        /// has no mailbox: the folders hang below the public root.
         /// </summary>
-        internal static void Write(string p_strPath, string p_strVersion)
+        internal static void Write(string p_strPath, string p_strVersion, bool p_bPublic = false)
         {
-            if (p_strVersion == "2003")
+            MailboxSpec objBox = Build(p_strVersion);
+            if (p_bPublic)
+            {
+                objBox.Id = "0100000000000006";
+                objBox.Name = null;
+            }
+            if (p_strVersion == "2003" && !p_bPublic)
                 WriteStreamed(p_strPath, p_strVersion);
             else
-                WriteDatabase(p_strPath, p_strVersion, Build(p_strVersion));
+                WriteDatabase(p_strPath, p_strVersion, objBox);
         }
 
         /// <summary>
