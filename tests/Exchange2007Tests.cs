@@ -160,14 +160,15 @@ namespace EdbEngine.Tests
             Assert.Equal("Quarterly report", objMail.Subject);
             Assert.Equal("Figures attached.", objMail.Body ?? objMail.HTMLBody);
             Assert.Equal("alice@example.com", objMail.SenderEmailAddress);
-            Assert.Equal("bob@example.com", objMail.To);
-            Assert.Equal(p_strVersion == "2013" ? null : "carol@example.com", objMail.CC);
+            // The 2013 recipient list gives each recipient as name<address>.
+            Assert.Equal(p_strVersion == "2013" ? "Bob Smith<bob@example.com>" : "bob@example.com", objMail.To);
+            Assert.Equal(p_strVersion == "2013" ? "Carol<carol@example.com>" : "carol@example.com", objMail.CC);
             Assert.Equal(SampleMailbox.Sent, objMail.SentOn.ToUniversalTime());
             List<Attachment> lstAttachments = objRun.Of<Attachment>();
             Assert.Equal("report.txt", lstAttachments[0].FileName);
             Assert.Equal("revenue 42", System.Text.Encoding.ASCII.GetString(lstAttachments[0].AsArray));
-            if (p_strVersion != "2013")
-                Assert.Equal("Old figures.", ((Mail)Assert.Single(lstAttachments, a => a.IsEmbeded).EmbeddedMessage).Body);
+            Mail objEmbedded = (Mail)Assert.Single(lstAttachments, a => a.IsEmbeded).EmbeddedMessage;
+            Assert.Equal("Old figures.", objEmbedded.Body ?? objEmbedded.HTMLBody);
             AppointmentItem objAppointment = Assert.Single(objRun.Of<AppointmentItem>());
             Assert.Equal(("Planning", "Room 1"), (objAppointment.Subject, objAppointment.Location));
             Assert.Equal(SampleMailbox.Sent.AddHours(1), objAppointment.End.ToUniversalTime());
@@ -198,6 +199,7 @@ namespace EdbEngine.Tests
             GetParams objParams = new GetParams();
             MailID objMailId = objRun.Item<MailID>(SampleMailbox.InboxId, SampleMailbox.MailId);
             AttachmentID objAttachmentId = ((Attachment)objEngine.GetMail(objMailId).Attachments[0]).Attachment_ID;
+            AttachmentID objEmbeddedId = ((Attachment)objEngine.GetMail(objMailId).Attachments[^1]).Attachment_ID;
 
             Assert.Equal("Quarterly report", objEngine.GetMail(objParams, objMailId).Subject);
             Assert.Equal("Quarterly report", objEngine.GetMail(objMailId).Subject);
@@ -208,6 +210,7 @@ namespace EdbEngine.Tests
             Assert.Equal("Buy milk", objEngine.GetNote(objParams, objRun.Item<NoteID>(SampleMailbox.NotesId, SampleMailbox.NoteId)).Subject);
             Assert.Equal("Call with Bob", objEngine.GetJournal(objParams, objRun.Item<JournalID>(SampleMailbox.JournalId, SampleMailbox.JournalEntryId)).Subject);
             Assert.Equal("report.txt", objEngine.GetAttachment(objAttachmentId).FileName);
+            Assert.Equal("Last quarter", ((Mail)objEngine.GetAttachment(objEmbeddedId).EmbeddedMessage).Subject);
             Assert.Null(objEngine.GetMail(objParams, objRun.Item<MailID>(SampleMailbox.InboxId, "02000000000000FF")));
             objRun.Events.Clear();
 
@@ -221,7 +224,7 @@ namespace EdbEngine.Tests
             Assert.Equal(1u, objEngine.GetAttachmentsFromAttachmentIds(new[] { objAttachmentId }));
             Assert.Equal(new[] { "Quarterly report", "Planning", "Dan Brown", "Team", "Send report", "Buy milk", "Call with Bob" },
                 objRun.Events.OfType<GenericMessageItem>().Select(i => i is ContactItem ? ((ContactItem)i).FullName : i is DistListItem ? ((DistListItem)i).DLName : i.Subject));
-            Assert.Equal(p_strVersion == "2013" ? 2 : 3, objRun.Of<Attachment>().Count);
+            Assert.Equal(3, objRun.Of<Attachment>().Count);
         }
 
         [Theory]
@@ -239,7 +242,7 @@ namespace EdbEngine.Tests
 
             string strEml = File.ReadAllText(Assert.Single(Directory.GetFiles(objRun.DestPath, "*.eml", SearchOption.AllDirectories)));
             Assert.Contains("Subject: Quarterly report", strEml);
-            Assert.Contains("To: bob@example.com", strEml);
+            Assert.Contains(p_strVersion == "2013" ? "To: Bob Smith <bob@example.com>" : "To: bob@example.com", strEml);
             Assert.Contains("Date: " + SampleMailbox.Sent.ToLocalTime().ToString("ddd, dd MMM yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture), strEml);
             Assert.Contains("filename=report.txt", strEml);
             string strIcs = File.ReadAllText(Assert.Single(Directory.GetFiles(objRun.DestPath, "*.ics")));

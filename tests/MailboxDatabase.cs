@@ -177,18 +177,17 @@ namespace EdbEngine.Tests
         /// <summary>
         /// The 2013 tables of the mailbox with the given number: Folder_, Message_ (an item's
         /// columns become entries of its PropertyBlob, named properties under numbers that
-        /// ExtendedPropertyNameMapping_ maps), Attachment_ and ExtendedPropertyNameMapping_.
+        /// ExtendedPropertyNameMapping_ maps), Attachment_ (which also holds embedded messages)
+        /// and ExtendedPropertyNameMapping_.
         /// </summary>
         private static void WriteStore2013(EseWriter p_objWriter, string p_strNumber, MailboxSpec p_objBox)
         {
             EseTable objFolders = p_objWriter.Table("Folder_" + p_strNumber).Column(1, "FolderId", ColType.Binary, 8).Column(2, "ParentFolderId", ColType.Binary, 8)
                 .Column(128, "DisplayName", ColType.Text).Column(129, "ContainerClass", ColType.Text);
-            EseTable objMsg = p_objWriter.Table("Message_" + p_strNumber).Column(1, "MessageDocumentId", ColType.Long).Column(2, "FolderId", ColType.Binary, 8)
-                .Column(3, "MessageId", ColType.Binary, 8).Column(4, "CodePage", ColType.Long).Column(256, "MessageClass", ColType.LongText)
-                .Column(257, "PropertyBlob", ColType.LongBinary).Column(258, "NativeBody", ColType.LongBinary).Column(259, "DisplayTo", ColType.LongText)
-                .Column(260, "SubobjectsBlob", ColType.LongBinary).Column(261, "BodyType", ColType.Long);
-            EseTable objAttach = p_objWriter.Table("Attachment_" + p_strNumber).Column(1, "Inid", ColType.Long).Column(2, "AttachmentMethod", ColType.Long)
-                .Column(256, "Name", ColType.LongText).Column(257, "Content", ColType.LongBinary);
+            EseTable objMsg = ItemColumns(p_objWriter.Table("Message_" + p_strNumber).Column(1, "MessageDocumentId", ColType.Long).Column(2, "FolderId", ColType.Binary, 8)
+                .Column(3, "MessageId", ColType.Binary, 8));
+            EseTable objAttach = ItemColumns(p_objWriter.Table("Attachment_" + p_strNumber).Column(1, "Inid", ColType.Long).Column(2, "AttachmentMethod", ColType.Long)
+                .Column(3, "IsEmbeddedMessage", ColType.Bit).Column(256, "Name", ColType.LongText).Column(257, "Content", ColType.LongBinary));
             EseTable objMapping = p_objWriter.Table("ExtendedPropertyNameMapping_" + p_strNumber).Column(1, "PropNumber", ColType.Long).Column(2, "PropDispId", ColType.Long);
             List<Tuple<FolderSpec, string>> lstFolders = new List<Tuple<FolderSpec, string>>();
             Collect(p_objBox.Folders, new string('0', 16), p_objBox.Id, lstFolders);
@@ -201,29 +200,99 @@ namespace EdbEngine.Tests
                 foreach (ItemSpec objItem in objEntry.Item1.Items)
                 {
                     iDocument++;
-                    EseRecord objRecord = objMsg.Add(Hex("7F80" + iDocument.ToString("X6")), "MessageDocumentId", iDocument, "FolderId", Hex(objEntry.Item1.Id),
-                        "MessageId", Hex(objItem.Id), "CodePage", 65001, "MessageClass", objItem.MessageClass, "PropertyBlob", PropertyBlob(objItem, lstNamed), "BodyType", 3);
-                    object objValue;
-                    if (objItem.Columns.TryGetValue("S1000", out objValue) || objItem.Columns.TryGetValue("N1013", out objValue))
-                        objRecord.Values["NativeBody"] = objValue is string ? Encoding.Unicode.GetBytes((string)objValue) : objValue;
-                    if (objItem.Columns.TryGetValue("N67b4", out objValue))
-                        objRecord.Values["DisplayTo"] = ToAddresses((byte[])objValue);
-                    if (objItem.Attachments.Count == 0)
-                        continue;
-                    MemoryStream objSubobjects = new MemoryStream();
-                    objSubobjects.Write(new byte[] { 0, 0, (byte)objItem.Attachments.Count, 0x18 });
-                    foreach (AttachmentSpec objAttachment in objItem.Attachments)
-                    {
-                        iAttachment++;
-                        objSubobjects.Write(new byte[] { 0x21, (byte)iAttachment, 0, 0 });
-                        objAttach.Add(Hex("7F80" + iAttachment.ToString("X14")), "Inid", iAttachment, "AttachmentMethod", 1, "Name", objAttachment.FileName,
-                            "Content", objAttachment.Data);
-                    }
-                    objRecord.Values["SubobjectsBlob"] = objSubobjects.ToArray();
+                    WriteItem2013(objMsg.Add(Hex("7F80" + iDocument.ToString("X6")), "MessageDocumentId", iDocument, "FolderId", Hex(objEntry.Item1.Id), "MessageId", Hex(objItem.Id)),
+                        objItem, objAttach, lstNamed, ref iAttachment);
                 }
             }
             for (int i = 0; i < lstNamed.Count; i++)
                 objMapping.Add(Hex("7F" + (0x8000 + i).ToString("X8")), "PropNumber", 0x8000 + i, "PropDispId", lstNamed[i]);
+        }
+
+        /// <summary>
+        /// The columns of an item that the Message_ table and an embedded message's Attachment_
+        /// row share.
+        /// </summary>
+        private static EseTable ItemColumns(EseTable p_objTable)
+        {
+            return p_objTable.Column(4, "CodePage", ColType.Long).Column(5, "BodyType", ColType.Long).Column(258, "MessageClass", ColType.LongText)
+                .Column(259, "PropertyBlob", ColType.LongBinary).Column(260, "NativeBody", ColType.LongBinary).Column(261, "DisplayTo", ColType.LongText)
+                .Column(262, "SubobjectsBlob", ColType.LongBinary).Column(263, "RecipientList", ColType.LongBinary);
+        }
+
+        /// <summary>
+        /// Fills an item's 2013 row and adds its attachments to Attachment_: a file, or an
+        /// embedded message (method 5) whose SubobjectsBlob names the Attachment_ row that holds
+        /// the message. A SubobjectsBlob counts its entries in its third byte; after the marker
+        /// 0x18 each entry is 0x21 (an id of one byte), the Inid and two bytes.
+        /// </summary>
+        private static void WriteItem2013(EseRecord p_objRecord, ItemSpec p_objItem, EseTable p_objAttach, List<int> p_lstNamed, ref int p_iAttachment)
+        {
+            p_objRecord.Values["CodePage"] = 65001;
+            p_objRecord.Values["MessageClass"] = p_objItem.MessageClass;
+            p_objRecord.Values["PropertyBlob"] = PropertyBlob(p_objItem, p_lstNamed);
+            p_objRecord.Values["BodyType"] = 3;
+            object objValue;
+            if (p_objItem.Columns.TryGetValue("S1000", out objValue) || p_objItem.Columns.TryGetValue("N1013", out objValue))
+                p_objRecord.Values["NativeBody"] = objValue is string ? Encoding.Unicode.GetBytes((string)objValue) : objValue;
+            if (p_objItem.Columns.TryGetValue("N67b4", out objValue))
+            {
+                List<Tuple<int, string, string>> lstRecipients = ReadRecipients((byte[])objValue);
+                p_objRecord.Values["DisplayTo"] = string.Join(";", lstRecipients.Where(r => r.Item1 == 1).Select(r => r.Item3));
+                p_objRecord.Values["RecipientList"] = RecipientList2013(lstRecipients);
+            }
+            if (p_objItem.Attachments.Count == 0)
+                return;
+            MemoryStream objSubobjects = new MemoryStream();
+            objSubobjects.Write(new byte[] { 0, 0, (byte)p_objItem.Attachments.Count, 0x18 });
+            foreach (AttachmentSpec objAttachment in p_objItem.Attachments)
+            {
+                p_iAttachment++;
+                objSubobjects.Write(new byte[] { 0x21, (byte)p_iAttachment, 0, 0 });
+                EseRecord objRow = p_objAttach.Add(Hex("7F80" + p_iAttachment.ToString("X14")), "Inid", p_iAttachment, "AttachmentMethod", 1, "Name", objAttachment.FileName,
+                    "Content", objAttachment.Data);
+                if (objAttachment.Embedded == null)
+                    continue;
+                objRow.Values["AttachmentMethod"] = 5;
+                objRow.Values["SubobjectsBlob"] = new byte[] { 0, 0, 1, 0x18, 0x21, (byte)(p_iAttachment + 1), 0, 0 };
+                p_iAttachment++;
+                WriteItem2013(p_objAttach.Add(Hex("7F80" + p_iAttachment.ToString("X14")), "Inid", p_iAttachment, "IsEmbeddedMessage", true), objAttachment.Embedded,
+                    p_objAttach, p_lstNamed, ref p_iAttachment);
+            }
+            p_objRecord.Values["SubobjectsBlob"] = objSubobjects.ToArray();
+        }
+
+        /// <summary>
+        /// A recipient list as the 2013 column RecipientList keeps it: 0xD1, the count, then per
+        /// recipient 0x21 (a length of one byte), the length and a record. A record has six
+        /// bytes, its entry count, entries of kind, tag and value (the recipient type 0x0C15
+        /// inline, the name 0x3001 and the address 0x39FE at an offset), then the UTF-8 values,
+        /// each after a type byte and its length.
+        /// </summary>
+        private static byte[] RecipientList2013(List<Tuple<int, string, string>> p_lstRecipients)
+        {
+            MemoryStream objList = new MemoryStream();
+            objList.Write(new byte[] { 0xD1, (byte)p_lstRecipients.Count });
+            foreach (Tuple<int, string, string> objRecipient in p_lstRecipients)
+            {
+                byte[] btName = Encoding.UTF8.GetBytes(objRecipient.Item2), btAddress = Encoding.UTF8.GetBytes(objRecipient.Item3);
+                BinaryWriter objRecord = new BinaryWriter(new MemoryStream());
+                objRecord.Write(new byte[6]);
+                objRecord.Write((ushort)3);
+                foreach (int[] arrEntry in new[] { new[] { 0x1818, 0x0C15, objRecipient.Item1 }, new[] { 0x4848, 0x3001, 32 }, new[] { 0x4848, 0x39FE, 34 + btName.Length } })
+                {
+                    objRecord.Write((ushort)arrEntry[0]);
+                    objRecord.Write((ushort)arrEntry[1]);
+                    objRecord.Write(arrEntry[2]);
+                }
+                objRecord.Write(new byte[] { 0x41, (byte)btName.Length });
+                objRecord.Write(btName);
+                objRecord.Write(new byte[] { 0x41, (byte)btAddress.Length });
+                objRecord.Write(btAddress);
+                byte[] btRecord = ((MemoryStream)objRecord.BaseStream).ToArray();
+                objList.Write(new byte[] { 0x21, (byte)btRecord.Length });
+                objList.Write(btRecord);
+            }
+            return objList.ToArray();
         }
 
         /// <summary>
@@ -352,20 +421,19 @@ namespace EdbEngine.Tests
         }
 
         /// <summary>
-        /// The To addresses of a recipient list, as the 2013 column DisplayTo holds them.
+        /// The kind, name and address of each recipient of a list that Recipients wrote.
         /// </summary>
-        private static string ToAddresses(byte[] p_btRecipients)
+        private static List<Tuple<int, string, string>> ReadRecipients(byte[] p_btRecipients)
         {
-            List<string> lstTo = new List<string>();
+            List<Tuple<int, string, string>> lstRecipients = new List<Tuple<int, string, string>>();
             for (int i = 6; i < p_btRecipients.Length; )
             {
                 int iLength = BitConverter.ToInt16(p_btRecipients, i + 3);
                 string[] arrNameAddress = Encoding.Unicode.GetString(p_btRecipients, i + 9, iLength - 4).Split('\0');
-                if (p_btRecipients[i] == 1)
-                    lstTo.Add(arrNameAddress[1]);
+                lstRecipients.Add(Tuple.Create((int)p_btRecipients[i], arrNameAddress[0], arrNameAddress[1]));
                 i += 5 + iLength;
             }
-            return string.Join(";", lstTo);
+            return lstRecipients;
         }
 
         /// <summary>

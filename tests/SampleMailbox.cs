@@ -7,9 +7,9 @@ namespace EdbEngine.Tests
 {
     /// <summary>
     /// One mailbox "Alice" whose folder "Top" holds a folder per item kind: a mail with a sender,
-    /// To and CC, a file attachment and (before 2013) an embedded message, a weekly appointment, a contact and a distribution list, a
-    /// task, a note and a journal entry. Named properties go in the columns that the code of each
-    /// version reads.
+    /// To and CC, a file attachment and an embedded message, a weekly appointment, a contact and
+    /// a distribution list, a task, a note and a journal entry. Named properties go in the
+    /// columns that the code of each version reads.
     /// </summary>
     internal static class SampleMailbox
     {
@@ -34,9 +34,8 @@ namespace EdbEngine.Tests
             objMail.Attachments.Add(new AttachmentSpec { Id = AttachmentId, FileName = "report.txt", Data = Encoding.ASCII.GetBytes("revenue 42") });
             ItemSpec objForwarded = new ItemSpec { Id = EmbeddedMailId, MessageClass = "IPM.Note", Subject = "Last quarter" };
             objForwarded.Columns["S1000"] = "Old figures.";
-            objForwarded.Columns["T836e"] = Sent.AddMonths(-3).ToFileTimeUtc();
-            if (p_strVersion != "2013")
-                objMail.Attachments.Add(new AttachmentSpec { Id = EmbeddedAttachmentId, FileName = "Last quarter", Embedded = objForwarded });
+            objForwarded.Columns[Named(p_strVersion, "T836e")] = Sent.AddMonths(-3).ToFileTimeUtc();
+            objMail.Attachments.Add(new AttachmentSpec { Id = EmbeddedAttachmentId, FileName = "Last quarter", Embedded = objForwarded });
 
             ItemSpec objAppointment = new ItemSpec { Id = AppointmentId, MessageClass = "IPM.Appointment", Subject = "Planning" };
             objAppointment.Columns[Named(p_strVersion, "T10c3")] = Sent.ToFileTimeUtc();
