@@ -64,7 +64,8 @@ namespace EdbEngine.Tests
         internal static void Write(string p_strPath, int p_iVersion, int p_iPageSize, params MailboxSpec[] p_arrMailboxes)
         {
             EseWriter objWriter = new EseWriter(p_iVersion, p_iPageSize);
-            if (p_iVersion >= 18 && p_arrMailboxes[0].Name != null)
+            bool bPublic = p_arrMailboxes.Any(m => m.Name == null);
+            if (p_iVersion >= 18 && !bPublic)
             {
                 EseTable objNumbered = objWriter.Table("Mailbox").Column(1, "MailboxNumber", ColType.Long).Column(128, "DisplayName", ColType.Text);
                 for (int i = 0; i < p_arrMailboxes.Length; i++)
@@ -76,11 +77,11 @@ namespace EdbEngine.Tests
                 objWriter.WriteLog(LogPath(p_strPath), t => t.Name.StartsWith("Message_"));
                 return;
             }
-            EseTable objMailbox = p_arrMailboxes.Any(m => m.Name == null) ? new EseTable()
+            EseTable objMailbox = bPublic ? new EseTable()
                 : objWriter.Table("Mailbox").Column(1, "Q6764", ColType.Binary, 8).Column(128, "S3001", ColType.Text);
             foreach (MailboxSpec objBox in p_arrMailboxes)
                 objMailbox.Add(Key(objBox.Id), "Q6764", Hex(objBox.Id), "S3001", objBox.Name);
-            if (p_iPageSize == 32768 && p_arrMailboxes[0].Name == null)
+            if (p_iPageSize == 32768 && bPublic)
                 WriteStore(objWriter, "", p_arrMailboxes);
             else if (p_iPageSize == 32768)
                 foreach (MailboxSpec objBox in p_arrMailboxes)
@@ -222,8 +223,7 @@ namespace EdbEngine.Tests
         /// <summary>
         /// Fills an item's 2013 row and adds its attachments to Attachment_: a file, or an
         /// embedded message (method 5) whose SubobjectsBlob names the Attachment_ row that holds
-        /// the message. A SubobjectsBlob counts its entries in its third byte; after the marker
-        /// 0x18 each entry is 0x21 (an id of one byte), the Inid and two bytes.
+        /// the message.
         /// </summary>
         private static void WriteItem2013(EseRecord p_objRecord, ItemSpec p_objItem, EseTable p_objAttach, List<int> p_lstNamed, ref int p_iAttachment)
         {
@@ -242,23 +242,31 @@ namespace EdbEngine.Tests
             }
             if (p_objItem.Attachments.Count == 0)
                 return;
-            MemoryStream objSubobjects = new MemoryStream();
-            objSubobjects.Write(new byte[] { 0, 0, (byte)p_objItem.Attachments.Count, 0x18 });
+            List<int> lstInids = new List<int>();
             foreach (AttachmentSpec objAttachment in p_objItem.Attachments)
             {
                 p_iAttachment++;
-                objSubobjects.Write(new byte[] { 0x21, (byte)p_iAttachment, 0, 0 });
+                lstInids.Add(p_iAttachment);
                 EseRecord objRow = p_objAttach.Add(Hex("7F80" + p_iAttachment.ToString("X14")), "Inid", p_iAttachment, "AttachmentMethod", 1, "Name", objAttachment.FileName,
                     "Content", objAttachment.Data);
                 if (objAttachment.Embedded == null)
                     continue;
                 objRow.Values["AttachmentMethod"] = 5;
-                objRow.Values["SubobjectsBlob"] = new byte[] { 0, 0, 1, 0x18, 0x21, (byte)(p_iAttachment + 1), 0, 0 };
                 p_iAttachment++;
+                objRow.Values["SubobjectsBlob"] = Subobjects(new List<int> { p_iAttachment });
                 WriteItem2013(p_objAttach.Add(Hex("7F80" + p_iAttachment.ToString("X14")), "Inid", p_iAttachment, "IsEmbeddedMessage", true), objAttachment.Embedded,
                     p_objAttach, p_lstNamed, ref p_iAttachment);
             }
-            p_objRecord.Values["SubobjectsBlob"] = objSubobjects.ToArray();
+            p_objRecord.Values["SubobjectsBlob"] = Subobjects(lstInids);
+        }
+
+        /// <summary>
+        /// A SubobjectsBlob of the Attachment_ rows with the given Inids: the count in its third
+        /// byte, the marker 0x18, then per row 0x21 (an id of one byte), the Inid and two bytes.
+        /// </summary>
+        private static byte[] Subobjects(List<int> p_lstInids)
+        {
+            return new byte[] { 0, 0, (byte)p_lstInids.Count, 0x18 }.Concat(p_lstInids.SelectMany(i => new byte[] { 0x21, (byte)i, 0, 0 })).ToArray();
         }
 
         /// <summary>
