@@ -240,11 +240,15 @@ namespace EdbEngine.Tests
             objRun.Engine.GetFolderItems(objParams, objRun.FolderId(SampleMailbox.InboxId));
             objRun.Engine.GetFolderItems(objParams, objRun.FolderId(SampleMailbox.CalendarId));
 
-            string strEml = File.ReadAllText(Assert.Single(Directory.GetFiles(objRun.DestPath, "*.eml", SearchOption.AllDirectories)));
+            string strEmlFile = Assert.Single(Directory.GetFiles(objRun.DestPath, "*.eml", SearchOption.AllDirectories));
+            string strEml = File.ReadAllText(strEmlFile);
             Assert.Contains("Subject: Quarterly report", strEml);
             Assert.Contains(p_strVersion == "2013" ? "To: Bob Smith <bob@example.com>" : "To: bob@example.com", strEml);
             Assert.Contains("Date: " + SampleMailbox.Sent.ToLocalTime().ToString("ddd, dd MMM yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture), strEml);
             Assert.Contains("filename=report.txt", strEml);
+            MimeKit.MessagePart objEmbedded = Assert.Single(MimeKit.MimeMessage.Load(strEmlFile).Attachments.OfType<MimeKit.MessagePart>());
+            Assert.Equal("message/rfc822", objEmbedded.ContentType.MimeType);
+            Assert.Equal("Last quarter", objEmbedded.Message.Subject);
             string strIcs = File.ReadAllText(Assert.Single(Directory.GetFiles(objRun.DestPath, "*.ics")));
             Assert.Contains("SUMMARY:Planning", strIcs);
             Assert.Contains("DTSTART:" + SampleMailbox.Sent.ToLocalTime().ToString("yyyyMMdd'T'HHmmss"), strIcs);

@@ -28,6 +28,12 @@ namespace TORTEZA.MessagingHelper
             string strFolder = Path.GetDirectoryName(strPath);
             if (!string.IsNullOrEmpty(strFolder))
                 Directory.CreateDirectory(strFolder);
+            ToMimeMessage(p_objMail).WriteTo(strPath);
+        }
+
+        /// <summary>The mail as a MIME message; an embedded mail becomes an attached message.</summary>
+        private static MimeMessage ToMimeMessage(Mail p_objMail)
+        {
             MimeMessage objMessage = new MimeMessage();
             objMessage.From.Add(new MailboxAddress(p_objMail.SenderName ?? "", p_objMail.SenderEmailAddress ?? ""));
             AddAddresses(objMessage.To, p_objMail.To);
@@ -50,10 +56,16 @@ namespace TORTEZA.MessagingHelper
                 {
                     if (null != objAttachment && null != objAttachment.AsArray)
                         objBody.Attachments.Add(string.IsNullOrEmpty(objAttachment.FileName) ? "attachment" : objAttachment.FileName, objAttachment.AsArray);
+                    else if (null != objAttachment && objAttachment.IsEmbeded && objAttachment.EmbeddedMessage is Mail)
+                    {
+                        MessagePart objPart = new MessagePart { Message = ToMimeMessage((Mail)objAttachment.EmbeddedMessage) };
+                        objPart.ContentDisposition = new ContentDisposition(ContentDisposition.Attachment) { FileName = objAttachment.FileName };
+                        objBody.Attachments.Add(objPart);
+                    }
                 }
             }
             objMessage.Body = objBody.ToMessageBody();
-            objMessage.WriteTo(strPath);
+            return objMessage;
         }
 
         private static void AddAddresses(InternetAddressList p_objList, string p_strAddresses)
