@@ -156,8 +156,8 @@ namespace EdbEngine
 
         /// <summary>
         /// Each column name gets spaces replaced by underscores and a "1" appended, so "Id" becomes
-        /// "Id1", the name getRowFromDB queries. String columns become Text and every other type
-        /// becomes int.
+        /// "Id1", the name getRowFromDB queries. Integer columns become int and every other type
+        /// becomes Text.
         /// </summary>
         private string getCreateFolderTableQuery(string strFolderID, DTField[] f_fieldInfo)
         {
@@ -167,7 +167,7 @@ namespace EdbEngine
                 sbQuery.Append("create table Tab" + strFolderID + " (");
                 for (int iIndex = 0; iIndex < f_fieldInfo.Length; iIndex++)
                 {
-                    if (f_fieldInfo[iIndex].ColType.ToString().ToUpper() == "STRING")
+                    if (!IsIntegerColType(f_fieldInfo[iIndex].ColType.ToString()))
                         sbQuery.Append(f_fieldInfo[iIndex].ColName.Replace(" ", "_") + "1 Text,");
                     else
                         sbQuery.Append(f_fieldInfo[iIndex].ColName.Replace(" ", "_") + "1 int,");
@@ -197,16 +197,18 @@ namespace EdbEngine
                 sbQuery.Append("insert into Tab" + strFolderID + " values (");
                 for (int iIndex = 0; iIndex < f_fieldInfo.Length; iIndex++)
                 {
-                    if (f_fieldInfo[iIndex].ColType.ToString().ToUpper() == "STRING")
+                    if (!IsIntegerColType(f_fieldInfo[iIndex].ColType.ToString()))
                     {
                         strValue = row[f_fieldInfo[iIndex].ColName].ToString();
                         // NUL characters are removed and single quotes are doubled so the value
-                        // stays one SQL string literal. Non-string values are written unquoted, as
-                        // their ToString text.
+                        // stays one SQL string literal. Integer values are written unquoted, as
+                        // their ToString text, and a null integer as NULL.
                         strValue = strValue.Replace("\0", "");
                         strValue = strValue.Replace("'", "''");                        
                         sbQuery.Append("'" + strValue + "',");
                     }
+                    else if (row[f_fieldInfo[iIndex].ColName] == DBNull.Value)
+                        sbQuery.Append("NULL,");
                     else
                         sbQuery.Append(row[f_fieldInfo[iIndex].ColName] + ",");
                 }
@@ -487,6 +489,23 @@ namespace EdbEngine
         private static string EscapeSqlText(object value)
         {
             return Convert.ToString(value).Replace("'", "''");
+        }
+
+        private static bool IsIntegerColType(string colType)
+        {
+            switch (colType.ToUpper())
+            {
+                case "INT16":
+                case "INT32":
+                case "INT64":
+                case "UINT16":
+                case "UINT32":
+                case "UINT64":
+                case "BYTE":
+                case "SBYTE":
+                    return true;
+            }
+            return false;
         }
     }
 }
