@@ -54,6 +54,21 @@ namespace EdbEngine.Tests
             Assert.Equal("report.txt", objReader.GetAttachment(objAttachment.Attachment_ID).FileName);
         }
 
+        [Fact]
+        public void ScanWithoutSubscribersFilesTheMailsForLaterListing()
+        {
+            EngineRun objRun = new EngineRun();
+            List<object> lstEvents = new List<object>();
+            IReader2 objReader = new EdbLogFactory().CreateInstance(objRun.EdbPath, objRun.DestPath, "2007", Key2003) as IReader2;
+
+            Assert.True(objReader.Scan(new ScanParams()));
+            Open(objReader, lstEvents).GetAllMailBoxes();
+            objReader.GetAllFolders(Assert.Single(lstEvents.OfType<Mailbox>()).m_objMailboxID);
+            objReader.GetFolderItems(new GetParams(), lstEvents.OfType<Folder>().Single(f => f.m_folderPath == "2024\\" + System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.GetMonthName(5)).m_objFolderID);
+
+            Assert.Equal("Quarterly report", Assert.Single(lstEvents.OfType<Mail>()).Subject);
+        }
+
         [Theory]
         [InlineData("2007", typeof(EdbLog2003))]
         [InlineData("2013", typeof(EdbLog2013))]

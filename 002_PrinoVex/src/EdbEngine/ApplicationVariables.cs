@@ -61,6 +61,7 @@ namespace EdbEngine
         public long m_lngPagesPerThread;
         public List<long> m_lngSizes = new List<long>();
         public List<long> m_lngSTMOffsets = new List<long>();
+        public List<long> m_lngSTMSizes = new List<long>();
         public long m_lngTotalNoOfPages;
         [NonSerialized] public DbCommand m_objCommand;
         [NonSerialized] public DbConnection m_objConnection;

@@ -192,7 +192,7 @@ namespace EdbLogReader
                 ClsFolderCompletion objCompletion = new ClsFolderCompletion();
 
                 objCompletion.m_objFolderID = p_objFolderIds;
-                objCompletion.m_uiFolderItemsCnt = (uint)resultSet.Length;
+                objCompletion.m_uiFolderItemsCnt = resultSet == null ? 0 : (uint)resultSet.Length;
                 if (bi != null && m_appVariables.isStopEventRaised == false)
                     bi(objCompletion);
                 
@@ -202,7 +202,7 @@ namespace EdbLogReader
                 ObjectHolder.m_objLogFile.Error(exp.Message);
                 ObjectHolder.m_objLogFile.Error(exp.StackTrace);
             }
-            return (uint)resultSet.Length;
+            return resultSet == null ? 0 : (uint)resultSet.Length;
         }
 
         /// <summary>
@@ -870,7 +870,8 @@ namespace EdbLogReader
 
             objMailBox.m_objMailboxID = new MailboxID(this.m_ReaderGuid.ToString(), System.Guid.NewGuid().ToString());
             objMailBox.m_strMailboxName = "YearWise";
-            bm(objMailBox);
+            if (bm != null)
+                bm(objMailBox);
 
             m_objMailBoxIDList.Add(objMailBox.m_strMailboxName, objMailBox.m_objMailboxID);
             m_objMailBoxObjList.Add(objMailBox.m_objMailboxID, objMailBox);
@@ -888,7 +889,8 @@ namespace EdbLogReader
 
             m_objMailBoxFolderList.Add(objMailBox.m_objMailboxID, new List<Folder> { objAllFolders });
             m_objFolderObjList.Add(objAllFolders.m_objFolderID.m_strFolderID, objAllFolders);
-            bk(objAllFolders);
+            if (bk != null)
+                bk(objAllFolders);
         }
 
         /// <summary>
@@ -1630,7 +1632,7 @@ namespace EdbLogReader
                 if (null != objEdbInput.STMOffsets)
                     m_appVariables.m_lngSTMOffsets = objEdbInput.STMOffsets;
                 if (null != objEdbInput.STMSizes)
-                    m_appVariables.m_lngSTMOffsets = objEdbInput.STMSizes;
+                    m_appVariables.m_lngSTMSizes = objEdbInput.STMSizes;
             }
             catch (Exception exp)
             {
@@ -1728,7 +1730,8 @@ namespace EdbLogReader
                             lstInnerFolders.Add(objFolder);
 
                             m_objInnerFolderlist[objParentFolder.m_objFolderID.m_strFolderID] = lstInnerFolders;
-                            bk(objFolder);
+                            if (bk != null)
+                                bk(objFolder);
                         }
                         isFolderCreated = true;
                         break;
@@ -1754,7 +1757,8 @@ namespace EdbLogReader
                     if (!m_objInnerFolderlist.ContainsKey(objParentFolder.m_objFolderID.m_strFolderID))
                         m_objInnerFolderlist.Add(objParentFolder.m_objFolderID.m_strFolderID, new List<Folder>());
                     
-                    bk(objParentFolder);
+                    if (bk != null)
+                        bk(objParentFolder);
 
                     List<Folder> lstInnerFolders = null;
                     if (m_objInnerFolderlist.ContainsKey(objParentFolder.m_objFolderID.m_strFolderID))
@@ -1782,7 +1786,8 @@ namespace EdbLogReader
                         lstInnerFolders.Add(objFolder);
 
                         m_objInnerFolderlist[objParentFolder.m_objFolderID.m_strFolderID] = lstInnerFolders;
-                        bk(objFolder);
+                        if (bk != null)
+                            bk(objFolder);
                     }                    
                     m_objMailBoxFolderList[objMailBoxID] = lstFolders;
                 }
