@@ -268,7 +268,7 @@ namespace EdbLogReader
                 if (null != objEdbFile.STMOffsets)
                     m_appVariables.m_lngSTMOffsets = objEdbFile.STMOffsets;
                 if (null != objEdbFile.STMSizes)
-                    m_appVariables.m_lngSTMOffsets = objEdbFile.STMSizes;
+                    m_appVariables.m_lngSTMSizes = objEdbFile.STMSizes;
             }
             catch (Exception exp)
             {
