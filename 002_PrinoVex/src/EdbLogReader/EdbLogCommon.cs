@@ -49,6 +49,8 @@ namespace EdbLogReader
                         // Move past "charset=" so the result holds only the value, e.g.
                         // "charset=utf-8\n" gives "utf-8".
                         iFirstIndex += charsetFormat.Length;
+                        if (iFirstIndex < p_strHtmlBody.Length && p_strHtmlBody[iFirstIndex] == '"')
+                            iFirstIndex++;
                         string strCharset = p_strHtmlBody.Substring(iFirstIndex);
 
                         // The check covers the whole body, not only the match found above.
@@ -274,7 +276,7 @@ namespace EdbLogReader
                     // than stopping midway.
                     if (!p_IsStopScan)
                     {
-                        bool Found = true;
+                        bool Found = (hEnd - hNext) >= Needle.LongLength;
                         for (byte* hInc = hNext, nInc = N, nEnd = N + Needle.LongLength;
                                  !p_IsStopScan && Found && nInc < nEnd;
                                  ++nInc, ++hInc)
