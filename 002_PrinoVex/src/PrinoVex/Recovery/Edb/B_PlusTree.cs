@@ -465,7 +465,7 @@ namespace PrinoVex.Recovery.Edb
                 // instead of the tag entry. The stream is then moved back two bytes so the
                 // key-size reads below start at the record's beginning.
                 if (m_appVariables.m_intPageSize == 32768
-                || m_appVariables.m_intPageSize == 16318)
+                || m_appVariables.m_intPageSize == 16384)
                 {
                     UInt16 uiTagOff = br.ReadUInt16();
                     p_i16TagFlg = (Int16)EdbTable.GetPageTagFlag(ref uiTagOff);
@@ -626,10 +626,9 @@ namespace PrinoVex.Recovery.Edb
                         {
                             break;
                         }
-                        count++;
-                        offset += 4;
-
                     }
+                    count++;
+                    offset += 4;
                 }
 
 
