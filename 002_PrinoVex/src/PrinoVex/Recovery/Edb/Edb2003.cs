@@ -288,7 +288,7 @@ namespace PrinoVex.Recovery.Edb
                     m_appVariables.m_lngSTMOffsets = l_objFileObj.STMOffsets;
 
                 if (null != l_objFileObj.STMSizes)
-                    m_appVariables.m_lngSTMOffsets = l_objFileObj.STMSizes;
+                    m_appVariables.m_lngSTMSizes = l_objFileObj.STMSizes;
             }
             catch (System.Exception l_e)
             {
