@@ -188,6 +188,22 @@ namespace EdbEngine.Tests
         }
 
         [Theory]
+        [InlineData("2007")]
+        [InlineData("2010")]
+        [InlineData("2013")]
+        public void AHostThatTakesOnlyDistributionListsGetsThem(string p_strVersion)
+        {
+            EngineRun objRun = new EngineRun(null, p_strVersion);
+            objRun.Engine = (IEDBEngine)new EDBFactory().CreateInstance(objRun.EdbPath, objRun.DestPath, p_strVersion, objRun.VersionKey);
+            objRun.Engine.eventDistListFound += objRun.Events.Add;
+
+            Assert.True(objRun.Engine.Scan(new ScanParams()));
+            objRun.Engine.GetFolderItems(objRun.FolderId(SampleMailbox.ContactsId));
+
+            Assert.Equal("Team", Assert.Single(objRun.Of<DistListItem>()).DLName);
+        }
+
+        [Theory]
         [InlineData("2003")]
         [InlineData("2007")]
         [InlineData("2010")]

@@ -963,6 +963,7 @@ namespace EdbLogReader
                 m_appVariables.m_objVMDKStream = null;
                 m_appVariables.m_objHelper = null;
                 m_appVariables.dbManager = null;
+                bool bSerialised = true;
                 try
                 {
                     ObjectHolder.m_objLogFile.Error("Number of mailboxes : " + m_appVariables.hshMailbox.Count);
@@ -970,6 +971,7 @@ namespace EdbLogReader
                 }
                 catch (Exception exp)
                 {
+                    bSerialised = false;
                     ObjectHolder.m_objLogFile.Error(exp.Message);
                     ObjectHolder.m_objLogFile.Error(exp.StackTrace.ToString());
                 }
@@ -978,7 +980,7 @@ namespace EdbLogReader
                 m_appVariables.m_objHelper = new EdbHelper(m_appVariables);
                 m_appVariables.m_objDB = new DbObjects();
                 m_appVariables.dbManager = new EdbEngine.DatabaseManager(m_appVariables.DBPath, PrinoVex.Archiving.Engine.DataAccessLayer.StoreType.SYSTEM);                
-                return true;
+                return bSerialised;
             }
             catch (Exception exp)
             {

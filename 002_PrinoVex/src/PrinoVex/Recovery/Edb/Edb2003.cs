@@ -385,6 +385,7 @@ namespace PrinoVex.Recovery.Edb
                 m_appVariables.m_objVMDKStream = null;
                 m_appVariables.m_objHelper = null;
                 m_appVariables.dbManager = null;
+                bool bSerialised = true;
                 try
                 {
                     ObjectHolder.m_objLogFile.Error("Number of mailboxes : " + m_appVariables.hshMailbox.Count);
@@ -392,6 +393,7 @@ namespace PrinoVex.Recovery.Edb
                 }
                 catch (System.Exception l_e)
                 {
+                    bSerialised = false;
                     ObjectHolder.m_objLogFile.Error(l_e.Message);
                     ObjectHolder.m_objLogFile.Error(l_e.StackTrace.ToString());
                 }
@@ -399,7 +401,7 @@ namespace PrinoVex.Recovery.Edb
                 m_appVariables.m_objHelper = new EdbHelper(m_appVariables);
                 m_appVariables.m_objDB = new DbObjects();
                 m_appVariables.dbManager = new DatabaseManager(m_appVariables.DBPath, PrinoVex.Archiving.Engine.DataAccessLayer.StoreType.MEMORY);
-                return true;
+                return bSerialised;
             }
             catch (Exception e)
             {

@@ -402,12 +402,14 @@ namespace PrinoVex.Recovery.Edb
                 m_appVariables.m_objVMDKStream = null;
                 m_appVariables.m_objHelper = null;
                 m_appVariables.dbManager = null;
+                bool bSerialised = true;
                 try
                 {
                     binFormat.Serialize(fileStream, m_appVariables);
                 }
                 catch (Exception e4)
                 {
+                    bSerialised = false;
                     ObjectHolder.m_objLogFile.Error(e4.Message);
                     ObjectHolder.m_objLogFile.Error(e4.StackTrace.ToString());
 
@@ -415,7 +417,7 @@ namespace PrinoVex.Recovery.Edb
                 m_appVariables.m_objStream = new StreamObject();
                 m_appVariables.m_objHelper = new EdbHelper(m_appVariables);
                 m_appVariables.dbManager = new DatabaseManager(m_appVariables.DBPath, PrinoVex.Archiving.Engine.DataAccessLayer.StoreType.ADO);
-                return true;
+                return bSerialised;
             }
             catch (Exception ex)
             {
@@ -2992,7 +2994,7 @@ namespace PrinoVex.Recovery.Edb
             {
                 if (m_appVariables.isStopEventRaised)
                     return;
-                if (eventContactFound != null)
+                if (eventDistListFound != null)
                 {
                     p_ContactItem.DistList_ID = new DistributionListID(m_ReaderGuid.ToString(), p_mailboxID, p_folderId, p_messageID);
                     p_ContactItem.FolderPath = p_folderPath;

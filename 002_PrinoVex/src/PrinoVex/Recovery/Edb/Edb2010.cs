@@ -319,12 +319,14 @@ namespace PrinoVex.Recovery.Edb
                 m_appVariables.m_objVMDKStream = null;
                 m_appVariables.m_objHelper = null;
                 m_appVariables.dbManager = null;
+                bool bSerialised = true;
                 try
                 {
                     b.Serialize(s, m_appVariables);
                 }
                 catch (Exception ex)
                 {
+                    bSerialised = false;
                     ObjectHolder.m_objLogFile.Error(ex.Message);
                     ObjectHolder.m_objLogFile.Error(ex.StackTrace.ToString());
                 }
@@ -332,7 +334,7 @@ namespace PrinoVex.Recovery.Edb
                 m_appVariables.m_objHelper = new EdbHelper(m_appVariables);
                 m_appVariables.m_objDB = new DbObjects();
                 m_appVariables.dbManager = new DatabaseManager(m_appVariables.DBPath,StoreType.Temp);
-                return true;
+                return bSerialised;
             }
             catch (Exception ex)
             {
@@ -2708,7 +2710,7 @@ namespace PrinoVex.Recovery.Edb
             {
                 if (m_appVariables.isStopEventRaised)
                     return;
-                if (eventContactFound != null)
+                if (eventDistListFound != null)
                 {
                     p_ContactItem.DistList_ID = new DistributionListID(m_ReaderGuid.ToString(), p_mailboxID, p_folderId, p_messageID);
                     p_ContactItem.FolderPath = p_folderPath;

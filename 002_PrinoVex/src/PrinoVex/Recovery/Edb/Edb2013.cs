@@ -295,12 +295,14 @@ namespace PrinoVex.Recovery.Edb
 				m_appVariables.m_objVMDKStream = null;
 				m_appVariables.m_objHelper = null;
 				m_appVariables.dbManager = null;
+				bool bSerialised = true;
 				try
 				{
 					bf.Serialize(strm, m_appVariables);
 				}
 				catch (Exception ex)
 				{
+					bSerialised = false;
 					ObjectHolder.m_objLogFile.Error(ex.Message);
 					ObjectHolder.m_objLogFile.Error(ex.StackTrace.ToString());
 				}
@@ -309,7 +311,7 @@ namespace PrinoVex.Recovery.Edb
 				m_appVariables.m_objHelper = new EdbHelper(m_appVariables);
 				m_appVariables.m_objDB = new DbObjects();
 				m_appVariables.dbManager = new DatabaseManager(m_appVariables.DBPath, PrinoVex.Archiving.Engine.DataAccessLayer.StoreType.StoreTypeSQLite); 
-				return true;
+				return bSerialised;
 				#endregion
 			}
 			catch (Exception ex)
@@ -2692,7 +2694,7 @@ namespace PrinoVex.Recovery.Edb
 			{
 				if (m_appVariables.isStopEventRaised)
 					return;
-				if (eventContactFound != null)
+				if (eventDistListFound != null)
 				{
 					p_ContactItem.DistList_ID = new DistributionListID(m_ReaderGuid.ToString(), p_mailboxID, p_folderId, p_messageID);
 					p_ContactItem.FolderPath = p_folderPath;
