@@ -3910,7 +3910,7 @@ namespace PrinoVex.Recovery.Edb
                                 if (p_oAttachFilter.ExcludeSpecific)
                                 {   
                                     if(!string.IsNullOrEmpty(((TORTEZA.SysMessagingItems.Attachment)p_GenericItem.Attachments[i]).Extension))
-                                     if (p_oAttachFilter.ExtToExclude.ToLower().Contains((((TORTEZA.SysMessagingItems.Attachment)p_GenericItem.Attachments[i]).Extension)))
+                                     if (p_oAttachFilter.ExtToExclude.ToLower().Contains((((TORTEZA.SysMessagingItems.Attachment)p_GenericItem.Attachments[i]).Extension).ToLower()))
                                     {
                                         ((TORTEZA.SysMessagingItems.Attachment)p_GenericItem.Attachments[i]).AsArray = null;
                                     }

@@ -3562,7 +3562,7 @@ namespace PrinoVex.Recovery.Edb
                                         ((Attachment)p_GenericItem.Attachments[j]).AsArray = null;
                                     }
                                     if (p_oAttachFilter.ExcludeSpecific)
-                                        if (!string.IsNullOrEmpty(((Attachment)p_GenericItem.Attachments[j]).Extension) && p_oAttachFilter.ExtToExclude.ToLower().Contains(((Attachment)p_GenericItem.Attachments[j]).Extension))
+                                        if (!string.IsNullOrEmpty(((Attachment)p_GenericItem.Attachments[j]).Extension) && p_oAttachFilter.ExtToExclude.ToLower().Contains(((Attachment)p_GenericItem.Attachments[j]).Extension.ToLower()))
                                         {
                                             ((Attachment)p_GenericItem.Attachments[j]).AsArray = null;
                                         }

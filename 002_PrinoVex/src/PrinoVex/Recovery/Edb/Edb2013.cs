@@ -3465,7 +3465,7 @@ namespace PrinoVex.Recovery.Edb
 							if (p_oAttachFilter.ExcludeSpecific)
 							if (!string.IsNullOrEmpty(((Attachment)(p_GenericItem.Attachments[x])).Extension))
 							{
-								if (p_oAttachFilter.ExtToExclude.ToLower().Contains(((Attachment)(p_GenericItem.Attachments[x])).Extension))
+								if (p_oAttachFilter.ExtToExclude.ToLower().Contains(((Attachment)(p_GenericItem.Attachments[x])).Extension.ToLower()))
 								{
 									((Attachment)(p_GenericItem.Attachments[x])).AsArray = null;
 								}
