@@ -196,8 +196,10 @@ namespace PrinoVex.Recovery.Edb
                                     }
                                 }
                                 if (string.IsNullOrEmpty(m_strAttachmentFileName))
-                                    m_strAttachmentFileName = Message.strSubject;
-                                else
+                                {
+                                    if (Message != null) m_strAttachmentFileName = Message.strSubject;
+                                }
+                                else if (Message != null)
                                     Message.strSubject = m_strAttachmentFileName;
                                 try
                                 {
@@ -503,7 +505,8 @@ namespace PrinoVex.Recovery.Edb
                     p_attachment.FileName = p_attachment.FileName.Trim(new char[] { (char)0 });
                 }
                 // With no name at all, the name is the part of the content id before '@'.
-                if (p_attachment != null && string.IsNullOrEmpty(p_attachment.FileName))
+                if (p_attachment != null && string.IsNullOrEmpty(p_attachment.FileName)
+                    && p_attachment.ContentID != null && p_attachment.ContentID.IndexOf("@") != -1)
                 {
                     p_attachment.FileName = p_attachment.ContentID.Substring(0, p_attachment.ContentID.IndexOf("@"));
                     if (p_attachment.Attachment_Path == null)
@@ -599,9 +602,9 @@ namespace PrinoVex.Recovery.Edb
                                                 p_attachment.FileName = p_attachment.FileName.Trim(new char[] { (char)0 });
                                             }
                                         } break;
-                                    // The content-id column fills Extension here, not ContentID.
+                                    // The content-id column fills ContentID.
                                     case "ContentId":
-                                        p_attachment.Extension = m_strExtention = aVal[0].ToString();
+                                        p_attachment.ContentID = m_strContentId = aVal[0].ToString();
                                         break;
                                     case "PropertyBlob":
                                         {
@@ -1218,7 +1221,7 @@ namespace PrinoVex.Recovery.Edb
                                 // attachment file name.
                                 GetEmbeddedAttachment(strId, p_objTable.m_strTableName, out objMessage);
                                 Message = objMessage;
-                                Message.strSubject = m_strAttachmentFileName;
+                                if (Message != null) Message.strSubject = m_strAttachmentFileName;
                                 try
                                 {
                                     Message.SentOn = DateTime.FromFileTime(long.Parse(strDuration));
@@ -1527,6 +1530,15 @@ namespace PrinoVex.Recovery.Edb
                         if (p_Attachment != null && p_Attachment.AsArray != null)
                             p_Attachment.FileSize = p_Attachment.AsArray.Length;
                     }
+                    else
+                    {
+                        lock (m_appVariables.lock_hshAttachmentMap)
+                        {
+                            p_Attachment = (TORTEZA.SysMessagingItems.Attachment)m_appVariables.m_hshAttachmentMap[p_strAttachmentId + p_mailBoxId];
+                            m_appVariables.m_hshAttachmentMap.Remove(p_strAttachmentId + p_mailBoxId);
+                        }
+                        flag = true;
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -1786,7 +1798,7 @@ namespace PrinoVex.Recovery.Edb
                                                 // candidate is kept only if the bytes there equal
                                                 // the marker built from this table's number and root
                                                 // page.
-                                                int iAttachmentMarkerPos = iAttachmentOrder = iAttachmentOrder - 14;
+                                                int iAttachmentMarkerPos = iAttachmentOrder = f_ListAttachmentIDPos[i] - 14;
                                                 bytes = EdbLogReader.EdbLogCommon.readData(p_objLogRecordParams.FilePath, iAttachmentOrder, 8);
                                                 iAttachmentOrder = iAttachmentOrder + 8;
                                                 if (!EdbLogReader.EdbLogCommon.Compare(bytes, byteMarker))
