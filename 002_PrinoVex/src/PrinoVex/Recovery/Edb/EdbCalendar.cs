@@ -606,11 +606,10 @@ namespace PrinoVex.Recovery.Edb
             ASCIIEncoding assEncoding = new ASCIIEncoding();
             try
             {
-                // The string is written out as UTF-16 bytes and decoded again as ASCII, so each
-                // character becomes the character followed by a NUL. For example, "Ab" becomes
-                // "A\0b\0".
+                // The string is written out as UTF-16 bytes and decoded again with the same
+                // encoding, so every character is kept as it is.
                 byte[] bytUnicode = uniEncoding.GetBytes(strUnicode);
-                strReturnVal = assEncoding.GetString(bytUnicode); //Converting from Unicode to ASSCI format
+                strReturnVal = uniEncoding.GetString(bytUnicode); //Converting from Unicode to ASSCI format
             }
             catch (Exception ex)
             {
@@ -785,7 +784,7 @@ namespace PrinoVex.Recovery.Edb
                     p_intCh = p_bin.ReadInt16();
                     while (p_intCh != 0 && p_memstr.Position + 2 <= p_memstr.Length)
                     {
-                        p_strBld.Append(Char.ConvertFromUtf32(p_intCh));
+                        p_strBld.Append((char)p_intCh);
                         p_intCh = p_bin.ReadInt16();
                     }
                     String strCh = p_strBld.ToString();
@@ -819,7 +818,7 @@ namespace PrinoVex.Recovery.Edb
                             p_intCh = p_bin.ReadInt16();
                             while (p_intCh != 0 && p_memstr.Position + 2 <= p_memstr.Length)
                             {
-                                p_strBld.Append(Char.ConvertFromUtf32(p_intCh));
+                                p_strBld.Append((char)p_intCh);
                                 p_intCh = p_bin.ReadInt16();
                             }
                             p_strEmail = p_strBld.ToString();
@@ -832,7 +831,7 @@ namespace PrinoVex.Recovery.Edb
                                 p_intCh = p_bin.ReadInt16();
                                 while (p_intCh != 0 && p_memstr.Position + 2 <= p_memstr.Length)
                                 {
-                                    p_strBld.Append(Char.ConvertFromUtf32(p_intCh));
+                                    p_strBld.Append((char)p_intCh);
                                     p_intCh = p_bin.ReadInt16();
                                 }
                                 p_strEmail = p_strBld.ToString();
@@ -859,7 +858,7 @@ namespace PrinoVex.Recovery.Edb
                                 p_strBld.Length = 0;
                                 while (p_intCh != 0 && p_memstr.Position + 2 <= p_memstr.Length)
                                 {
-                                    p_strBld.Append(Char.ConvertFromUtf32(p_intCh));
+                                    p_strBld.Append((char)p_intCh);
                                     p_intCh = p_bin.ReadInt16();
                                 }
                                 p_strEmail = p_strBld.ToString();
@@ -882,7 +881,7 @@ namespace PrinoVex.Recovery.Edb
                     p_intCh = p_bin.ReadInt16();
                     while (p_intCh != 0 && p_memstr.Position + 2 <= p_memstr.Length)
                     {
-                        p_strBld.Append(Char.ConvertFromUtf32(p_intCh));
+                        p_strBld.Append((char)p_intCh);
                         p_intCh = p_bin.ReadInt16();
                     }
                     p_strEmail = p_strBld.ToString();
@@ -1394,9 +1393,9 @@ namespace PrinoVex.Recovery.Edb
                                     break;
                                 case "S70":
                                     m_oCalendar.Subject = (olColumnEntry[0].ToString());
-                                    // Subjects whose characters all fit below 256 are re-encoded
-                                    // with ConvertAssciStringFromUnicode, which puts a NUL after
-                                    // every character.
+                                    // Subjects whose characters all fit below 256 are passed
+                                    // through ConvertAssciStringFromUnicode, which keeps every
+                                    // character.
                                     if (!IsUnicodeEncodingAlternate(m_oCalendar.Subject))
                                     {
                                         m_oCalendar.Subject = ConvertAssciStringFromUnicode(olColumnEntry[0].ToString());
