@@ -114,7 +114,7 @@ namespace EdbEngine.Tests
             foreach (MailboxSpec objBox in p_arrMailboxes)
                 Collect(objBox.Folders, objBox.Id, objBox.Id, lstFolders);
             EseTable objView = null;
-            foreach (Tuple<FolderSpec, string> objEntry in lstFolders)
+            foreach (Tuple<FolderSpec, string> objEntry in lstFolders.OrderBy(e => e.Item1.Id))
             {
                 FolderSpec objFolder = objEntry.Item1;
                 string[] arrParentAndBox = objEntry.Item2.Split('/');

@@ -93,13 +93,19 @@ namespace EdbEngine.Tests
         [Fact]
         public void SkipSystemFoldersLiftsTheFoldersBelowTheMailboxRoot()
         {
-            EngineRun objRun = new EngineRun();
+            // "Old" sits in the Inbox but has the lower id, so the scan meets it before the Inbox.
+            EngineRun objRun = new EngineRun(p =>
+            {
+                MailboxSpec objBox = SampleMailbox.Build();
+                objBox.Folders[0].Folders[0].Folders.Add(new FolderSpec { Id = "0100000000000005", Name = "Old" });
+                MailboxDatabase.Write(p, 12, 8192, objBox);
+            });
             objRun.Open((IEDBEngine)new EDBFactory().CreateInstance(objRun.EdbPath, objRun.DestPath, "2007", EngineRun.Key));
 
             Assert.True(objRun.Engine.Scan(new ScanParams { m_bSkipSystemFolders = true }));
 
             Assert.DoesNotContain("Top", objRun.Of<Folder>().Select(f => f.m_strFolderName));
-            Assert.Contains("\\\\Alice\\Inbox", objRun.Of<Folder>().Select(f => f.m_folderPath));
+            Assert.Equal(new[] { "\\\\Alice\\Inbox", "\\\\Alice\\Inbox\\Old", "\\\\Alice\\Calendar" }, objRun.Of<Folder>().Select(f => f.m_folderPath).Take(3));
         }
     }
 }

@@ -2432,9 +2432,9 @@ namespace PrinoVex.Recovery.Edb
                     }
                 }
 
-                // This needs a non-null strParentNodeId; foreach over null throws. An empty string
-                // counts as zero, because the loop never clears the flag.
-                bool isParentIdZero         = CheckIfParentIdIsZero(strParentNodeId);
+                // A null strParentNodeId counts as not zero. An empty string counts as zero,
+                // because the loop never clears the flag.
+                bool isParentIdZero         = strParentNodeId != null && CheckIfParentIdIsZero(strParentNodeId);
 
                 // Before 2013, a folder whose id equals its mailbox id and whose parent id is all
                 // zeros is renamed "Orphan". It gets a fresh GUID id and is reparented under the
@@ -2633,6 +2633,7 @@ namespace PrinoVex.Recovery.Edb
             string tableName = "";
             ArrayList strTableName = new ArrayList();
             ManualResetEvent waitForMailboxReadViewTable = new ManualResetEvent(false);
+            EdbMailbox objPopulatingMailbox = null;
             try
             {
                 if (m_appVariables.m_formatVersion != (int)EdbEngine.FormatVersion.EXCHANGE2013)
@@ -2673,6 +2674,7 @@ namespace PrinoVex.Recovery.Edb
                             if (null == objMailbox.m_dtabItems)
                             {
                                  objMailbox.m_isViewTablePopulation = true;
+                                objPopulatingMailbox = objMailbox;
                                 strTableName.Add("Message_" + m_strMailboxId);
                                 strTableName.Add("ExtendedPropertyNameMapping_" + m_strMailboxId);
                             }
@@ -2740,6 +2742,8 @@ namespace PrinoVex.Recovery.Edb
             }
             finally
             {
+                if (objPopulatingMailbox != null)
+                    objPopulatingMailbox.m_isViewTablePopulation = false;
                 // Before 2013, only a non-empty table replaces m_dtabItems, so a failed or empty
                 // read keeps earlier rows.
                 if (m_appVariables.m_formatVersion != (int)EdbEngine.FormatVersion.EXCHANGE2013)
@@ -3055,20 +3059,20 @@ namespace PrinoVex.Recovery.Edb
                         }
                     }
                     // When system folders are skipped, direct children of the mailbox are attached
-                    // nowhere. A child of a top-level folder is moved up to the mailbox, and that
-                    // top-level folder is removed from MailBoxFolders.
+                    // nowhere. A child of a top-level folder is moved up to the mailbox, also the
+                    // children that a dummy placeholder collected before that folder arrived.
                     if (m_appVariables.m_SkipSystemFolder)
                     {
                         if (objMailbox.strMailBoxId.Equals(p_strParentFolderId))
                         {
+                            objMailbox.alistSubFolderIds.AddRange(objChild.alistSubFolderIds);
                         }
                         else if (objMailbox.MailBoxFolders.ContainsKey(p_strParentFolderId))
                         {
                             objEdbFlder = (EdbFolder)objMailbox.MailBoxFolders[p_strParentFolderId];
-                            if (objEdbFlder.strParentNodeId == null || (objEdbFlder.strParentNodeId != null && objEdbFlder.strParentNodeId.Equals(objMailbox.strMailBoxId)))
+                            if (objEdbFlder.strParentNodeId != null && objEdbFlder.strParentNodeId.Equals(objMailbox.strMailBoxId))
                             {
                                 objMailbox.alistSubFolderIds.Add(p_strChildFolderId);
-                                objMailbox.MailBoxFolders.Remove(p_strParentFolderId);
                             }                           
                             else if (!objEdbFlder.alistSubFolderIds.Contains(p_strChildFolderId))                               
                                 objEdbFlder.alistSubFolderIds.Add(p_strChildFolderId);
