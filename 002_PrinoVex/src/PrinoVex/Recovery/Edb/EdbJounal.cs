@@ -667,13 +667,15 @@ namespace PrinoVex.Recovery.Edb
                                         string v_strBcc = null;
                                         string strTemp = x[0].ToString();
                                         // Values starting with "0000" or empty are skipped.
-                                        // Recipients are parsed here, but the results are
-                                        // discarded and not copied to the item.
+                                        // Parsed recipients are copied to the item.
                                         if (false == strTemp.StartsWith("0000"))
                                         {
                                             if (strTemp != "")
                                             {
                                                 EdbRecipient.GetRecepients(strTemp, ref v_strTo, ref v_strCc, ref v_strBcc, this.m_appVariables);
+                                                this.m_oJournal.To = v_strTo;
+                                                this.m_oJournal.CC = v_strCc;
+                                                this.m_oJournal.BCC = v_strBcc;
                                                 
                                                 strTemp = null;
                                                 v_strTo = null;
@@ -1316,8 +1318,8 @@ namespace PrinoVex.Recovery.Edb
                                         string v_strCc = null;
                                         string v_strBcc = null;
                                         string strTemp = x[0].ToString();
-                                        // Unlike the older layout, parsed recipients are copied to
-                                        // the item, and there is no "0000" guard.
+                                        // Like the older layout, parsed recipients are copied to
+                                        // the item, but there is no "0000" guard.
                                         EdbRecipient.GetRecepients(strTemp, ref v_strTo, ref v_strCc, ref v_strBcc, this.m_appVariables);
                                         this.m_oJournal.To = v_strTo;
                                         this.m_oJournal.CC = v_strCc;
