@@ -1397,7 +1397,7 @@ namespace PrinoVex.Recovery.Edb
             // This text preloads the 4096-byte window, and back-references may point into it from
             // the first byte. It must stay byte-for-byte as it is, and writing starts right after
             // it.
-            string predictSring = "{\\rtf1\\ansi\\mac\\deff0\\deftab720{\\fonttbl;}{\\f0\\fnil \\froman \\fswiss \\fmodern \\fscript \\fdecor MS Sans SerifSymbolArialTimes New RomanCourier{\\colortbl\\red0\\green0\\blue0\n\r\\par \\pard\\plain\\f0\\fs20\\b\\i\\u\\tab\\tx";
+            string predictSring = "{\\rtf1\\ansi\\mac\\deff0\\deftab720{\\fonttbl;}{\\f0\\fnil \\froman \\fswiss \\fmodern \\fscript \\fdecor MS Sans SerifSymbolArialTimes New RomanCourier{\\colortbl\\red0\\green0\\blue0\r\n\\par \\pard\\plain\\f0\\fs20\\b\\i\\u\\tab\\tx";
 
             MemoryStream oMemStm = new MemoryStream(p_InBufferArr);
             System.IO.BinaryReader oBinaryReader = new System.IO.BinaryReader(oMemStm);
@@ -1555,7 +1555,7 @@ namespace PrinoVex.Recovery.Edb
             byte[] OutArr = null;
             byte[] prepopmemory = null;
             byte[] sliddingwin = new byte[4096];
-            string predictSring = "{\\rtf1\\ansi\\mac\\deff0\\deftab720{\\fonttbl;}{\\f0\\fnil \\froman \\fswiss \\fmodern \\fscript \\fdecor MS Sans SerifSymbolArialTimes New RomanCourier{\\colortbl\\red0\\green0\\blue0\n\r\\par \\pard\\plain\\f0\\fs20\\b\\i\\u\\tab\\tx";
+            string predictSring = "{\\rtf1\\ansi\\mac\\deff0\\deftab720{\\fonttbl;}{\\f0\\fnil \\froman \\fswiss \\fmodern \\fscript \\fdecor MS Sans SerifSymbolArialTimes New RomanCourier{\\colortbl\\red0\\green0\\blue0\r\n\\par \\pard\\plain\\f0\\fs20\\b\\i\\u\\tab\\tx";
 
             MemoryStream oMemStm = new MemoryStream(p_InBufferArr);
             System.IO.BinaryReader oBinaryReader = new System.IO.BinaryReader(oMemStm);

@@ -261,10 +261,9 @@ namespace PrinoVex.Recovery.Edb
                 if (p_dtRow != null)
                 {  
                     // The date from the view row is only used when no SentOn of 1950 or later has
-                    // been set yet, so a parsed column date wins. The DBNull.Value check compares
-                    // against null, so a DBNull cell reaches Parse and throws. That exception is
-                    // swallowed, and MessageID is then left unset.
-                    if (this.SentOn.Year < 1950 && p_dtRow["Date"] != null)
+                    // been set yet, so a parsed column date wins. A DBNull cell is skipped rather
+                    // than parsed, so MessageID is still read.
+                    if (this.SentOn.Year < 1950 && p_dtRow["Date"] != null && p_dtRow["Date"] != DBNull.Value)
                         this.SentOn = DateTime.Parse(p_dtRow["Date"].ToString());              
                     if (p_dtRow["MessageID"] != null)
                         strMessageID = p_dtRow["MessageID"].ToString();                                       
@@ -776,7 +775,7 @@ namespace PrinoVex.Recovery.Edb
             // would shift every reference. It also has to stay single-byte text, because the copy
             // length and the starting tail position are taken from strHeader.Length rather than
             // the encoded byte count.
-            string strHeader = "{\\rtf1\\ansi\\mac\\deff0\\deftab720{\\fonttbl;}{\\f0\\fnil \\froman \\fswiss \\fmodern \\fscript \\fdecor MS Sans SerifSymbolArialTimes New RomanCourier{\\colortbl\\red0\\green0\\blue0\n\r\\par \\pard\\plain\\f0\\fs20\\b\\i\\u\\tab\\tx";
+            string strHeader = "{\\rtf1\\ansi\\mac\\deff0\\deftab720{\\fonttbl;}{\\f0\\fnil \\froman \\fswiss \\fmodern \\fscript \\fdecor MS Sans SerifSymbolArialTimes New RomanCourier{\\colortbl\\red0\\green0\\blue0\r\n\\par \\pard\\plain\\f0\\fs20\\b\\i\\u\\tab\\tx";
             p_StrValue = null;
             byte[] bytOutputBuffer = null, bytDictionary = new byte[4096], bytDot = null;
             MemoryStream objMStream = new MemoryStream(p_InBufferArr);

@@ -2703,7 +2703,7 @@ namespace PrinoVex.Recovery.Edb
             // changes every decoded body.
             string strcompletehtml = "{\\rtf1\\ansi\\mac\\deff0\\deftab720{\\fonttbl;}{\\f0\\fnil \\froman " +
                                 "\\fswiss \\fmodern \\fscript \\fdecor MS Sans SerifSymbolArialTimes New RomanCourier" +
-                                "{\\colortbl\\red0\\green0\\blue0\n\r\\par " +
+                                "{\\colortbl\\red0\\green0\\blue0\r\n\\par " +
                                 "\\pard\\plain\\f0\\fs20\\b\\i\\u\\tab\\tx";
 
             byte[] outbuf = null;
