@@ -1096,7 +1096,7 @@ namespace PrinoVex.Recovery.Edb
                 {
                     objColumnValue = p_dictColVal["PropertyBlob"];
 
-                    if (objColumnValue[0] != null)
+                    if (objColumnValue != null && objColumnValue.Count > 0 && objColumnValue[0] != null)
                     {
                         // byte[].ToString() returns the type name, so this test is how a raw byte
                         // array is told apart from a hex string column.
@@ -1121,7 +1121,7 @@ namespace PrinoVex.Recovery.Edb
                     // blob parsed above is parsed a second time.
                     objColumnValue = p_dictColVal["OffPagePropertyBlob"];
 
-                    if (objColumnValue[0] != null)
+                    if (objColumnValue != null && objColumnValue.Count > 0 && objColumnValue[0] != null)
                     {
                         if (objColumnValue[0].ToString().ToUpper() == "SYSTEM.BYTE[]")
                         {
