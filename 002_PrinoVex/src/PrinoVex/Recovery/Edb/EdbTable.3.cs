@@ -189,7 +189,7 @@ namespace PrinoVex.Recovery.Edb
                         {
                             case "IPM.Note":
                                 objEmailItem = new EmailItemWorker(m_appVariables);
-                                objEmailItem.m_oMail = null;
+                                objEmailItem.m_oMail = new Mail();
                                 if (m_objParam != null)
                                 {
                                     objEmailItem.m_oMail.SenderEmailAddress = m_objParam.strFrom;
@@ -702,7 +702,12 @@ namespace PrinoVex.Recovery.Edb
                             {
                                 strKey = value[0].ToString();
                                 if (strKey != "")
-                                    m_appVariables.m_hshAttachmentMap[strKey] = objItemAttachment;
+                                {
+                                    lock (m_appVariables.lock_hshAttachmentMap)
+                                    {
+                                        m_appVariables.m_hshAttachmentMap[strKey] = objItemAttachment;
+                                    }
+                                }
                                 value = null;
                             }
                         }
@@ -722,7 +727,12 @@ namespace PrinoVex.Recovery.Edb
                             {
                                 strKey = value[0].ToString();
                                 if (strKey != "")
-                                    m_appVariables.m_hshAttachmentMap[strKey] = objItemAttachment;
+                                {
+                                    lock (m_appVariables.lock_hshAttachmentMap)
+                                    {
+                                        m_appVariables.m_hshAttachmentMap[strKey] = objItemAttachment;
+                                    }
+                                }
                                 value = null;
                             }
                         }
