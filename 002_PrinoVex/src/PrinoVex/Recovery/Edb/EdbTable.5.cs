@@ -249,15 +249,14 @@ namespace PrinoVex.Recovery.Edb
                                     break;
 
                                 case "JET_coltypIEEESingle": // Float (4 bytes)
-                                    // The four bytes are read as an integer and converted
-                                    // numerically; the bit pattern is not reinterpreted as a
-                                    // float.
-                                    float fl = brRecReader.ReadInt32();
+                                    // The four bytes are read as a float, so the stored bit
+                                    // pattern is kept.
+                                    float fl = brRecReader.ReadSingle();
                                     arrFldVal[colIndex] = fl.ToString();
                                     break;
 
                                 case "JET_coltypIEEEDouble": // Double (8 bytes)
-                                    double db = brRecReader.ReadInt64();
+                                    double db = brRecReader.ReadDouble();
                                     arrFldVal[colIndex] = db.ToString();
                                     break;
 
@@ -333,7 +332,7 @@ namespace PrinoVex.Recovery.Edb
                                         // Variable values come in the order the variable parser
                                         // returned them, one for each variable column met here.
                                         // Once those run out, the column gets "Null".
-                                        if (j < numberOfVariableLengthColumns)
+                                        if (arrVarFldVal != null && j < numberOfVariableLengthColumns)
                                         {
                                             arrFldVal[colIndex] = arrVarFldVal[j];
                                             j++;
@@ -390,7 +389,6 @@ namespace PrinoVex.Recovery.Edb
                         {
                             ArrayList arlTargetDetails = htbRecColDetails[colItem.m_strColName];
                             arlTargetDetails.Add(strData);
-                            htbRecColDetails.Add(colItem.m_strColName, arlTargetDetails);
                         }
                         else
                         {
@@ -639,12 +637,12 @@ namespace PrinoVex.Recovery.Edb
                                     break;
 
                                 case "JET_coltypIEEESingle": // Float (4 bytes)
-                                    float fl = brRecReader.ReadInt32();
+                                    float fl = brRecReader.ReadSingle();
                                     arrFldVal[colIndex] = fl.ToString();
                                     break;
 
                                 case "JET_coltypIEEEDouble": // Double (8 bytes)
-                                    double db = brRecReader.ReadInt64();
+                                    double db = brRecReader.ReadDouble();
                                     arrFldVal[colIndex] = db.ToString();
                                     break;
 
@@ -712,7 +710,7 @@ namespace PrinoVex.Recovery.Edb
 
                                         // Variable values are used in order, and columns past the
                                         // record's variable count give "Null".
-                                        if (j < lastVariableFieldIndex)
+                                        if (arrVarFldVal != null && j < lastVariableFieldIndex)
                                         {                                            
                                             arrFldVal[colIndex] = arrVarFldVal[j];
                                             j++;
@@ -766,7 +764,6 @@ namespace PrinoVex.Recovery.Edb
                         {
                             ArrayList arlTargetDetails = htbRecColDetails[colItem.m_strColName];
                             arlTargetDetails.Add(strData);
-                            htbRecColDetails.Add(colItem.m_strColName, arlTargetDetails);
                         }
                         else
                         {
@@ -1167,9 +1164,15 @@ namespace PrinoVex.Recovery.Edb
                         }
                     }
                 }
+                if (objBinReader.BaseStream.Position >= objBinReader.BaseStream.Length)
+                    objBinReader = null;
             }
-            catch (Exception)
-            { }
+            catch (Exception ex)
+            {
+                EdbEngine.ObjectHolder.m_objLogFile.Error(ex.Message);
+                EdbEngine.ObjectHolder.m_objLogFile.Error(ex.StackTrace);
+                objBinReader = null;
+            }
             return objBinReader;
         }
     }
