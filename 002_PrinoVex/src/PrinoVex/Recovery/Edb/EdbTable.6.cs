@@ -748,7 +748,10 @@ namespace PrinoVex.Recovery.Edb
                         {
                             // The first byte is the flag byte. Bit 0x02 means multi-valued and bit
                             // 0x04 means long data.
-                            objTaggedArray[iIndex].m_intTagFlagId = btTaggedCol[0];
+                            if (btTaggedCol.Length > 0)
+                                objTaggedArray[iIndex].m_intTagFlagId = btTaggedCol[0];
+                            else
+                                continue;
                             byte[] btEncTaggedDataRawValue = new byte[btTaggedCol.Length - 1];
                             try
                             {
