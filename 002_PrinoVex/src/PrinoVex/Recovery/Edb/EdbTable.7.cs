@@ -801,6 +801,7 @@ namespace PrinoVex.Recovery.Edb
                         iFirstPage = p_objEdbPg.m_pgHead.NextPageNumber;
                         p_objEdbPg = m_appVariables.m_objHelper.GetEdbPageInstance(iFirstPage,
                             m_appVariables);
+                        _iCurPageNo = iFirstPage;
                         if (!GetLongLeafPageRecGivenIdxKey(ref p_objEdbPg, iFirstPage,
                                      ref strPageTmp, ref obj_B_PlusTree,
                                      ref p_strColType, ref f_blIsCompressed,
@@ -1011,9 +1012,12 @@ namespace PrinoVex.Recovery.Edb
                 else
                     strRetVal = "Unknown";
 
-                // This halves the string length, which suits a hex string where two characters
-                // make one byte. For text values it does not equal the byte count.
-                p_intRecSize = strRetVal.Length / 2;
+                // Uncompressed text values report the stored byte count. Other values halve the
+                // string length, which suits a hex string where two characters make one byte.
+                if ((p_strColtype == "JET_coltypLongText" || p_strColtype == "JET_coltypText") && !p_isCompressed)
+                    p_intRecSize = KeyData.Length;
+                else
+                    p_intRecSize = strRetVal.Length / 2;
 
             }
             catch (Exception ex)
@@ -1260,9 +1264,12 @@ namespace PrinoVex.Recovery.Edb
                 else
                     strRetVal = "Unknown";
 
-                // Binary types return early with an exact byte count. Only the text path gets
-                // here, and it halves the string length.
-                p_intRecSize = strRetVal.Length / 2;
+                // Binary types return early with an exact byte count. Uncompressed text reports
+                // the stored byte count; anything else halves the string length.
+                if ((p_strColtype == "JET_coltypLongText" || p_strColtype == "JET_coltypText") && !p_isCompressed)
+                    p_intRecSize = KeyData.Length;
+                else
+                    p_intRecSize = strRetVal.Length / 2;
 
             }
             catch (Exception ex)
