@@ -223,7 +223,8 @@ namespace PrinoVex.Recovery.Edb
                                 // offset, then the walk position is restored.
                                 objBinReader.BaseStream.Position = tag_lValue + 1;
 
-                                dfnum = objBinReader.ReadDouble();
+                                if (objBinReader.BaseStream.Length - objBinReader.BaseStream.Position >= 8)
+                                    dfnum = objBinReader.ReadDouble();
                                 objBinReader.BaseStream.Position = uiPos;
                             }
 
