@@ -903,7 +903,7 @@ namespace PrinoVex.Recovery.Edb
                                     objBtResult = m_appVariables.m_objHelper.HexStringToByteArray(objDataValue[0].ToString());
 
                                 string str = BitConverter.ToString(objBtResult).Replace("-", "");
-                                arrVal = p_dictColVal["L3fde"];
+                                p_dictColVal.TryGetValue("L3fde", out arrVal);
                                 if (arrVal != null && null != arrVal[0])
                                 {
                                     // L3fde sets the codepage used to decode the sender value.
@@ -1652,7 +1652,7 @@ namespace PrinoVex.Recovery.Edb
                             objDataValue = null;
                             if (p_dictColVal.ContainsKey("N67b6"))
                                 objDataValue = p_dictColVal["N67b6"];
-                            if (objDataValue[0] == null || string.IsNullOrEmpty(objDataValue[0].ToString()) || objDataValue[0].ToString().ToUpper() == "NULL")
+                            if (objDataValue == null || objDataValue[0] == null || string.IsNullOrEmpty(objDataValue[0].ToString()) || objDataValue[0].ToString().ToUpper() == "NULL")
                             {
                                 if (p_dictColVal.ContainsKey("N67b5"))
                                     objDataValue = p_dictColVal["N67b5"];
@@ -1670,7 +1670,7 @@ namespace PrinoVex.Recovery.Edb
                                 else
                                     objBtResult = m_appVariables.m_objHelper.HexStringToByteArray(objDataValue[0].ToString());
 
-                                arrVal = p_dictColVal["L3fde"];
+                                p_dictColVal.TryGetValue("L3fde", out arrVal);
                                 if (arrVal != null && null != arrVal[0])
                                 {
                                     p_emailItem.InternetCodepage = int.Parse(arrVal[0].ToString());
