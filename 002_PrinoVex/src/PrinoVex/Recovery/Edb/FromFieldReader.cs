@@ -50,6 +50,7 @@ namespace PrinoVex.Recovery.Edb
 
                         if (strEmail.Contains("@") && strEmail.Contains("."))
                         {
+                            if (objFrom == null) objFrom = new EdbRecipient();
                             objFrom.strEmail = strEmail;
                         }
                     }
@@ -67,6 +68,7 @@ namespace PrinoVex.Recovery.Edb
                         strEmail = stb.ToString();
                         if (strEmail.Contains("@") && strEmail.Contains("."))
                         {
+                            if (objFrom == null) objFrom = new EdbRecipient();
                             objFrom.strEmail = strEmail;
                         }
 
@@ -82,6 +84,7 @@ namespace PrinoVex.Recovery.Edb
                         strEmail = stb.ToString();
                         if (strEmail.Contains("@"))
                         {
+                            if (objFrom == null) objFrom = new EdbRecipient();
                             objFrom.strEmail = strEmail;
                         }
                     }
