@@ -1103,10 +1103,8 @@ namespace PrinoVex.Recovery.Edb
                         shData = bReader.ReadInt16();
                         while (shData != 0)
                         {
-                            // Each 16-bit unit is converted on its own. A value of 0xD800 or
-                            // higher reads as negative or as a lone surrogate, ConvertFromUtf32
-                            // throws, and the member is dropped.
-                            sbTemp.Append(char.ConvertFromUtf32((int)shData));
+                            // Each 16-bit unit is taken as one UTF-16 character.
+                            sbTemp.Append((char)shData);
                             shData = bReader.ReadInt16();
                         }
                         strFirstName = sbTemp.ToString();
@@ -1117,7 +1115,7 @@ namespace PrinoVex.Recovery.Edb
                         shData = bReader.ReadInt16();
                         while (shData != 0)
                         {
-                            sbTemp.Append(char.ConvertFromUtf32((int)shData));
+                            sbTemp.Append((char)shData);
                             shData = bReader.ReadInt16();
                         }
                         strType = sbTemp.ToString();
@@ -1127,7 +1125,7 @@ namespace PrinoVex.Recovery.Edb
                         shData = bReader.ReadInt16();
                         while (shData != 0)
                         {
-                            sbTemp.Append(char.ConvertFromUtf32((int)shData));
+                            sbTemp.Append((char)shData);
                             shData = bReader.ReadInt16();
                         }
                         strEmail = sbTemp.ToString();

@@ -603,7 +603,7 @@ namespace PrinoVex.Recovery.Edb
                     short nCurrChar = recBinRead.ReadInt16();
                     while (nCurrChar != 0 && bufferStream.Position < bufferStream.Length - 1)
                     {
-                        sbStr.Append(char.ConvertFromUtf32(nCurrChar));
+                        sbStr.Append((char)nCurrChar);
                         nCurrChar = recBinRead.ReadInt16();
                     }
 
@@ -648,7 +648,7 @@ namespace PrinoVex.Recovery.Edb
                                 nCurrChar = recBinRead.ReadInt16();
                             while (nCurrChar != 0 && bufferStream.Position < bufferStream.Length - 1)
                             {
-                                sbStr.Append(char.ConvertFromUtf32(nCurrChar));
+                                sbStr.Append((char)nCurrChar);
                                 nCurrChar = recBinRead.ReadInt16();
                             }
                             p_strEmail = sbStr.ToString();
@@ -659,7 +659,7 @@ namespace PrinoVex.Recovery.Edb
                                 nCurrChar = recBinRead.ReadInt16();
                                 while (nCurrChar != 0 && bufferStream.Position < bufferStream.Length - 1)
                                 {
-                                    sbStr.Append(char.ConvertFromUtf32(nCurrChar));
+                                    sbStr.Append((char)nCurrChar);
                                     nCurrChar = recBinRead.ReadInt16();
                                 }
                                 p_strEmail = sbStr.ToString();
@@ -691,7 +691,7 @@ namespace PrinoVex.Recovery.Edb
 
                             while (nCurrChar != 0 && bufferStream.Position < bufferStream.Length - 1)
                             {
-                                sbStr.Append(char.ConvertFromUtf32(nCurrChar));
+                                sbStr.Append((char)nCurrChar);
                                 nCurrChar = recBinRead.ReadInt16();
                             }
                             p_strEmail = sbStr.ToString();
@@ -718,7 +718,7 @@ namespace PrinoVex.Recovery.Edb
                         nCurrChar = recBinRead.ReadInt16();
                     while (nCurrChar != 0 && bufferStream.Position < bufferStream.Length - 1)
                     {
-                        sbStr.Append(char.ConvertFromUtf32(nCurrChar));
+                        sbStr.Append((char)nCurrChar);
                         nCurrChar = recBinRead.ReadInt16();
                     }
 
@@ -853,7 +853,7 @@ namespace PrinoVex.Recovery.Edb
                         nCurrChar = recBinRead.ReadInt16();
                         while (nCurrChar != 0 && bufferStream.Position < bufferStream.Length - 1)
                         {
-                            sbStr.Append(char.ConvertFromUtf32(nCurrChar));
+                            sbStr.Append((char)nCurrChar);
                             nCurrChar = recBinRead.ReadInt16();
                         }
                         p_strName = sbStr.ToString();
@@ -897,7 +897,7 @@ namespace PrinoVex.Recovery.Edb
                             {
                                 try
                                 {
-                                    sbEml.Append(char.ConvertFromUtf32(nCurrChar));
+                                    sbEml.Append((char)nCurrChar);
                                     nCurrChar = recBinRead.ReadInt16();
                                 }
                                 catch
@@ -962,7 +962,7 @@ namespace PrinoVex.Recovery.Edb
                                 nCurrChar = recBinRead.ReadInt16();
                             while (nCurrChar != 0 && bufferStream.Position < bufferStream.Length - 1)
                             {
-                                sbStr.Append(char.ConvertFromUtf32(nCurrChar));
+                                sbStr.Append((char)nCurrChar);
                                 nCurrChar = recBinRead.ReadInt16();
                             }
                             p_strEmail = sbStr.ToString();
@@ -973,7 +973,7 @@ namespace PrinoVex.Recovery.Edb
                                 nCurrChar = recBinRead.ReadInt16();
                                 while (nCurrChar != 0 && bufferStream.Position < bufferStream.Length - 1)
                                 {
-                                    sbStr.Append(char.ConvertFromUtf32(nCurrChar));
+                                    sbStr.Append((char)nCurrChar);
                                     nCurrChar = recBinRead.ReadInt16();
                                 }
                                 p_strEmail = sbStr.ToString();
@@ -1002,7 +1002,7 @@ namespace PrinoVex.Recovery.Edb
 
                             while (nCurrChar != 0 && bufferStream.Position < bufferStream.Length - 1)
                             {
-                                sbStr.Append(char.ConvertFromUtf32(nCurrChar));
+                                sbStr.Append((char)nCurrChar);
                                 nCurrChar = recBinRead.ReadInt16();
                             }
                             p_strEmail = sbStr.ToString();
@@ -1032,7 +1032,7 @@ namespace PrinoVex.Recovery.Edb
                             short nCurrChar = recBinRead.ReadInt16();
                             while (nCurrChar != 0 && bufferStream.Position < bufferStream.Length - 1 && nCurrChar > 0)
                             {
-                                sbStr.Append(char.ConvertFromUtf32(nCurrChar));
+                                sbStr.Append((char)nCurrChar);
                                 nCurrChar = recBinRead.ReadInt16();
                             }
                         }
@@ -1041,7 +1041,7 @@ namespace PrinoVex.Recovery.Edb
                             byte nCurrChar = recBinRead.ReadByte();
                             while (nCurrChar != 0 && bufferStream.Position < bufferStream.Length)
                             {
-                                sbStr.Append(char.ConvertFromUtf32(nCurrChar));
+                                sbStr.Append((char)nCurrChar);
                                 nCurrChar = recBinRead.ReadByte();
                             }
                         }
@@ -1059,7 +1059,7 @@ namespace PrinoVex.Recovery.Edb
                             nCurrChar = recBinRead.ReadInt16();
                         while (nCurrChar != 0 && bufferStream.Position < bufferStream.Length - 1)
                         {
-                            sbStr.Append(char.ConvertFromUtf32(nCurrChar));
+                            sbStr.Append((char)nCurrChar);
                             nCurrChar = recBinRead.ReadInt16();
                         }
 
