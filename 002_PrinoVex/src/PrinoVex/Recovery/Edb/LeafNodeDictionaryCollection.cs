@@ -351,6 +351,7 @@ namespace PrinoVex.Recovery.Edb
                 // then reads the dictionary with the same key.
                 m_DictArrList[m_iCurrentDictInUse].Add(key, value);
                 m_arlLocalKeys[m_iCurrentDictInUse].Add(key);
+                m_iTotalCount++;
                 insertRetun = true;
             }
             catch (Exception ex)
