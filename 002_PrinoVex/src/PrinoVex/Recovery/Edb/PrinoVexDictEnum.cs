@@ -49,9 +49,8 @@ namespace PrinoVex.Recovery.Edb
         }
 
         /// <summary>
-        /// Steps through the dictionaries in array order. When one is used up it advances by only
-        /// one slot per call, so an empty dictionary in the middle ends enumeration early by
-        /// returning false.
+        /// Steps through the dictionaries in array order. When one is used up it advances past any
+        /// empty dictionaries until it finds an entry, reaches a null slot or runs out of slots.
         /// </summary>
         public bool MoveNext()
         {
@@ -71,7 +70,7 @@ namespace PrinoVex.Recovery.Edb
                 {
                     // Advances only while a later slot exists. For an array of 3, slots 0 and 1
                     // can advance and slot 2 cannot.
-                    if (m_DictArrList.Length - m_iCurrentdict > 1)
+                    while (!blEnum && m_DictArrList.Length - m_iCurrentdict > 1)
                     {
                         m_iCurrentdict++;
                         // A null slot leaves blEnum false, which ends enumeration for the caller.
@@ -80,6 +79,8 @@ namespace PrinoVex.Recovery.Edb
                             m_IEnum = m_DictArrList[m_iCurrentdict].GetEnumerator();
                             blEnum = m_IEnum.MoveNext();
                         }
+                        else
+                            break;
                     }
                 }
 
