@@ -209,10 +209,17 @@ namespace PrinoVex.Recovery.Edb
                 }
                 else
                 {
-                    // Without a readable file path, the fragment comes from the image source, and
-                    // the call passes p_btData as an out argument, so data gathered earlier does
-                    // not survive and iBufferOffset is unused.
-                    m_appVariables.m_objHelper.GetBuffer(out p_btData, (long)p_ui64Offset, (int)p_ui64Size, m_appVariables);
+                    // Without a readable file path, the fragment comes from the image source and
+                    // is appended to any data gathered earlier; iBufferOffset is unused.
+                    m_appVariables.m_objHelper.GetBuffer(out btTemp2, (long)p_ui64Offset, (int)p_ui64Size, m_appVariables);
+                    if (p_btData == null)
+                        p_btData = btTemp2;
+                    else
+                    {
+                        int iOldLength = p_btData.Length;
+                        Array.Resize(ref p_btData, (p_btData.Length + (int)p_ui64Size));
+                        Array.Copy(btTemp2, 0, p_btData, iOldLength, btTemp2.Length);
+                    }
                 }
                 bResult = true;
             }
