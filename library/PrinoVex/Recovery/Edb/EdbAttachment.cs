@@ -2099,8 +2099,8 @@ namespace PrinoVex.Recovery.Edb
                         string strHex = BitConverter.ToString(iByteAttchArr).Replace("-", "");
 
                         // The marker is searched for in the hex text, so its index counts
-                        // characters, not bytes. Line 1884 halves it to get a byte offset and adds
-                        // one to step past the marker's first byte.
+                        // characters, not bytes. The seek below halves it to get a byte offset and
+                        // adds one to step past the marker's first byte.
                         int attachIdLocation = p_subObjectsData.IndexOf(attachID);
                         if (attachIdLocation != -1)
                         {

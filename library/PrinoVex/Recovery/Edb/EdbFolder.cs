@@ -2666,7 +2666,7 @@ namespace PrinoVex.Recovery.Edb
                             if (objMailbox.m_isViewTablePopulation)
                             {
                                 // The flag is polled every 500 ms until the thread filling this
-                                // mailbox's table finishes. The flag is set at 2542 and cleared
+                                // mailbox's table finishes. The flag is set below and cleared
                                 // after the read.
                                 while (objMailbox.m_isViewTablePopulation)
                                     waitForMailboxReadViewTable.WaitOne(500, false);
