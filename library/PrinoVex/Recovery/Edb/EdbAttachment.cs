@@ -1591,7 +1591,7 @@ namespace PrinoVex.Recovery.Edb
                         // The byte pattern depends on the database format and page size. For
                         // format 20 the bare id is used. Otherwise "7F" goes in front, and for
                         // page sizes other than 32 KB the byte "08" is added at the end.
-                        if (m_appVariables.m_formatVersion != 20)
+                        if (m_appVariables.m_formatVersion != (int)EdbEngine.FormatVersion.EXCHANGE2013)
                         {
                             if (m_appVariables.m_intPageSize == 32 * 1024 || m_appVariables.m_intPageSize == 32 * 1024)
                                 strSearchAttachmentID = "7F" + p_strAttachmentId;

@@ -1777,7 +1777,7 @@ namespace PrinoVex.Recovery.Edb
                 // Version 17 names each mailbox's folder table "Folders-" plus the formatted
                 // mailbox ID. Version 20 uses "Folder_" plus the raw ID. Other versions use only
                 // the shared "Folders" table below.
-                if (m_appVariables.m_formatVersion == 17)
+                if (m_appVariables.m_formatVersion == (int)EdbEngine.FormatVersion.EXCHANGE2010)
                 {
                     if (m_appVariables.hshMailbox.Count != 0)
                     {
@@ -1799,7 +1799,7 @@ namespace PrinoVex.Recovery.Edb
                         }
                     }
                 }
-                else if (m_appVariables.m_formatVersion == 20)
+                else if (m_appVariables.m_formatVersion == (int)EdbEngine.FormatVersion.EXCHANGE2013)
                 {
                     if (m_appVariables.hshMailbox.Count != 0)
                     {

@@ -454,7 +454,7 @@ namespace PrinoVex.Recovery.Edb
                                     // This throws unless the column was stored as a boxed Int32,
                                     // and then the ID set above on the first line of this case
                                     // remains.
-                                    if (m_appVariables.m_formatVersion == 20)
+                                    if (m_appVariables.m_formatVersion == (int)EdbEngine.FormatVersion.EXCHANGE2013)
                                         this.strMessageID = m_appVariables.m_objHelper.GetEdb2013RecordIndex(((int)objColValue[0]).ToString("X"),false);    //For EDB 2013
                                     else if (!m_appVariables.m_objHelper.IsUnicode(ref bytArray))                                    
                                         this.strMessageID = Encoding.UTF8.GetString(bytArray);                                    
@@ -466,7 +466,7 @@ namespace PrinoVex.Recovery.Edb
                                 case "C23":
                                 case "C24":
                                 case "N67b0":
-                                    if (m_appVariables.m_formatVersion == 20)
+                                    if (m_appVariables.m_formatVersion == (int)EdbEngine.FormatVersion.EXCHANGE2013)
                                     {
                                         string strIndexValue = objColValue[0].ToString();                                        
                                         // The same rule applies as for MessageDocumentId: values

@@ -201,7 +201,7 @@ namespace PrinoVex.Recovery.Edb
                                 {
                                     objEmailItem.m_oMail = new Mail();
                                     objEmailItem.m_messageID = strKey;
-                                    if (m_appVariables.m_formatVersion == 20)
+                                    if (m_appVariables.m_formatVersion == (int)EdbEngine.FormatVersion.EXCHANGE2013)
                                     {
                                         objEmailItem.strMailBoxID = strMailboxID;
                                         objEmailItem.SetMessageTableFields_2013(ref p_dictColVal, ref p_objTable.m_strTableName, out strMsgTableSuffix, ref objEmailItem.m_oMail, strMailboxID);
@@ -254,7 +254,7 @@ namespace PrinoVex.Recovery.Edb
                                 if (!string.IsNullOrEmpty(strKey))
                                 {
                                     objContact.m_messageID = strKey;
-                                    if (m_appVariables.m_formatVersion == 20)
+                                    if (m_appVariables.m_formatVersion == (int)EdbEngine.FormatVersion.EXCHANGE2013)
                                     {
                                         // A distribution list is detected by an exact
                                         // "IPM.DISTLIST" or by ".DIST" anywhere in the class,
@@ -295,7 +295,7 @@ namespace PrinoVex.Recovery.Edb
                                     // The field reader is picked by format version first, then by
                                     // page size. 4096 and 8192 each have their own reader, and any
                                     // other size uses the 2010 reader.
-                                    if (m_appVariables.m_formatVersion == 20)
+                                    if (m_appVariables.m_formatVersion == (int)EdbEngine.FormatVersion.EXCHANGE2013)
                                         objCalendarMessage.SetMessageTableFields_2013(ref p_dictColVal, ref p_objTable.m_strTableName, strMailboxID);
                                     else if (m_appVariables.m_intPageSize == 4096)
                                         objCalendarMessage.SetMessageTableFields_2003(ref p_dictColVal, ref p_objTable.m_strTableName);
@@ -317,7 +317,7 @@ namespace PrinoVex.Recovery.Edb
                                 if (!string.IsNullOrEmpty(strKey))
                                 {
                                     objJournalItem.m_messageID = strKey;
-                                    if (m_appVariables.m_formatVersion == 20)
+                                    if (m_appVariables.m_formatVersion == (int)EdbEngine.FormatVersion.EXCHANGE2013)
                                         objJournalItem.SetMessageTableFields_2013(ref p_dictColVal, ref p_objTable.m_strTableName, strMailboxID);
                                     else if (m_appVariables.m_intPageSize == 4096 || m_appVariables.m_intPageSize == 8192)
                                         objJournalItem.SetMessageTableFields(ref p_dictColVal, ref p_objTable.m_strTableName);
@@ -337,7 +337,7 @@ namespace PrinoVex.Recovery.Edb
                                 if (!string.IsNullOrEmpty(strKey))
                                 {
                                     objTask.m_messageID = strKey;
-                                    if (m_appVariables.m_formatVersion == 20)
+                                    if (m_appVariables.m_formatVersion == (int)EdbEngine.FormatVersion.EXCHANGE2013)
                                         objTask.SetMessageTableFields_2013(ref p_dictColVal, ref p_objTable.m_strTableName, strMailboxID);
                                     else if (m_appVariables.m_intPageSize == 32768)
                                         objTask.SetMessageTableFields_2010(ref p_dictColVal, ref p_objTable.m_strTableName);
@@ -357,7 +357,7 @@ namespace PrinoVex.Recovery.Edb
                                 if (!string.IsNullOrEmpty(strKey))
                                 {
                                     objStickyNote.m_messageID = strKey;
-                                    if (m_appVariables.m_formatVersion == 20)
+                                    if (m_appVariables.m_formatVersion == (int)EdbEngine.FormatVersion.EXCHANGE2013)
                                         objStickyNote.SetMessageTableFields_2013(ref p_dictColVal, ref p_objTable.m_strTableName, strMailboxID);
                                     else if (m_appVariables.m_intPageSize == 4096 || m_appVariables.m_intPageSize == 8192)
                                         objStickyNote.SetMessageTableFields(ref p_dictColVal, ref p_objTable.m_strTableName);
@@ -390,7 +390,7 @@ namespace PrinoVex.Recovery.Edb
                                     if (!string.IsNullOrEmpty(strKey))
                                     {
                                         objEmailItem.m_messageID = strKey;
-                                        if (m_appVariables.m_formatVersion == 20)
+                                        if (m_appVariables.m_formatVersion == (int)EdbEngine.FormatVersion.EXCHANGE2013)
                                         {
                                             objEmailItem.strMailBoxID = strMailboxID;
                                             objEmailItem.SetMessageTableFields_2013(ref p_dictColVal, ref p_objTable.m_strTableName, out strMsgTableSuffix, ref objEmailItem.m_oMail, strMailboxID);
@@ -423,7 +423,7 @@ namespace PrinoVex.Recovery.Edb
                                     if (!string.IsNullOrEmpty(strKey))
                                     {
                                         objStickyNote.m_messageID = strKey;
-                                        if (m_appVariables.m_formatVersion == 20)
+                                        if (m_appVariables.m_formatVersion == (int)EdbEngine.FormatVersion.EXCHANGE2013)
                                             objStickyNote.SetMessageTableFields_2013(ref p_dictColVal, ref p_objTable.m_strTableName, strMailboxID);
                                         else if (m_appVariables.m_intPageSize == 4096 || m_appVariables.m_intPageSize == 8192)
                                             objStickyNote.SetMessageTableFields(ref p_dictColVal, ref p_objTable.m_strTableName);
@@ -444,7 +444,7 @@ namespace PrinoVex.Recovery.Edb
                                     if (!string.IsNullOrEmpty(strKey))
                                     {
                                         objTask.m_messageID = strKey;
-                                        if (m_appVariables.m_formatVersion == 20)
+                                        if (m_appVariables.m_formatVersion == (int)EdbEngine.FormatVersion.EXCHANGE2013)
                                             objTask.SetMessageTableFields_2013(ref p_dictColVal, ref p_objTable.m_strTableName, strMailboxID);
                                         else if (m_appVariables.m_intPageSize == 32768)
                                             objTask.SetMessageTableFields_2010(ref p_dictColVal, ref p_objTable.m_strTableName);
@@ -465,7 +465,7 @@ namespace PrinoVex.Recovery.Edb
                                     if (!string.IsNullOrEmpty(strKey))
                                     {
                                         objJournalItem.m_messageID = strKey;
-                                        if (m_appVariables.m_formatVersion == 20)
+                                        if (m_appVariables.m_formatVersion == (int)EdbEngine.FormatVersion.EXCHANGE2013)
                                             objJournalItem.SetMessageTableFields_2013(ref p_dictColVal, ref p_objTable.m_strTableName, strMailboxID);
                                         else if (m_appVariables.m_intPageSize == 4096 || m_appVariables.m_intPageSize == 8192)
                                             objJournalItem.SetMessageTableFields(ref p_dictColVal, ref p_objTable.m_strTableName);
@@ -486,7 +486,7 @@ namespace PrinoVex.Recovery.Edb
                                     if (!string.IsNullOrEmpty(strKey))
                                     {
                                         objCalendarMessage.m_messageID = strKey;
-                                        if (m_appVariables.m_formatVersion == 20)
+                                        if (m_appVariables.m_formatVersion == (int)EdbEngine.FormatVersion.EXCHANGE2013)
                                             objCalendarMessage.SetMessageTableFields_2013(ref p_dictColVal, ref p_objTable.m_strTableName, strMailboxID);
                                         else if (m_appVariables.m_intPageSize == 4096)
                                             objCalendarMessage.SetMessageTableFields_2003(ref p_dictColVal, ref p_objTable.m_strTableName);
@@ -509,7 +509,7 @@ namespace PrinoVex.Recovery.Edb
                                     if (!string.IsNullOrEmpty(strKey))
                                     {
                                         objContact.m_messageID = strKey;
-                                        if (m_appVariables.m_formatVersion == 20)
+                                        if (m_appVariables.m_formatVersion == (int)EdbEngine.FormatVersion.EXCHANGE2013)
                                         {
                                             if (p_strType.ToUpper() == "IPM.DISTLIST" || p_strType.ToUpper().Contains(".DIST"))
                                                 objContact.SetMessageTableFields_2013(ref p_dictColVal, strMailboxID, IPMClassType.DistributionList);
@@ -541,7 +541,7 @@ namespace PrinoVex.Recovery.Edb
                                     if (!string.IsNullOrEmpty(strKey))
                                     {
                                         objEmailItem.m_messageID = strKey;
-                                        if (m_appVariables.m_formatVersion == 20)
+                                        if (m_appVariables.m_formatVersion == (int)EdbEngine.FormatVersion.EXCHANGE2013)
                                         {
                                             objEmailItem.strMailBoxID = strMailboxID;
                                             objEmailItem.SetMessageTableFields_2013(ref p_dictColVal, ref p_objTable.m_strTableName, out strMsgTableSuffix, ref objEmailItem.m_oMail, strMailboxID);
@@ -578,7 +578,7 @@ namespace PrinoVex.Recovery.Edb
                         // stored only when the key is non-empty, and a later row with the same key
                         // replaces it.
                         strKey = getItemID(ref p_dictColVal, "Q3f88", strMailboxID);
-                        if (m_appVariables.m_formatVersion == 20)
+                        if (m_appVariables.m_formatVersion == (int)EdbEngine.FormatVersion.EXCHANGE2013)
                         {
                             objAttachment.SetFields_2013(ref p_dictColVal, strMailboxID, out objItemAttachment);
                         }

@@ -23,7 +23,7 @@ namespace PrinoVex.Recovery.Edb
 
                     // Outside format 20, the key must exist, or the indexer throws and the error
                     // is logged. An empty string is then returned.
-                    if (m_appVariables.m_formatVersion != 20)
+                    if (m_appVariables.m_formatVersion != (int)EdbEngine.FormatVersion.EXCHANGE2013)
                     {
                         l_arlTempList = p_dictColVal[p_keyToSearch];
 

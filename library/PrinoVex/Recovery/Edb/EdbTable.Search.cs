@@ -36,7 +36,7 @@ namespace PrinoVex.Recovery.Edb
                 // trailing "08" only when the page size is not 32768. For example, with a
                 // 32768-byte page the key "2A" becomes "7F2A", and with a smaller page it becomes
                 // "7F2A08". Format 20 uses the key exactly as given.
-                if (p_appVariables.m_formatVersion != 20)
+                if (p_appVariables.m_formatVersion != (int)EdbEngine.FormatVersion.EXCHANGE2013)
                 {
                     if (p_appVariables.m_intPageSize == 32768)
                         strRecIdx = "7F" + p_strRecordIndex;
@@ -159,7 +159,7 @@ namespace PrinoVex.Recovery.Edb
 
             try
             {
-                if (p_appVariables.m_formatVersion != 20)
+                if (p_appVariables.m_formatVersion != (int)EdbEngine.FormatVersion.EXCHANGE2013)
                 {
                     if (p_appVariables.m_intPageSize == 32768)
                         strRecIdx = "7F" + p_strRecordIndex;
