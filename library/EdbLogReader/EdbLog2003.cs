@@ -40,62 +40,62 @@ namespace EdbLogReader
         /// <summary>
         /// eventhandler to catch calendar found event
         /// </summary>
-        private CalendarFound bc;
+        private CalendarFound m_evtCalendarFound;
 
         /// <summary>
         /// eventhandler to catch contact found event
         /// </summary>
-        private ContactFound bd;
+        private ContactFound m_evtContactFound;
 
         /// <summary>
         /// eventhandler to catch distributionlist found event
         /// </summary>
-        private DistributionListFound be;
+        private DistributionListFound m_evtDistListFound;
 
         /// <summary>
         /// eventhandler to catch journal found event
         /// </summary>
-        private JournalFound bf;
+        private JournalFound m_evtJournalFound;
 
         /// <summary>
         /// eventhandler to catch note found event
         /// </summary>
-        private NoteFound bg;
+        private NoteFound m_evtNoteFound;
 
         /// <summary>
         /// eventhandler to catch task found event
         /// </summary>
-        private TaskFound bh;
+        private TaskFound m_evtTaskFound;
 
         /// <summary>
         /// eventhandler to catch folder items completion event
         /// </summary>
-        private FolderItemsCompletion bi;
+        private FolderItemsCompletion m_evtFolderItemsCompletion;
 
         /// <summary>
         /// eventhandler to catch attachment found event
         /// </summary>
-        private AttachmentFound bj;
+        private AttachmentFound m_evtAttachmentFound;
 
         /// <summary>
         /// eventhandler to catch folder found event
         /// </summary>
-        private FolderFound bk;
+        private FolderFound m_evtFolderFound;
 
         /// <summary>
         /// eventhandler to catch mail found event
         /// </summary>
-        private MailFound bl;
+        private MailFound m_evtMailFound;
 
         /// <summary>
         /// eventhandler to catch mailbox found event
         /// </summary>
-        private MailboxFound bm;
+        private MailboxFound m_evtMailboxFound;
 
         /// <summary>
         /// eventhandler to catch update percntage event
         /// </summary>
-        private UpdatePercentage bn;
+        private UpdatePercentage m_evtUpdatePercentage;
 
         /// <summary>
         /// application global variables holder
@@ -193,8 +193,8 @@ namespace EdbLogReader
 
                 objCompletion.m_objFolderID = p_objFolderIds;
                 objCompletion.m_uiFolderItemsCnt = resultSet == null ? 0 : (uint)resultSet.Length;
-                if (bi != null && m_appVariables.isStopEventRaised == false)
-                    bi(objCompletion);
+                if (m_evtFolderItemsCompletion != null && m_appVariables.isStopEventRaised == false)
+                    m_evtFolderItemsCompletion(objCompletion);
                 
             }
             catch (Exception exp)
@@ -387,24 +387,24 @@ namespace EdbLogReader
         {
             add
             {
-                CalendarFound bcLocal = this.bc;
+                CalendarFound bcLocal = this.m_evtCalendarFound;
                 CalendarFound bcOld;
                 do
                 {
                     bcOld = bcLocal;
                     CalendarFound bcNew = (CalendarFound)System.Delegate.Combine(bcOld, value);
-                    bcLocal = System.Threading.Interlocked.CompareExchange<CalendarFound>(ref this.bc, bcNew, bcOld);
+                    bcLocal = System.Threading.Interlocked.CompareExchange<CalendarFound>(ref this.m_evtCalendarFound, bcNew, bcOld);
                 } while (bcLocal != bcOld);
             }
             remove
             {
-                CalendarFound bcLocal = this.bc;
+                CalendarFound bcLocal = this.m_evtCalendarFound;
                 CalendarFound bcOld;
                 do
                 {
                     bcOld = bcLocal;
                     CalendarFound bcNew = (CalendarFound)System.Delegate.Remove(bcOld, value);
-                    bcLocal = System.Threading.Interlocked.CompareExchange<CalendarFound>(ref this.bc, bcNew, bcOld);
+                    bcLocal = System.Threading.Interlocked.CompareExchange<CalendarFound>(ref this.m_evtCalendarFound, bcNew, bcOld);
                 } while (bcLocal != bcOld);
             }
         }
@@ -416,24 +416,24 @@ namespace EdbLogReader
         {
             add
             {
-                ContactFound bdLocal = this.bd;
+                ContactFound bdLocal = this.m_evtContactFound;
                 ContactFound bdOld;
                 do
                 {
                     bdOld = bdLocal;
                     ContactFound bdNew = (ContactFound)System.Delegate.Combine(bdOld, value);
-                    bdLocal = System.Threading.Interlocked.CompareExchange<ContactFound>(ref this.bd, bdNew, bdOld);
+                    bdLocal = System.Threading.Interlocked.CompareExchange<ContactFound>(ref this.m_evtContactFound, bdNew, bdOld);
                 } while (bdLocal != bdOld);
             }
             remove
             {
-                ContactFound bdLocal = this.bd;
+                ContactFound bdLocal = this.m_evtContactFound;
                 ContactFound bdOld;
                 do
                 {
                     bdOld = bdLocal;
                     ContactFound bdNew = (ContactFound)System.Delegate.Remove(bdOld, value);
-                    bdLocal = System.Threading.Interlocked.CompareExchange<ContactFound>(ref this.bd, bdNew, bdOld);
+                    bdLocal = System.Threading.Interlocked.CompareExchange<ContactFound>(ref this.m_evtContactFound, bdNew, bdOld);
                 } while (bdLocal != bdOld);
             }
         }
@@ -446,24 +446,24 @@ namespace EdbLogReader
         {
             add
             {
-                DistributionListFound beLocal = this.be;
+                DistributionListFound beLocal = this.m_evtDistListFound;
                 DistributionListFound beOld;
                 do
                 {
                     beOld = beLocal;
                     DistributionListFound beNew = (DistributionListFound)System.Delegate.Combine(beOld, value);
-                    beLocal = System.Threading.Interlocked.CompareExchange<DistributionListFound>(ref this.be, beNew, beOld);
+                    beLocal = System.Threading.Interlocked.CompareExchange<DistributionListFound>(ref this.m_evtDistListFound, beNew, beOld);
                 } while (beLocal != beOld);
             }
             remove
             {
-                DistributionListFound beLocal = this.be;
+                DistributionListFound beLocal = this.m_evtDistListFound;
                 DistributionListFound beOld;
                 do
                 {
                     beOld = beLocal;
                     DistributionListFound beNew = (DistributionListFound)System.Delegate.Remove(beOld, value);
-                    beLocal = System.Threading.Interlocked.CompareExchange<DistributionListFound>(ref this.be, beNew, beOld);
+                    beLocal = System.Threading.Interlocked.CompareExchange<DistributionListFound>(ref this.m_evtDistListFound, beNew, beOld);
                 } while (beLocal != beOld);
             }
         }
@@ -476,24 +476,24 @@ namespace EdbLogReader
         {
             add
             {
-                JournalFound bfLocal = this.bf;
+                JournalFound bfLocal = this.m_evtJournalFound;
                 JournalFound bfOld;
                 do
                 {
                     bfOld = bfLocal;
                     JournalFound bfNew = (JournalFound)System.Delegate.Combine(bfOld, value);
-                    bfLocal = System.Threading.Interlocked.CompareExchange<JournalFound>(ref this.bf, bfNew, bfOld);
+                    bfLocal = System.Threading.Interlocked.CompareExchange<JournalFound>(ref this.m_evtJournalFound, bfNew, bfOld);
                 } while (bfLocal != bfOld);
             }
             remove
             {
-                JournalFound bfLocal = this.bf;
+                JournalFound bfLocal = this.m_evtJournalFound;
                 JournalFound bfOld;
                 do
                 {
                     bfOld = bfLocal;
                     JournalFound bfNew = (JournalFound)System.Delegate.Remove(bfOld, value);
-                    bfLocal = System.Threading.Interlocked.CompareExchange<JournalFound>(ref this.bf, bfNew, bfOld);
+                    bfLocal = System.Threading.Interlocked.CompareExchange<JournalFound>(ref this.m_evtJournalFound, bfNew, bfOld);
                 } while (bfLocal != bfOld);
             }
         }
@@ -506,24 +506,24 @@ namespace EdbLogReader
         {
             add
             {
-                NoteFound bgLocal = this.bg;
+                NoteFound bgLocal = this.m_evtNoteFound;
                 NoteFound bgOld;
                 do
                 {
                     bgOld = bgLocal;
                     NoteFound bgNew = (NoteFound)System.Delegate.Combine(bgOld, value);
-                    bgLocal = System.Threading.Interlocked.CompareExchange<NoteFound>(ref this.bg, bgNew, bgOld);
+                    bgLocal = System.Threading.Interlocked.CompareExchange<NoteFound>(ref this.m_evtNoteFound, bgNew, bgOld);
                 } while (bgLocal != bgOld);
             }
             remove
             {
-                NoteFound bgLocal = this.bg;
+                NoteFound bgLocal = this.m_evtNoteFound;
                 NoteFound bgOld;
                 do
                 {
                     bgOld = bgLocal;
                     NoteFound bgNew = (NoteFound)System.Delegate.Remove(bgOld, value);
-                    bgLocal = System.Threading.Interlocked.CompareExchange<NoteFound>(ref this.bg, bgNew, bgOld);
+                    bgLocal = System.Threading.Interlocked.CompareExchange<NoteFound>(ref this.m_evtNoteFound, bgNew, bgOld);
                 } while (bgLocal != bgOld);
             }
         }
@@ -536,24 +536,24 @@ namespace EdbLogReader
         {
             add
             {
-                TaskFound bhLocal = this.bh;
+                TaskFound bhLocal = this.m_evtTaskFound;
                 TaskFound bhOld;
                 do
                 {
                     bhOld = bhLocal;
                     TaskFound bhNew = (TaskFound)System.Delegate.Combine(bhOld, value);
-                    bhLocal = System.Threading.Interlocked.CompareExchange<TaskFound>(ref this.bh, bhNew, bhOld);
+                    bhLocal = System.Threading.Interlocked.CompareExchange<TaskFound>(ref this.m_evtTaskFound, bhNew, bhOld);
                 } while (bhLocal != bhOld);
             }
             remove
             {
-                TaskFound bhLocal = this.bh;
+                TaskFound bhLocal = this.m_evtTaskFound;
                 TaskFound bhOld;
                 do
                 {
                     bhOld = bhLocal;
                     TaskFound bhNew = (TaskFound)System.Delegate.Remove(bhOld, value);
-                    bhLocal = System.Threading.Interlocked.CompareExchange<TaskFound>(ref this.bh, bhNew, bhOld);
+                    bhLocal = System.Threading.Interlocked.CompareExchange<TaskFound>(ref this.m_evtTaskFound, bhNew, bhOld);
                 } while (bhLocal != bhOld);
             }
         }
@@ -634,10 +634,10 @@ namespace EdbLogReader
                     {
                         foreach (Folder value in mailBoxFolders.Value)
                         {
-                            if (bk != null)
+                            if (m_evtFolderFound != null)
                             {
                                 // Raise folder found event
-                                bk(value);
+                                m_evtFolderFound(value);
                             }
                             foreach (KeyValuePair<string, List<Folder>> stringFolders in this.m_objInnerFolderlist)
                             {
@@ -647,10 +647,10 @@ namespace EdbLogReader
                                 {
                                     foreach (Folder objRefFolder in stringFolders.Value)
                                     {
-                                        if (bk != null)
+                                        if (m_evtFolderFound != null)
                                         {
                                             // Raise folder found event
-                                            bk(objRefFolder);                                            
+                                            m_evtFolderFound(objRefFolder);                                            
                                         }
                                     }
                                 }
@@ -679,9 +679,9 @@ namespace EdbLogReader
                 foreach (KeyValuePair<MailboxID, Mailbox> KVP in this.m_objMailBoxObjList)
                 {
                     Mailbox objMailBox = KVP.Value;
-                    if (bm != null)
+                    if (m_evtMailboxFound != null)
                     {
-                        bm(objMailBox);
+                        m_evtMailboxFound(objMailBox);
                         iMailBoxCnt++;
                     }
                 }
@@ -840,8 +840,8 @@ namespace EdbLogReader
                         if (i == fileNames.Length)
                         {
                             ProcessLogFile(fileNames[0], objRecordMarker, objMSGTable, dPerc);
-                            if (bn != null)
-                                bn(100);
+                            if (m_evtUpdatePercentage != null)
+                                m_evtUpdatePercentage(100);
                         }
                         else
                             ProcessLogFile(fileNames[i], objRecordMarker, objMSGTable, dPerc);                        
@@ -870,8 +870,8 @@ namespace EdbLogReader
 
             objMailBox.m_objMailboxID = new MailboxID(this.m_ReaderGuid.ToString(), System.Guid.NewGuid().ToString());
             objMailBox.m_strMailboxName = "YearWise";
-            if (bm != null)
-                bm(objMailBox);
+            if (m_evtMailboxFound != null)
+                m_evtMailboxFound(objMailBox);
 
             m_objMailBoxIDList.Add(objMailBox.m_strMailboxName, objMailBox.m_objMailboxID);
             m_objMailBoxObjList.Add(objMailBox.m_objMailboxID, objMailBox);
@@ -889,8 +889,8 @@ namespace EdbLogReader
 
             m_objMailBoxFolderList.Add(objMailBox.m_objMailboxID, new List<Folder> { objAllFolders });
             m_objFolderObjList.Add(objAllFolders.m_objFolderID.m_strFolderID, objAllFolders);
-            if (bk != null)
-                bk(objAllFolders);
+            if (m_evtFolderFound != null)
+                m_evtFolderFound(objAllFolders);
         }
 
         /// <summary>
@@ -1013,28 +1013,28 @@ namespace EdbLogReader
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                FolderItemsCompletion bv1 = this.bi;
-                FolderItemsCompletion bv2;
+                FolderItemsCompletion objCurrent = this.m_evtFolderItemsCompletion;
+                FolderItemsCompletion objPrevious;
                 do
                 {
-                    bv2 = bv1;
-                    FolderItemsCompletion value2 = (FolderItemsCompletion)Delegate.Combine(bv2, value);
-                    bv1 = Interlocked.CompareExchange<FolderItemsCompletion>(ref this.bi, value2, bv2);
+                    objPrevious = objCurrent;
+                    FolderItemsCompletion objCombined = (FolderItemsCompletion)Delegate.Combine(objPrevious, value);
+                    objCurrent = Interlocked.CompareExchange<FolderItemsCompletion>(ref this.m_evtFolderItemsCompletion, objCombined, objPrevious);
                 }
-                while ((object)bv1 != (object)bv2);
+                while ((object)objCurrent != (object)objPrevious);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                FolderItemsCompletion bv1 = this.bi;
-                FolderItemsCompletion bv2;
+                FolderItemsCompletion objCurrent = this.m_evtFolderItemsCompletion;
+                FolderItemsCompletion objPrevious;
                 do
                 {
-                    bv2 = bv1;
-                    FolderItemsCompletion value2 = (FolderItemsCompletion)Delegate.Remove(bv2, value);
-                    bv1 = Interlocked.CompareExchange<FolderItemsCompletion>(ref this.bi, value2, bv2);
+                    objPrevious = objCurrent;
+                    FolderItemsCompletion objCombined = (FolderItemsCompletion)Delegate.Remove(objPrevious, value);
+                    objCurrent = Interlocked.CompareExchange<FolderItemsCompletion>(ref this.m_evtFolderItemsCompletion, objCombined, objPrevious);
                 }
-                while ((object)bv1 != (object)bv2);
+                while ((object)objCurrent != (object)objPrevious);
             }
         }
 
@@ -1046,28 +1046,28 @@ namespace EdbLogReader
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                AttachmentFound bv1 = this.bj;
-                AttachmentFound bv2;
+                AttachmentFound objCurrent = this.m_evtAttachmentFound;
+                AttachmentFound objPrevious;
                 do
                 {
-                    bv2 = bv1;
-                    AttachmentFound value2 = (AttachmentFound)Delegate.Combine(bv2, value);
-                    bv1 = Interlocked.CompareExchange<AttachmentFound>(ref this.bj, value2, bv2);
+                    objPrevious = objCurrent;
+                    AttachmentFound objCombined = (AttachmentFound)Delegate.Combine(objPrevious, value);
+                    objCurrent = Interlocked.CompareExchange<AttachmentFound>(ref this.m_evtAttachmentFound, objCombined, objPrevious);
                 }
-                while ((object)bv1 != (object)bv2);
+                while ((object)objCurrent != (object)objPrevious);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                AttachmentFound bv1 = this.bj;
-                AttachmentFound bv2;
+                AttachmentFound objCurrent = this.m_evtAttachmentFound;
+                AttachmentFound objPrevious;
                 do
                 {
-                    bv2 = bv1;
-                    AttachmentFound value2 = (AttachmentFound)Delegate.Remove(bv2, value);
-                    bv1 = Interlocked.CompareExchange<AttachmentFound>(ref this.bj, value2, bv2);
+                    objPrevious = objCurrent;
+                    AttachmentFound objCombined = (AttachmentFound)Delegate.Remove(objPrevious, value);
+                    objCurrent = Interlocked.CompareExchange<AttachmentFound>(ref this.m_evtAttachmentFound, objCombined, objPrevious);
                 }
-                while ((object)bv1 != (object)bv2);
+                while ((object)objCurrent != (object)objPrevious);
             }
         }
 
@@ -1079,28 +1079,28 @@ namespace EdbLogReader
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                FolderFound bv1 = this.bk;
-                FolderFound bv2;
+                FolderFound objCurrent = this.m_evtFolderFound;
+                FolderFound objPrevious;
                 do
                 {
-                    bv2 = bv1;
-                    FolderFound value2 = (FolderFound)Delegate.Combine(bv2, value);
-                    bv1 = Interlocked.CompareExchange<FolderFound>(ref this.bk, value2, bv2);
+                    objPrevious = objCurrent;
+                    FolderFound objCombined = (FolderFound)Delegate.Combine(objPrevious, value);
+                    objCurrent = Interlocked.CompareExchange<FolderFound>(ref this.m_evtFolderFound, objCombined, objPrevious);
                 }
-                while ((object)bv1 != (object)bv2);
+                while ((object)objCurrent != (object)objPrevious);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                FolderFound bv1 = this.bk;
-                FolderFound bv2;
+                FolderFound objCurrent = this.m_evtFolderFound;
+                FolderFound objPrevious;
                 do
                 {
-                    bv2 = bv1;
-                    FolderFound value2 = (FolderFound)Delegate.Remove(bv2, value);
-                    bv1 = Interlocked.CompareExchange<FolderFound>(ref this.bk, value2, bv2);
+                    objPrevious = objCurrent;
+                    FolderFound objCombined = (FolderFound)Delegate.Remove(objPrevious, value);
+                    objCurrent = Interlocked.CompareExchange<FolderFound>(ref this.m_evtFolderFound, objCombined, objPrevious);
                 }
-                while ((object)bv1 != (object)bv2);
+                while ((object)objCurrent != (object)objPrevious);
             }
         }
 
@@ -1112,28 +1112,28 @@ namespace EdbLogReader
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                MailFound bv1 = this.bl;
-                MailFound bv2;
+                MailFound objCurrent = this.m_evtMailFound;
+                MailFound objPrevious;
                 do
                 {
-                    bv2 = bv1;
-                    MailFound value2 = (MailFound)Delegate.Combine(bv2, value);
-                    bv1 = Interlocked.CompareExchange<MailFound>(ref this.bl, value2, bv2);
+                    objPrevious = objCurrent;
+                    MailFound objCombined = (MailFound)Delegate.Combine(objPrevious, value);
+                    objCurrent = Interlocked.CompareExchange<MailFound>(ref this.m_evtMailFound, objCombined, objPrevious);
                 }
-                while ((object)bv1 != (object)bv2);
+                while ((object)objCurrent != (object)objPrevious);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                MailFound bv1 = this.bl;
-                MailFound bv2;
+                MailFound objCurrent = this.m_evtMailFound;
+                MailFound objPrevious;
                 do
                 {
-                    bv2 = bv1;
-                    MailFound value2 = (MailFound)Delegate.Remove(bv2, value);
-                    bv1 = Interlocked.CompareExchange<MailFound>(ref this.bl, value2, bv2);
+                    objPrevious = objCurrent;
+                    MailFound objCombined = (MailFound)Delegate.Remove(objPrevious, value);
+                    objCurrent = Interlocked.CompareExchange<MailFound>(ref this.m_evtMailFound, objCombined, objPrevious);
                 }
-                while ((object)bv1 != (object)bv2);
+                while ((object)objCurrent != (object)objPrevious);
             }
         }
 
@@ -1145,28 +1145,28 @@ namespace EdbLogReader
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                MailboxFound bv1 = this.bm;
-                MailboxFound bv2;
+                MailboxFound objCurrent = this.m_evtMailboxFound;
+                MailboxFound objPrevious;
                 do
                 {
-                    bv2 = bv1;
-                    MailboxFound value2 = (MailboxFound)Delegate.Combine(bv2, value);
-                    bv1 = Interlocked.CompareExchange<MailboxFound>(ref this.bm, value2, bv2);
+                    objPrevious = objCurrent;
+                    MailboxFound objCombined = (MailboxFound)Delegate.Combine(objPrevious, value);
+                    objCurrent = Interlocked.CompareExchange<MailboxFound>(ref this.m_evtMailboxFound, objCombined, objPrevious);
                 }
-                while ((object)bv1 != (object)bv2);
+                while ((object)objCurrent != (object)objPrevious);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                MailboxFound bv1 = this.bm;
-                MailboxFound bv2;
+                MailboxFound objCurrent = this.m_evtMailboxFound;
+                MailboxFound objPrevious;
                 do
                 {
-                    bv2 = bv1;
-                    MailboxFound value2 = (MailboxFound)Delegate.Remove(bv2, value);
-                    bv1 = Interlocked.CompareExchange<MailboxFound>(ref this.bm, value2, bv2);
+                    objPrevious = objCurrent;
+                    MailboxFound objCombined = (MailboxFound)Delegate.Remove(objPrevious, value);
+                    objCurrent = Interlocked.CompareExchange<MailboxFound>(ref this.m_evtMailboxFound, objCombined, objPrevious);
                 }
-                while ((object)bv1 != (object)bv2);
+                while ((object)objCurrent != (object)objPrevious);
             }
         }
 
@@ -1178,28 +1178,28 @@ namespace EdbLogReader
             [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
-                UpdatePercentage bv1 = this.bn;
-                UpdatePercentage bv2;
+                UpdatePercentage objCurrent = this.m_evtUpdatePercentage;
+                UpdatePercentage objPrevious;
                 do
                 {
-                    bv2 = bv1;
-                    UpdatePercentage value2 = (UpdatePercentage)Delegate.Combine(bv2, value);
-                    bv1 = Interlocked.CompareExchange<UpdatePercentage>(ref this.bn, value2, bv2);
+                    objPrevious = objCurrent;
+                    UpdatePercentage objCombined = (UpdatePercentage)Delegate.Combine(objPrevious, value);
+                    objCurrent = Interlocked.CompareExchange<UpdatePercentage>(ref this.m_evtUpdatePercentage, objCombined, objPrevious);
                 }
-                while ((object)bv1 != (object)bv2);
+                while ((object)objCurrent != (object)objPrevious);
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
-                UpdatePercentage bv1 = this.bn;
-                UpdatePercentage bv2;
+                UpdatePercentage objCurrent = this.m_evtUpdatePercentage;
+                UpdatePercentage objPrevious;
                 do
                 {
-                    bv2 = bv1;
-                    UpdatePercentage value2 = (UpdatePercentage)Delegate.Remove(bv2, value);
-                    bv1 = Interlocked.CompareExchange<UpdatePercentage>(ref this.bn, value2, bv2);
+                    objPrevious = objCurrent;
+                    UpdatePercentage objCombined = (UpdatePercentage)Delegate.Remove(objPrevious, value);
+                    objCurrent = Interlocked.CompareExchange<UpdatePercentage>(ref this.m_evtUpdatePercentage, objCombined, objPrevious);
                 }
-                while ((object)bv1 != (object)bv2);
+                while ((object)objCurrent != (object)objPrevious);
             }
         }
         #endregion
@@ -1582,14 +1582,14 @@ namespace EdbLogReader
                                                             MailItemType.EmailMailItem);
                             if (bApplyFilter == true)
                             {
-                                if (bl != null && m_appVariables.isStopEventRaised == false)
-                                    bl(f_tempMail);
+                                if (m_evtMailFound != null && m_appVariables.isStopEventRaised == false)
+                                    m_evtMailFound(f_tempMail);
                             }
                         }
                         else
                         {
-                            if (bl != null && m_appVariables.isStopEventRaised == false)
-                                bl(f_tempMail);
+                            if (m_evtMailFound != null && m_appVariables.isStopEventRaised == false)
+                                m_evtMailFound(f_tempMail);
                         }
                     }
                     catch (Exception exp)
@@ -1604,8 +1604,8 @@ namespace EdbLogReader
                 }
                 else
                 {
-                    if (bl != null && m_appVariables.isStopEventRaised == false)
-                        bl(f_tempMail);
+                    if (m_evtMailFound != null && m_appVariables.isStopEventRaised == false)
+                        m_evtMailFound(f_tempMail);
                 }
             }
             catch (Exception exp)
@@ -1732,8 +1732,8 @@ namespace EdbLogReader
                             lstInnerFolders.Add(objFolder);
 
                             m_objInnerFolderlist[objParentFolder.m_objFolderID.m_strFolderID] = lstInnerFolders;
-                            if (bk != null)
-                                bk(objFolder);
+                            if (m_evtFolderFound != null)
+                                m_evtFolderFound(objFolder);
                         }
                         isFolderCreated = true;
                         break;
@@ -1759,8 +1759,8 @@ namespace EdbLogReader
                     if (!m_objInnerFolderlist.ContainsKey(objParentFolder.m_objFolderID.m_strFolderID))
                         m_objInnerFolderlist.Add(objParentFolder.m_objFolderID.m_strFolderID, new List<Folder>());
                     
-                    if (bk != null)
-                        bk(objParentFolder);
+                    if (m_evtFolderFound != null)
+                        m_evtFolderFound(objParentFolder);
 
                     List<Folder> lstInnerFolders = null;
                     if (m_objInnerFolderlist.ContainsKey(objParentFolder.m_objFolderID.m_strFolderID))
@@ -1788,8 +1788,8 @@ namespace EdbLogReader
                         lstInnerFolders.Add(objFolder);
 
                         m_objInnerFolderlist[objParentFolder.m_objFolderID.m_strFolderID] = lstInnerFolders;
-                        if (bk != null)
-                            bk(objFolder);
+                        if (m_evtFolderFound != null)
+                            m_evtFolderFound(objFolder);
                     }                    
                     m_objMailBoxFolderList[objMailBoxID] = lstFolders;
                 }
@@ -1838,8 +1838,8 @@ namespace EdbLogReader
                     ValidateNReadRecordMarkers(p_strEdbLogFilePath, containerOffList, p_objTable, p_RecordMarker, p_iPerce);
 
                 m_iPerc = m_iPerc + p_iPerce;
-                if (bn != null)
-                    bn((int)m_iPerc);
+                if (m_evtUpdatePercentage != null)
+                    m_evtUpdatePercentage((int)m_iPerc);
             }
             catch (Exception exp)
             {
