@@ -92,13 +92,12 @@ namespace PrinoVex.Recovery.Edb
                     for (int i = 0; i < p_objMessage.To.Length; i++)
                     {
                         EdbRecipient RcpTo = p_objMessage.To[i];
-                        bool flag2 = false;
                         // With no email address, the display name is passed as the address too, so
                         // the recipient is still written.
                         if (RcpTo.strEmail == null || RcpTo.strEmail == "")
-                            flag2 = Obj.AddTo(RcpTo.strName, RcpTo.strName);
+                            Obj.AddTo(RcpTo.strName, RcpTo.strName);
                         else
-                            flag2 = Obj.AddTo(RcpTo.strName, RcpTo.strEmail);
+                            Obj.AddTo(RcpTo.strName, RcpTo.strEmail);
                     }
                 }
 
@@ -107,11 +106,10 @@ namespace PrinoVex.Recovery.Edb
                     for (int i = 0; i < p_objMessage.CC.Length; i++)
                     {
                         EdbRecipient RcpCC = p_objMessage.CC[i];
-                        bool flag3 = false;
                         if (RcpCC.strEmail == null || RcpCC.strEmail == "")
-                            flag3 = Obj.AddCC(RcpCC.strName, RcpCC.strName);
+                            Obj.AddCC(RcpCC.strName, RcpCC.strName);
                         else
-                            flag3 = Obj.AddCC(RcpCC.strName, RcpCC.strEmail);
+                            Obj.AddCC(RcpCC.strName, RcpCC.strEmail);
                     }
                 }
 
@@ -121,11 +119,10 @@ namespace PrinoVex.Recovery.Edb
                     for (int i = 0; i < p_objMessage.BCC.Length; i++)
                     {
                         EdbRecipient RcpBCC = p_objMessage.BCC[i];
-                        bool flag4 = false;
                         if (RcpBCC.strEmail == null || RcpBCC.strEmail == "")
-                            flag4 = Obj.AddBcc(RcpBCC.strName, RcpBCC.strName);
+                            Obj.AddBcc(RcpBCC.strName, RcpBCC.strName);
                         else
-                            flag4 = Obj.AddBcc(RcpBCC.strName, RcpBCC.strEmail);
+                            Obj.AddBcc(RcpBCC.strName, RcpBCC.strEmail);
                     }
                 }
 
