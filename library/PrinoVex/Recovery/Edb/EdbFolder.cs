@@ -3083,10 +3083,6 @@ namespace PrinoVex.Recovery.Edb
                             objEdbFlder.m_strFolderName = "Dummy" + p_strParentFolderId;
                             objEdbFlder.alistSubFolderIds.Add(p_strChildFolderId);
                             objMailbox.MailBoxFolders[p_strParentFolderId] = objEdbFlder;
-                            // The dummy parent has just been stored under p_strParentFolderId.
-                            // This recursive call therefore takes the ContainsKey branch, which
-                            // links the child and ends the recursion.
-                            AddChildFolder(p_strMailboxId, p_strParentFolderId, p_strChildFolderId);
                         }
                     }
                     else
