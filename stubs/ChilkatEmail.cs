@@ -45,11 +45,19 @@ namespace Chilkat
         public string FromName
         {
             get { MailboxAddress from = m_objMessage.From.Mailboxes.FirstOrDefault(); return from == null ? "" : from.Name ?? ""; }
+            set { SetFrom(value, FromAddress); }
         }
 
         public string FromAddress
         {
             get { MailboxAddress from = m_objMessage.From.Mailboxes.FirstOrDefault(); return from == null ? "" : from.Address ?? ""; }
+            set { SetFrom(FromName, value); }
+        }
+
+        private void SetFrom(string p_strName, string p_strAddress)
+        {
+            m_objMessage.From.Clear();
+            m_objMessage.From.Add(new MailboxAddress(p_strName, p_strAddress ?? ""));
         }
 
         public string Body

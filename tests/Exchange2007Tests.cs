@@ -101,6 +101,7 @@ namespace EdbEngine.Tests
             Assert.Equal(p_strVersion, objFactory.CreateInstance(objRun.EdbPath, objRun.DestPath, p_strVersion, objRun.VersionKey).GetReaderSubType());
             Assert.Equal(p_strVersion, objFactory.CreateInstance(objParams, objRun.VersionKey).GetReaderSubType());
             Assert.Equal(p_strVersion, objFactory.CreateInstance(objRun.EdbPath, objRun.DestPath, objRun.VersionKey).GetReaderSubType());
+            Assert.Equal(p_strVersion, objFactory.CreateInstance(objRun.EdbPath, objRun.DestPath, "", objRun.VersionKey).GetReaderSubType());
         }
 
         [Theory]
@@ -169,6 +170,8 @@ namespace EdbEngine.Tests
             Assert.Equal("revenue 42", System.Text.Encoding.ASCII.GetString(lstAttachments[0].AsArray));
             Mail objEmbedded = (Mail)Assert.Single(lstAttachments, a => a.IsEmbeded).EmbeddedMessage;
             Assert.Equal("Old figures.", objEmbedded.Body ?? objEmbedded.HTMLBody);
+            if (p_strVersion != "2013")
+                Assert.Equal("Dave", objEmbedded.SenderName);
             AppointmentItem objAppointment = Assert.Single(objRun.Of<AppointmentItem>());
             Assert.Equal(("Planning", "Room 1"), (objAppointment.Subject, objAppointment.Location));
             Assert.Equal(SampleMailbox.Sent.AddHours(1), objAppointment.End.ToUniversalTime());
@@ -180,10 +183,14 @@ namespace EdbEngine.Tests
             TaskItem objTask = Assert.Single(objRun.Of<TaskItem>());
             Assert.Equal(("Send report", "Alice"), (objTask.Subject, objTask.Owner));
             Assert.Equal(SampleMailbox.Sent.AddDays(2), objTask.DueDate.ToUniversalTime());
-            Assert.Equal("Buy milk today", Assert.Single(objRun.Of<NoteItem>()).HTMLBody);
+            if (p_strVersion == "2013")
+                Assert.Equal("{\\rtf1 1+1=2}", objTask.HTMLBody);
+            NoteItem objNote = Assert.Single(objRun.Of<NoteItem>());
+            Assert.Equal(("Buy milk today", p_strVersion == "2013" ? 3 : 0), (objNote.HTMLBody, objNote.Color));
             JournalItem objJournal = Assert.Single(objRun.Of<JournalItem>());
             Assert.Equal(("Call with Bob", "Phone call"), (objJournal.Subject, p_strVersion == "2013" ? objJournal.Type : objJournal.EntryID));
             Assert.Equal(SampleMailbox.Sent, objJournal.Start.ToUniversalTime());
+            Assert.Equal("Agreed on the café", objJournal.HTMLBody);
             Assert.Equal(new uint[] { 1, 1, 2, 1, 1, 1 }, objRun.Completions);
         }
 
@@ -286,6 +293,10 @@ namespace EdbEngine.Tests
             objContactsOnly.Engine.GetFolderItems(objContactsOnly.FolderId(SampleMailbox.InboxId));
             objContactsOnly.Engine.GetFolderItems(objContactsOnly.FolderId(SampleMailbox.ContactsId));
             Assert.Equal(new[] { typeof(ContactItem) }, objContactsOnly.Events.Select(e => e.GetType()));
+
+            GetParams objCalendarOnly = new GetParams { ObjectFilter = new ObjectFilterOptions { bIsEmailFilter = true, ObjChkItemType = new List<MailItemType> { MailItemType.Calendar } } };
+            EngineRun obj2010 = new EngineRun(null, "2010").Scanned();
+            Assert.Equal("Planning", obj2010.Engine.GetCalendar(objCalendarOnly, obj2010.Item<AppointmentID>(SampleMailbox.CalendarId, SampleMailbox.AppointmentId)).Subject);
         }
         [Theory]
         [InlineData("2003")]

@@ -80,6 +80,7 @@ namespace EdbEngine.Tests
 
             Assert.IsType(p_objReaderType, objFactory.CreateInstance(objRun.EdbPath, objRun.DestPath, p_strVersion, KeyOf(p_strVersion)));
             Assert.IsType(p_objReaderType, objFactory.CreateInstance(objParams, KeyOf(p_strVersion)));
+            Assert.IsType(p_objReaderType, objFactory.CreateInstance(objRun.EdbPath, objRun.DestPath, "", KeyOf(p_strVersion)));
             Assert.Null(objFactory.CreateInstance(objRun.EdbPath, objRun.DestPath, p_strVersion, p_strVersion == "2013" ? Key2003 : EngineRun.Key));
             Assert.Null(objFactory.CreateInstance(objRun.EdbPath, objRun.DestPath, "2005", KeyOf(p_strVersion)));
             File.Delete(MailboxDatabase.LogPath(objRun.EdbPath));

@@ -306,13 +306,13 @@ namespace EdbEngine.Tests
         /// <summary>
         /// An item's PropertyBlob: six bytes, the entry count, entries of type, tag and value,
         /// then the values that do not fit in an entry. Text (S…) is a UTF-16 record, a date
-        /// (T…) a FILETIME after a byte, binary data (N…) a record with a two-byte length; a
-        /// number (L…) stays in its entry. A tag of 0x8000 and up is a named property: its entry
+        /// (T…) a FILETIME after a byte, binary data (N…) a record with a two-byte length, a
+        /// list of text (M…) 0xC9 and its count, here none; a number (L…) stays in its entry. A tag of 0x8000 and up is a named property: its entry
         /// takes the number under which the mapping table files it.
         /// </summary>
         private static byte[] PropertyBlob(ItemSpec p_objItem, List<int> p_lstNamed)
         {
-            List<KeyValuePair<string, object>> lstColumns = p_objItem.Columns.Where(c => "STLN".IndexOf(c.Key[0]) >= 0 && !c.Key.StartsWith("N67b4"))
+            List<KeyValuePair<string, object>> lstColumns = p_objItem.Columns.Where(c => "STLNM".IndexOf(c.Key[0]) >= 0 && !c.Key.StartsWith("N67b4"))
                 .Prepend(new KeyValuePair<string, object>("S37", p_objItem.Subject)).ToList();
             MemoryStream objData = new MemoryStream();
             BinaryWriter objEntries = new BinaryWriter(new MemoryStream());
@@ -342,6 +342,9 @@ namespace EdbEngine.Tests
                         objData.WriteByte((byte)btText.Length);
                         objData.Write(btText);
                         break;
+                    case 'M':
+                        objData.Write(new byte[] { 0xC9, 0 });
+                        break;
                     default:
                         byte[] btBinary = (byte[])objColumn.Value;
                         objData.WriteByte(0x4B);
@@ -349,7 +352,7 @@ namespace EdbEngine.Tests
                         objData.Write(btBinary);
                         break;
                 }
-                objEntries.Write((ushort)("L".Contains(objColumn.Key[0]) ? 0x1818 : objColumn.Key[0] == 'T' ? 0x3838 : 0x4848));
+                objEntries.Write((ushort)("L".Contains(objColumn.Key[0]) ? 0x1818 : objColumn.Key[0] == 'T' ? 0x3838 : objColumn.Key[0] == 'M' ? 0xC8C8 : 0x4848));
                 objEntries.Write((ushort)iTag);
                 objEntries.Write(iValue);
             }
@@ -442,6 +445,18 @@ namespace EdbEngine.Tests
                 i += 5 + iLength;
             }
             return lstRecipients;
+        }
+
+        /// <summary>
+        /// Text as compressed RTF keeps it: the 16-byte header (sizes, "LZFu", CRC 0), then the
+        /// text as literals, eight after each flag byte of zeros.
+        /// </summary>
+        internal static byte[] Lzfu(string p_strText)
+        {
+            byte[] btText = Encoding.ASCII.GetBytes(p_strText);
+            byte[] btBody = btText.Chunk(8).SelectMany(c => c.Prepend((byte)0)).ToArray();
+            return BitConverter.GetBytes(btBody.Length + 12).Concat(BitConverter.GetBytes(btText.Length)).Concat(Encoding.ASCII.GetBytes("LZFu"))
+                .Concat(new byte[4]).Concat(btBody).ToArray();
         }
 
         /// <summary>

@@ -34,6 +34,8 @@ namespace EdbEngine.Tests
             objMail.Attachments.Add(new AttachmentSpec { Id = AttachmentId, FileName = "report.txt", Data = Encoding.ASCII.GetBytes("revenue 42") });
             ItemSpec objForwarded = new ItemSpec { Id = EmbeddedMailId, MessageClass = "IPM.Note", Subject = "Last quarter" };
             objForwarded.Columns["S1000"] = "Old figures.";
+            if (p_strVersion != "2013")
+                objForwarded.Columns["N67b6"] = new byte[] { 0xE4, 0x04, 5 }.Concat(Encoding.ASCII.GetBytes("Dave")).ToArray();
             objForwarded.Columns[Named(p_strVersion, "T836e")] = Sent.AddMonths(-3).ToFileTimeUtc();
             objMail.Attachments.Add(new AttachmentSpec { Id = EmbeddedAttachmentId, FileName = "Last quarter", Embedded = objForwarded });
 
@@ -56,13 +58,21 @@ namespace EdbEngine.Tests
             objTask.Columns[Named(p_strVersion, "T8144")] = Sent.ToFileTimeUtc();
             objTask.Columns[Named(p_strVersion, "T8145")] = Sent.AddDays(2).ToFileTimeUtc();
             objTask.Columns[Named(p_strVersion, "S8122")] = "Alice";
+            if (p_strVersion == "2013")
+                objTask.Columns["N1013"] = MailboxDatabase.Lzfu("{\\rtf1 1+1=2}");
 
             ItemSpec objNote = new ItemSpec { Id = NoteId, MessageClass = "IPM.StickyNote", Subject = "Buy milk" };
             objNote.Columns["N1013"] = Encoding.ASCII.GetBytes("Buy milk today");
+            if (p_strVersion == "2013")
+            {
+                objNote.Columns["M8002"] = null;
+                objNote.Columns["L8b00"] = 3;
+            }
 
             ItemSpec objJournal = new ItemSpec { Id = JournalEntryId, MessageClass = "IPM.Activity", Subject = "Call with Bob" };
             objJournal.Columns[Named(p_strVersion, "S801a")] = "Phone call";
             objJournal.Columns[Named(p_strVersion, "T81be")] = Sent.ToFileTimeUtc();
+            objJournal.Columns["N1013"] = Encoding.UTF8.GetBytes("Agreed on the café");
 
             FolderSpec objTop = new FolderSpec { Id = TopId, Name = "Top", ContainerClass = "" };
             objTop.Folders.Add(new FolderSpec { Id = InboxId, Name = "Inbox", Items = { objMail } });

@@ -63,6 +63,9 @@ namespace EdbEngine.Tests
 
             Assert.Equal(btDisk[1800..2300], Read(strFolder, 1800, 500));
             Assert.Equal(btDisk[3000..3100], Read(strFolder, 3000, 100));
+            // With an extent missing, the one that opened is still read.
+            File.Delete(Path.Combine(strFolder, "disk-f002.vmdk"));
+            Assert.Equal(btDisk[100..200], Read(strFolder, 100, 100));
         }
 
         /// <summary>

@@ -29,6 +29,8 @@ namespace EdbEngine
                 l_oInstanceParams.m_DestFolderPath = p_strDestFolderPath;
                 l_oInstanceParams.m_strFileType = p_strFileType;
                 l_oInstanceParams.m_strkey = p_strkey;
+                // Without a file type the header is read, as in the overload without one.
+                l_oInstanceParams.m_objCreateParams = new CreateParam { m_strSourcePath = p_strEdbPath, m_strDestinationPath = p_strDestFolderPath };
                 oEngine = GenerateInstance(l_oInstanceParams);
                 l_oInstanceParams = null;
             }
@@ -350,6 +352,35 @@ namespace EdbEngine
         public override Type BindToType(string assemblyName, string typeName)
         {
             throw new System.Runtime.Serialization.SerializationException("Unexpected type in reader type file: " + typeName);
+        }
+    }
+
+    /// <summary>
+    /// Lets a session file bring back only the types that a saved session holds: this library's
+    /// own, the stand-ins' (IntX), a DataTable, and the framework's plain values and collections.
+    /// Any other type is refused, so a session file cannot create arbitrary objects.
+    /// </summary>
+    internal sealed class SessionBinder : System.Runtime.Serialization.SerializationBinder
+    {
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type objType = Type.GetType(typeName + ", " + assemblyName);
+            if (objType == null || !IsAllowed(objType))
+                throw new System.Runtime.Serialization.SerializationException("Unexpected type in session file: " + typeName);
+            return objType;
+        }
+
+        private static bool IsAllowed(Type p_objType)
+        {
+            if (p_objType.IsArray)
+                return IsAllowed(p_objType.GetElementType());
+            if (p_objType.IsGenericType && !p_objType.IsGenericTypeDefinition)
+                return IsAllowed(p_objType.GetGenericTypeDefinition()) && Array.TrueForAll(p_objType.GetGenericArguments(), IsAllowed);
+            if (p_objType.Assembly == typeof(SessionBinder).Assembly || p_objType.Assembly == typeof(Oyster.Math.IntX).Assembly || p_objType == typeof(System.Data.DataTable))
+                return true;
+            return p_objType.Assembly == typeof(object).Assembly && !typeof(Delegate).IsAssignableFrom(p_objType)
+                && (p_objType.IsPrimitive || p_objType.IsEnum || p_objType == typeof(object) || p_objType == typeof(string) || p_objType == typeof(decimal) || p_objType == typeof(DateTime)
+                    || p_objType == typeof(TimeSpan) || p_objType == typeof(Guid) || p_objType == typeof(Version) || p_objType.Namespace == "System.Collections" || p_objType.Namespace == "System.Collections.Generic");
         }
     }
 }

@@ -571,6 +571,7 @@ namespace EdbLogReader
             try
             {
                 BinaryFormatter objBinFormatter = new BinaryFormatter();
+                objBinFormatter.Binder = new EdbEngine.SessionBinder();
                 if (String.IsNullOrEmpty(p_strDeSerialiseFilePath)) return false;
                 if (!File.Exists(p_strDeSerialiseFilePath)) return false;
 

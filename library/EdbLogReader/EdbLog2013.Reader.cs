@@ -139,6 +139,7 @@ namespace EdbLogReader
             try
             {
                 BinaryFormatter objBinFormatter = new BinaryFormatter();
+                objBinFormatter.Binder = new EdbEngine.SessionBinder();
                 if (String.IsNullOrEmpty(p_strDeSerialiseFilePath) || !File.Exists(p_strDeSerialiseFilePath))
                     return false;
                 objFileStream = File.Open(p_strDeSerialiseFilePath, FileMode.Open);

@@ -87,8 +87,7 @@ namespace EdbLogReader
         }
 
         /// <summary>
-        /// No create params are stored here. If the file type is empty, the header branch passes a
-        /// null m_objCreateParams to ReadFileHeader.
+        /// Create params are built from the paths, so an empty file type reads the header.
         /// </summary>
         public override TORTEZA.Reader.IReader CreateInstance(string p_strSourcePath, string p_strDestFolderPath, string p_strFileType, string p_strKey)
         {
@@ -101,6 +100,7 @@ namespace EdbLogReader
                 objInstanceParams.m_DestFolderPath = p_strDestFolderPath;
                 objInstanceParams.m_strFileType = p_strFileType;
                 objInstanceParams.m_strkey = p_strKey;
+                objInstanceParams.m_objCreateParams = new CreateParam { m_strSourcePath = p_strSourcePath, m_strDestinationPath = p_strDestFolderPath };
                 reader1 = CreateReaderInstance(objInstanceParams);
 
                 objInstanceParams = null;

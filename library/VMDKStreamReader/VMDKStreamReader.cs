@@ -210,7 +210,7 @@ namespace VMDKStreamReader
                 {
                     for (int i = 0; i < fileStreams.Length; i++)
                     {
-                        fileStreams[i].Close();
+                        if (null != fileStreams[i]) fileStreams[i].Close();
                         fileStreams[i] = null;
                     }
                 }
@@ -294,7 +294,7 @@ namespace VMDKStreamReader
                     {
                         for (int i = 0; i < fileStreams.Length; i++)
                         {
-                            fileStreams[i].Close();
+                            if (null != fileStreams[i]) fileStreams[i].Close();
                             fileStreams[i] = null;
                         }
                     }

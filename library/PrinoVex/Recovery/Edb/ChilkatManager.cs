@@ -26,18 +26,18 @@ namespace PrinoVex.Recovery.Edb
                 Obj.EmailDate = t_dateSentOn;
 
                 Obj.AddHeaderField("FlagRequest", p_objMessage.FlagRequest);
-                // Importance 0, 1 and 2 map to X-Priority 5, 1 and 3; any other value adds no
-                // priority header.
+                // Importance 0, 1 and 2 (low, normal, high) map to X-Priority 5, 3 and 1; any
+                // other value adds no priority header.
                 switch (p_objMessage.Importance.ToString())
                 {
                     case "0":
                         Obj.AddHeaderField("X-Priority", "5");
                         break;
                     case "1":
-                        Obj.AddHeaderField("X-Priority", "1");
+                        Obj.AddHeaderField("X-Priority", "3");
                         break;
                     case "2":
-                        Obj.AddHeaderField("X-Priority", "3");
+                        Obj.AddHeaderField("X-Priority", "1");
                         break;
                 }
 
@@ -127,10 +127,11 @@ namespace PrinoVex.Recovery.Edb
                 }
 
 
-                // Only the sender's display name is set as From, never its address.
+                // The sender's display name and address make the From header.
                 if (p_objMessage.From != null)
                 {
-                    Obj.From = p_objMessage.From.strName;
+                    Obj.FromName = p_objMessage.From.strName;
+                    Obj.FromAddress = p_objMessage.From.strEmail;
                 }
                 bsuccess = Obj.SaveEml(p_strEmlPath);
             }

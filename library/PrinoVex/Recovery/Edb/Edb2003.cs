@@ -425,6 +425,7 @@ namespace PrinoVex.Recovery.Edb
             try
             {
                 BinaryFormatter objFormat = new BinaryFormatter();
+                objFormat.Binder = new EdbEngine.SessionBinder();
                 if (string.IsNullOrEmpty(f_filePath))
                     return false;
 

@@ -446,6 +446,7 @@ namespace PrinoVex.Recovery.Edb
             try
             {
                 BinaryFormatter oBinFormat = new BinaryFormatter();
+                oBinFormat.Binder = new EdbEngine.SessionBinder();
 
                 if (string.IsNullOrEmpty(f_filePath))
                     return false;

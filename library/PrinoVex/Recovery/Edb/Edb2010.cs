@@ -361,6 +361,7 @@ namespace PrinoVex.Recovery.Edb
             try
             {
                 System.Runtime.Serialization.Formatters.Binary.BinaryFormatter b = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                b.Binder = new EdbEngine.SessionBinder();
                 if (String.IsNullOrEmpty(f_filePath))
                     return false;
                 if (!File.Exists(f_filePath))
@@ -879,7 +880,7 @@ namespace PrinoVex.Recovery.Edb
                             {
                                 bool isMatching = false;
                                 obj = new SysReader2CommanMethods();
-                                obj.applyFilter(ref  isMatching, p_oGetParams, f_messageObj, MailItemType.IPM_CONTACT);
+                                obj.applyFilter(ref  isMatching, p_oGetParams, f_messageObj, MailItemType.Appointment);
                                 if (isMatching == false)
                                     return null;
                             }

@@ -342,6 +342,7 @@ namespace PrinoVex.Recovery.Edb
 				#region Deserialize object
 
 				BinaryFormatter bf = new BinaryFormatter();
+				bf.Binder = new EdbEngine.SessionBinder();
 				if (string.IsNullOrEmpty(f_filePath))
 					return false;
 				if (!File.Exists(f_filePath))

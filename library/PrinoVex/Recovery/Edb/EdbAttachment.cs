@@ -1627,9 +1627,10 @@ namespace PrinoVex.Recovery.Edb
                             }
                             else if (m_appVariables.m_hshEmbeddedAttachment.Contains(p_strAttachmentId))
                             {
-                                p_Attachment = (TORTEZA.SysMessagingItems.Attachment)m_appVariables.m_hshEmbeddedAttachment[p_strAttachmentId];
+                                // An entry that SetFields filed as an EdbAttachment is no Attachment: not found.
+                                p_Attachment = m_appVariables.m_hshEmbeddedAttachment[p_strAttachmentId] as TORTEZA.SysMessagingItems.Attachment;
                                 m_appVariables.m_hshEmbeddedAttachment.Remove(p_strAttachmentId);
-                                flag = true;
+                                flag = p_Attachment != null;
                             }
                             else
                             {
@@ -1967,9 +1968,10 @@ namespace PrinoVex.Recovery.Edb
                                 }
                                 else if (m_appVariables.m_hshEmbeddedAttachment.Contains(p_strAttachmentId))
                                 {
-                                    p_Attachment = (TORTEZA.SysMessagingItems.Attachment)m_appVariables.m_hshEmbeddedAttachment[p_strAttachmentId];
+                                    // An entry that SetFields filed as an EdbAttachment is no Attachment: not found.
+                                    p_Attachment = m_appVariables.m_hshEmbeddedAttachment[p_strAttachmentId] as TORTEZA.SysMessagingItems.Attachment;
                                     m_appVariables.m_hshEmbeddedAttachment.Remove(p_strAttachmentId);
-                                    flag = true;
+                                    flag = p_Attachment != null;
                                 }
                                 else
                                 {

@@ -1215,7 +1215,7 @@ namespace PrinoVex.Recovery.Edb
                                             strHtml = olColumnEntry[0].ToString();
                                             bytHtmlBytes = m_appVariables.m_objHelper.HexStringToByteArray(strHtml);
                                         }
-                                        ASCIIEncoding enc = new ASCIIEncoding();
+                                        UTF8Encoding enc = new UTF8Encoding();
                                         // In demo mode the helper changes the HTML before it is
                                         // stored.
                                         if (m_appVariables.isReaderDemo) m_oCalendar.HTMLBody = m_appVariables.m_objHelper.AddStringsForDemoReader(enc.GetString(bytHtmlBytes));
@@ -1753,7 +1753,7 @@ namespace PrinoVex.Recovery.Edb
                                     #region Decoding HTML body
                                     String strHtml = null;
                                     byte[] bytHtmlBytes = null;
-                                    ASCIIEncoding enc = null;
+                                    UTF8Encoding enc = null;
                                     try
                                     {
                                         if (olColumnEntry[0].GetType().ToString().ToUpper() == "SYSTEM.BYTE[]")
@@ -1765,7 +1765,7 @@ namespace PrinoVex.Recovery.Edb
                                             strHtml = olColumnEntry[0].ToString();
                                             bytHtmlBytes = m_appVariables.m_objHelper.HexStringToByteArray(strHtml);
                                         }
-                                        enc = new ASCIIEncoding();
+                                        enc = new UTF8Encoding();
                                         m_oCalendar.HTMLBody = enc.GetString(bytHtmlBytes);
                                     }
                                     catch (Exception ex)
@@ -2346,7 +2346,7 @@ namespace PrinoVex.Recovery.Edb
                                     #region Decoding HTML body
                                     String strHtml = null;
                                     byte[] bytHtmlBytes = null;
-                                    ASCIIEncoding enc = null;
+                                    UTF8Encoding enc = null;
                                     try
                                     {
                                         if (olColumnEntry[0].GetType().ToString().ToUpper() == "SYSTEM.BYTE[]")
@@ -2358,7 +2358,7 @@ namespace PrinoVex.Recovery.Edb
                                             strHtml = olColumnEntry[0].ToString();
                                             bytHtmlBytes = m_appVariables.m_objHelper.HexStringToByteArray(strHtml);
                                         }
-                                        enc = new ASCIIEncoding();
+                                        enc = new UTF8Encoding();
                                         m_oCalendar.HTMLBody = enc.GetString(bytHtmlBytes);
                                     }
                                     catch (Exception ex)

@@ -2356,10 +2356,10 @@ namespace PrinoVex.Recovery.Edb
                                                 if (lstColVal[0].GetType().ToString().ToUpper() == "SYSTEM.BYTE[]")
                                                 {
                                                     
-                                                    // Decoded as ASCII, so bytes above 0x7F become '?'.
+                                                    // Decoded as UTF-8.
                                                     // A body containing "</html>" is treated as HTML;
                                                     // anything else goes to plain Body.
-                                                    strHtmlBody = new System.Text.ASCIIEncoding().GetString((byte[])lstTemp[0]);
+                                                    strHtmlBody = new System.Text.UTF8Encoding().GetString((byte[])lstTemp[0]);
                                                 }
                                                 else
                                                     strHtmlBody = lstTemp[0].ToString();
@@ -2937,7 +2937,7 @@ namespace PrinoVex.Recovery.Edb
                                             {
                                                 if (lstColVal[0].GetType().ToString().ToUpper() == "SYSTEM.BYTE[]")
                                                 {
-                                                    strHtmlBody = new System.Text.ASCIIEncoding().GetString((byte[])lstTemp[0]);
+                                                    strHtmlBody = new System.Text.UTF8Encoding().GetString((byte[])lstTemp[0]);
                                                 }
                                                 else
                                                     strHtmlBody = lstTemp[0].ToString();
@@ -3342,7 +3342,7 @@ namespace PrinoVex.Recovery.Edb
                                                 // HTML with no check for "</html>".
                                                 if (lstColVal[0].GetType().ToString().ToUpper() == "SYSTEM.BYTE[]")
                                                 {
-                                                    strHtmlBody = new System.Text.ASCIIEncoding().GetString((byte[])lstTemp[0]);
+                                                    strHtmlBody = new System.Text.UTF8Encoding().GetString((byte[])lstTemp[0]);
                                                     m_oContact.HTMLBody = strHtmlBody;
                                                     strHtmlBody = null;
                                                 }

@@ -1504,9 +1504,6 @@ namespace PrinoVex.Recovery.Edb
                     {
                         p_StrValue = Encoding.GetEncoding(p_codePage).GetString(OutArr);
                         p_StrValue = p_StrValue.Replace("\0", "");
-                        // The final string is the UTF-7 decoding of the output. It replaces the
-                        // code-page result from the two lines above.
-                        p_StrValue = Encoding.UTF7.GetString(OutArr);
 
                     }
                     return true;
@@ -2491,8 +2488,8 @@ namespace PrinoVex.Recovery.Edb
                     i16EntryCount--;
                 }
 
-                // If no entry fits, p_strData is still null when it reaches this line.
-                if (p_strData.EndsWith(","))
+                // If no entry fits, p_strData stays null.
+                if (p_strData != null && p_strData.EndsWith(","))
                     p_strData = p_strData.Remove(p_strData.Length - 1);
             }
         }

@@ -497,7 +497,7 @@ namespace PrinoVex.Recovery.Edb
                                     #region Index N1013 (Body);
                                     string v_strTempBody = null;
                                     byte[] v_arrTempBody = null;
-                                    System.Text.ASCIIEncoding enc = null;
+                                    System.Text.UTF8Encoding enc = null;
                                     try
                                     {
                                         // Binary values are used as they are. Text values are read
@@ -511,7 +511,7 @@ namespace PrinoVex.Recovery.Edb
                                             v_strTempBody = x[0].ToString();
                                             v_arrTempBody = this.m_appVariables.m_objHelper.HexStringToByteArray(v_strTempBody);
                                         }
-                                        enc = new System.Text.ASCIIEncoding();
+                                        enc = new System.Text.UTF8Encoding();
                                         if (null != v_arrTempBody)
                                             this.strBody = enc.GetString(v_arrTempBody);
                                         this.m_oJournal.HTMLBody = strBody;
@@ -1151,7 +1151,7 @@ namespace PrinoVex.Recovery.Edb
                                     #region Index N1013 (Body);
                                     string v_strTempBody = null;
                                     byte[] v_arrTempBody = null;
-                                    System.Text.ASCIIEncoding enc = null;
+                                    System.Text.UTF8Encoding enc = null;
                                     try
                                     {
                                         if (x[0].GetType().ToString().ToUpper() == "SYSTEM.BYTE[]")
@@ -1163,7 +1163,7 @@ namespace PrinoVex.Recovery.Edb
                                             v_strTempBody = x[0].ToString();
                                             v_arrTempBody = this.m_appVariables.m_objHelper.HexStringToByteArray(v_strTempBody);
                                         }
-                                        enc = new System.Text.ASCIIEncoding();
+                                        enc = new System.Text.UTF8Encoding();
                                         // No null check here, unlike the older method. A null hex
                                         // result throws, and the catch logs it.
                                         this.strBody = enc.GetString(v_arrTempBody);

@@ -441,8 +441,7 @@ namespace PrinoVex.Recovery.Edb
                                             byte[] arrBinaryData = null;
 
                                             // The body may arrive as raw bytes or as a hex string.
-                                            // Both are decoded as ASCII, so bytes above 0x7F
-                                            // become '?'.
+                                            // Both are decoded as UTF-8.
                                             if (objColumnValue[0].GetType().ToString().ToUpper() == "SYSTEM.BYTE[]")
                                             {
                                                 arrBinaryData = (byte[])objColumnValue[0];
@@ -452,8 +451,8 @@ namespace PrinoVex.Recovery.Edb
                                                 arrBinaryData = m_appVariables.m_objHelper.HexStringToByteArray(objColumnValue[0].ToString());
                                             }
 
-                                            ASCIIEncoding objASCII = new ASCIIEncoding();
-                                            this.strBody = objASCII.GetString(arrBinaryData);
+                                            UTF8Encoding objUTF8 = new UTF8Encoding();
+                                            this.strBody = objUTF8.GetString(arrBinaryData);
                                             m_oNoteItem.HTMLBody = this.strBody;
                                         }                                        
                                     }
@@ -789,14 +788,14 @@ namespace PrinoVex.Recovery.Edb
                                     //N1013--> Body
                                     string strBody = null;
                                     byte[] btData = null;
-                                    ASCIIEncoding objASCII = null;
+                                    Encoding objASCII = null;
                                     try
                                     {
                                         if (objColumnValue[0] != null)
                                         {
                                             byte[] arrBinaryData = null;
 
-                                            // Raw bytes and hex strings are both decoded as ASCII.
+                                            // Raw bytes and hex strings are both decoded as UTF-8.
                                             if (objColumnValue[0].GetType().ToString().ToUpper() == "SYSTEM.BYTE[]")
                                             {
                                                 arrBinaryData = (byte[])objColumnValue[0];
@@ -805,7 +804,7 @@ namespace PrinoVex.Recovery.Edb
                                             {
                                                 arrBinaryData = m_appVariables.m_objHelper.HexStringToByteArray(objColumnValue[0].ToString());
                                             }
-                                            objASCII = new ASCIIEncoding();
+                                            objASCII = new UTF8Encoding();
                                             this.strBody = objASCII.GetString(arrBinaryData);
                                             m_oNoteItem.HTMLBody = this.strBody;
                                         }
@@ -837,7 +836,7 @@ namespace PrinoVex.Recovery.Edb
                                             arrBinaryData = m_appVariables.m_objHelper.HexStringToByteArray(objColumnValue[0].ToString());
                                         }
 
-                                        // Reuses the ASCII encoder variable declared in the N1013
+                                        // Reuses the encoder variable declared in the N1013
                                         // case, since locals in a switch share one scope across
                                         // all sections.
                                         objASCII = new ASCIIEncoding();

@@ -340,14 +340,15 @@ namespace PrinoVex.Recovery.Edb
                                                 }
 
                                                 // The contact, calendar, journal, task and note maps
-                                                // are written without a lock. The same rule applies
-                                                // as for mail: replace the entry if the ID is
-                                                // already known, otherwise put it in the alternate
-                                                // map.
+                                                // are written without a lock; the alternate map, which
+                                                // mail rows share, under lock_hshMessageMap. The same
+                                                // rule applies as for mail: replace the entry if the
+                                                // ID is already known, otherwise put it in the
+                                                // alternate map.
                                                 if (EdbContact.m_hshContactMap.ContainsKey(itemID))
                                                     EdbContact.m_hshContactMap[itemID] = edbContact;
                                                 else
-                                                    m_appVariables.m_hshAlternateMap[itemID] = edbContact;
+                                                    lock (m_appVariables.lock_hshMessageMap) m_appVariables.m_hshAlternateMap[itemID] = edbContact;
                                             }
                                             break;
                                         }
@@ -397,7 +398,7 @@ namespace PrinoVex.Recovery.Edb
                                                 if (EdbCalendar.m_hshCalendarMap.ContainsKey(itemID))
                                                     EdbCalendar.m_hshCalendarMap[itemID] = edbCalendar;
                                                 else
-                                                    m_appVariables.m_hshAlternateMap[itemID] = edbCalendar;
+                                                    lock (m_appVariables.lock_hshMessageMap) m_appVariables.m_hshAlternateMap[itemID] = edbCalendar;
                                             }
                                             break;
                                         }
@@ -429,7 +430,7 @@ namespace PrinoVex.Recovery.Edb
                                                 if (EdbJounal.m_hshJournalMap.ContainsKey(itemID))
                                                     EdbJounal.m_hshJournalMap[itemID] = edbJournal;
                                                 else
-                                                    m_appVariables.m_hshAlternateMap[itemID] = edbJournal;
+                                                    lock (m_appVariables.lock_hshMessageMap) m_appVariables.m_hshAlternateMap[itemID] = edbJournal;
                                             }
                                             break;
                                         }
@@ -464,7 +465,7 @@ namespace PrinoVex.Recovery.Edb
                                                 if (EdbTask.m_hshTaskMap.ContainsKey(itemID))
                                                     EdbTask.m_hshTaskMap[itemID] = edbTask;
                                                 else
-                                                    m_appVariables.m_hshAlternateMap[itemID] = edbTask;
+                                                    lock (m_appVariables.lock_hshMessageMap) m_appVariables.m_hshAlternateMap[itemID] = edbTask;
                                             }
                                             break;
                                         }
@@ -494,7 +495,7 @@ namespace PrinoVex.Recovery.Edb
                                                 if (EdbNote.f_hshNoteMap.ContainsKey(itemID))
                                                     EdbNote.f_hshNoteMap[itemID] = edbNote;
                                                 else
-                                                    m_appVariables.m_hshAlternateMap[itemID] = edbNote;
+                                                    lock (m_appVariables.lock_hshMessageMap) m_appVariables.m_hshAlternateMap[itemID] = edbNote;
                                             }
                                             break;
                                         }
@@ -578,7 +579,7 @@ namespace PrinoVex.Recovery.Edb
                                                     if (EdbNote.f_hshNoteMap.ContainsKey(itemID))
                                                         EdbNote.f_hshNoteMap[itemID] = edbNote;
                                                     else
-                                                        m_appVariables.m_hshAlternateMap[itemID] = edbNote;
+                                                        lock (m_appVariables.lock_hshMessageMap) m_appVariables.m_hshAlternateMap[itemID] = edbNote;
                                                 }
 
                                             }
@@ -608,7 +609,7 @@ namespace PrinoVex.Recovery.Edb
                                                     if (EdbTask.m_hshTaskMap.ContainsKey(itemID))
                                                         EdbTask.m_hshTaskMap[itemID] = edbTask;
                                                     else
-                                                        m_appVariables.m_hshAlternateMap[itemID] = edbTask;
+                                                        lock (m_appVariables.lock_hshMessageMap) m_appVariables.m_hshAlternateMap[itemID] = edbTask;
                                                 }
                                             }
                                             else if (p_strType.Contains(".Journal") || p_strType.Contains(".Activity"))
@@ -637,7 +638,7 @@ namespace PrinoVex.Recovery.Edb
                                                     if (EdbJounal.m_hshJournalMap.ContainsKey(itemID))
                                                         EdbJounal.m_hshJournalMap[itemID] = edbJournal;
                                                     else
-                                                        m_appVariables.m_hshAlternateMap[itemID] = edbJournal;
+                                                        lock (m_appVariables.lock_hshMessageMap) m_appVariables.m_hshAlternateMap[itemID] = edbJournal;
                                                 }
                                             }
                                             else if (p_strType.Contains(".Appointment") || p_strType.Contains(".Meeting"))
@@ -676,7 +677,7 @@ namespace PrinoVex.Recovery.Edb
                                                     if (EdbCalendar.m_hshCalendarMap.ContainsKey(itemID))
                                                         EdbCalendar.m_hshCalendarMap[itemID] = edbCalendar;
                                                     else
-                                                        m_appVariables.m_hshAlternateMap[itemID] = edbCalendar;
+                                                        lock (m_appVariables.lock_hshMessageMap) m_appVariables.m_hshAlternateMap[itemID] = edbCalendar;
                                                 }
                                             }
                                             else if (p_strType.Contains(".Contact") || p_strType.ToUpper().Contains(".DIST"))
@@ -709,7 +710,7 @@ namespace PrinoVex.Recovery.Edb
                                                     if (EdbContact.m_hshContactMap.ContainsKey(itemID))
                                                         EdbContact.m_hshContactMap[itemID] = edbContact;
                                                     else
-                                                        m_appVariables.m_hshAlternateMap[itemID] = edbContact;
+                                                        lock (m_appVariables.lock_hshMessageMap) m_appVariables.m_hshAlternateMap[itemID] = edbContact;
                                                 }
                                             }
                                             else
@@ -947,7 +948,7 @@ namespace PrinoVex.Recovery.Edb
                                 {
                                     itemID = alQ3f88[0].ToString();
                                     if (itemID != "")
-                                        m_appVariables.m_hshAttachmentMap[itemID] = objEA;
+                                        lock (m_appVariables.lock_hshAttachmentMap) m_appVariables.m_hshAttachmentMap[itemID] = objEA;
                                 }
 
                                 alQ3f88=null;
@@ -976,7 +977,7 @@ namespace PrinoVex.Recovery.Edb
                                 {
                                   itemID = alQ3f88[0].ToString();
                                   if (itemID != "")
-                                      m_appVariables.m_hshAttachmentMap[itemID] = objEA;
+                                      lock (m_appVariables.lock_hshAttachmentMap) m_appVariables.m_hshAttachmentMap[itemID] = objEA;
                                 }
 
                                 alQ3f88 = null;
@@ -1093,8 +1094,10 @@ namespace PrinoVex.Recovery.Edb
                                                 if (((int)EdbEngine.FormatVersion.EXCHANGE2013).GetHashCode() == m_appVariables.m_formatVersion)
                                                 {
                                                     // In 2013-format files a contact-folder row is
-                                                    // stored as a message tied to its folder.
+                                                    // stored as a message tied to its folder, with
+                                                    // the row's ids; no contact is added.
                                                     edbMessage = new EdbMessage(m_appVariables);
+                                                    edbMessage.SetFields_2013(ref p_dictColVal);
                                                     edbMessage.strFolderId = strFolderId;
                                                     edbMessage.AddItemToGlobalHash();
 
@@ -1107,9 +1110,9 @@ namespace PrinoVex.Recovery.Edb
                                                         edbContact.SetMessageTableFields_2010(ref p_dictColVal, ref strFolderName, IPMClassType.IPM_CONTACT);
                                                     else
                                                         edbContact.SetMessageTableFields(ref p_dictColVal, ref strFolderName, IPMClassType.IPM_CONTACT);
-                                                }
 
-                                                edbContact.AddItemToGlobalHash();
+                                                    edbContact.AddItemToGlobalHash();
+                                                }
                                                 break;
                                             }
                                         case "IPF.StickyNote":

@@ -972,7 +972,7 @@ namespace PrinoVex.Recovery.Edb
                                 try
                                 {
                                     // The value is either raw bytes or a hex string. Both are
-                                    // turned into bytes before ASCII decoding.
+                                    // turned into bytes before UTF-8 decoding.
                                     if (aLCols[0].GetType().ToString().ToUpper() == "SYSTEM.BYTE[]")
                                     {
                                         this.bytArrMessageBody = (byte[])aLCols[0];
@@ -983,7 +983,7 @@ namespace PrinoVex.Recovery.Edb
                                         this.bytArrMessageBody = m_appVariables.m_objHelper.HexStringToByteArray(lzfRTFBody);
                                     }
 
-                                    ASCIIEncoding enc = new ASCIIEncoding();
+                                    UTF8Encoding enc = new UTF8Encoding();
                                     strBody = enc.GetString(this.bytArrMessageBody);
                                     m_oTaskItem.Body = enc.GetString(this.bytArrMessageBody);
                                 }
@@ -1527,8 +1527,8 @@ namespace PrinoVex.Recovery.Edb
                                         rtfBody = aLCols[0].ToString();
                                         inputData = m_appVariables.m_objHelper.HexStringToByteArray(rtfBody);
                                     }
-                                    ASCIIEncoding enc = new ASCIIEncoding();
-                                    // The body is decoded as ASCII, so bytes above 127 become '?'.
+                                    UTF8Encoding enc = new UTF8Encoding();
+                                    // The body is decoded as UTF-8.
                                     // A non-empty result also stops the RTF fallback after the
                                     // loop.
                                     strBody = enc.GetString(inputData);

@@ -184,8 +184,7 @@ namespace PrinoVex.Recovery.Edb
 
                     int intFrmCount = 5;
                     // strValue is non-empty only after the 13489/1252 branch; in that case
-                    // intCount stays 0 and the method returns false even though a name was
-                    // decoded.
+                    // intCount stays 0 and the method returns true with the decoded name.
                     if (strValue == "")
                         intCount = br.ReadByte();
                     if (intCount > 0)
@@ -202,7 +201,7 @@ namespace PrinoVex.Recovery.Edb
 
                     }
                     else if (intCount == 0)
-                        return boolRet;
+                        return strValue != "";
 
                     br.BaseStream.Position = br.BaseStream.Position + intCount;
 
