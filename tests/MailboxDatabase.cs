@@ -307,8 +307,9 @@ namespace EdbEngine.Tests
         /// An item's PropertyBlob: six bytes, the entry count, entries of type, tag and value,
         /// then the values that do not fit in an entry. Text (S…) is a UTF-16 record, a date
         /// (T…) a FILETIME after a byte, binary data (N…) a record with a two-byte length, a
-        /// list of text (M…) 0xC9 and its count, here none; a number (L…) stays in its entry. A tag of 0x8000 and up is a named property: its entry
-        /// takes the number under which the mapping table files it.
+        /// list of text (M…) 0xC9 and its count, here none; a number (L…) stays in its entry. A
+        /// tag of 0x8000 and up is a named property: its entry takes the number under which the
+        /// mapping table files it.
         /// </summary>
         private static byte[] PropertyBlob(ItemSpec p_objItem, List<int> p_lstNamed)
         {
